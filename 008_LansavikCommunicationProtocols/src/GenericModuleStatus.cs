@@ -1,0 +1,9 @@
+namespace Lansavik.Communication.Protocols
+{
+	internal enum GenericModuleStatus {
+		/// <summary>
+		/// Zero means the module reports no fault.
+		/// </summary>
+		OK = 0,
+	}
+}

@@ -1,0 +1,16 @@
+namespace Lansavik.Hardware
+{
+    /// <summary>
+    /// Visible to COM with implicit values, so reordering the members changes the numbers that COM
+    /// clients see.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public enum AlgorithmType
+    {
+        Unknown,
+        CoefV1,
+        OldStyle,
+        SqrtPolynomialRegression,
+        SignalDetect
+    }
+}

@@ -1,0 +1,12 @@
+namespace Lansavik.Hardware
+{
+    /// <summary>
+    /// Visible to COM, and Current is 0, the default value.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public enum AnalogOutputType
+    {
+        Current,
+        Voltage
+    }
+}

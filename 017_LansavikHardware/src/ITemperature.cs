@@ -1,0 +1,9 @@
+using System;
+
+namespace Lansavik.Hardware
+{
+    public interface ITemperature
+    {
+        Double GetTemperature(int channelNumber);
+    }
+}

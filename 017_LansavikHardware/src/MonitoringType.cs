@@ -1,0 +1,12 @@
+namespace Lansavik.Hardware
+{
+    /// <summary>
+    /// Absolute is 0, the default value.
+    /// </summary>
+    public enum MonitoringType
+    {
+        Absolute,
+        Nulling,
+        Offset
+    }
+}

@@ -1,0 +1,26 @@
+namespace Lansavik.Hardware
+{
+    /// <summary>
+    /// Visible to COM with implicit values, so adding members anywhere but before Custom, or
+    /// reordering them, shifts the numbers.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public enum Phenomenon
+    {
+        Unknown,
+        Pressure,
+        Temperature,
+        Constraint,
+        Distance,
+        Refraction,
+        Force,
+        Angle,
+        Weight,
+        Current,
+        Magnetic,
+        Humidity,
+        Acceleration,
+        Internal,
+        Custom
+    }
+}

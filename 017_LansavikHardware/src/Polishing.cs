@@ -1,0 +1,16 @@
+namespace Lansavik.Hardware
+{
+    /// <summary>
+    /// Visible to COM, and Unknown is 0, the default value.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public enum Polishing
+    {
+        Unknown,
+        Apc,
+        Upc,
+        Spc,
+        Pc,
+        Flat
+    }
+}

@@ -1,0 +1,14 @@
+namespace Lansavik.Hardware
+{
+    /// <summary>
+    /// Not visible to COM, unlike Unit, and Pixel is 0 and the default.
+    /// </summary>
+    public enum UnitType
+    {
+        Pixel,
+        Nanometer,
+        PhysicalUnitUser,
+        CompensatedNanometer,
+        PhysicalUnitSensor
+    }
+}

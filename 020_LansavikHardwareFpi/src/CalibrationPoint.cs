@@ -1,0 +1,167 @@
+using System;
+using System.Runtime.Serialization;
+using System.ComponentModel;
+using System.Diagnostics;
+
+namespace Lansavik.Hardware.Fpi
+{
+	/// <summary>
+	/// A calibration point pairs a position with the pixel measured for it. Serialization goes
+	/// through the protected constructor and GetObjectData, and equality compares both values.
+	/// </summary>
+	[Serializable]
+	public class CalibrationPoint : ICloneable, ISerializable
+	{		
+		public const int Schema = 1;
+		#region Members
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		private float position;
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		private float pixel;	
+		#endregion
+
+		#region Constructors
+		public CalibrationPoint()
+		{
+			// Both fields start at float.MaxValue rather than 0, so an unset point never equals a
+			// real point at the origin.
+			this.position = float.MaxValue;
+			this.pixel = float.MaxValue;
+		}
+
+        /// <summary>
+        /// Construct a calibration point with the position in nm and the pixel
+        /// measured by the FGPA.
+        /// </summary>
+		public CalibrationPoint(float position, float pixel)
+		{
+			this.position = position;
+			this.pixel = pixel;			
+		}
+
+		public CalibrationPoint(CalibrationPoint obj)
+		{
+			this.position = obj.position;
+			this.pixel = obj.pixel;			
+		}		
+		#endregion
+
+		#region Deserialization Constructor
+
+		protected CalibrationPoint(SerializationInfo info, StreamingContext context)
+		{
+			// A stream without a "schema" entry fails here with SerializationException.
+			info.GetInt32("schema");
+			// Members are in alphabetic order for convenience
+			this.pixel = (float)info.GetValue("pixel",typeof(float));
+			this.position = (float)info.GetValue("position",typeof(float));
+		}
+
+		#endregion
+
+		#region Serialization
+		/// <summary>
+		/// Object serialization from its serializable data.
+		/// </summary>
+		/// <param name="info">Serialization container.</param>
+		/// <param name="context">Serialization context.</param>
+		[System.Security.Permissions.SecurityPermissionAttribute(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter=true)]
+		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			// Writes the same value as Schema. The entry names must match those read in the
+			// deserialization constructor.
+			info.AddValue("schema",1);
+			info.AddValue("pixel",this.pixel);
+			info.AddValue("position",this.position);						
+		}
+		#endregion
+
+		#region Equals, HashCode & ToString
+
+		public override bool Equals(object obj)
+		{
+			bool isEqual = false;
+
+			// Requires the exact same type, so an instance of a derived class never equals a base
+			// instance.
+			if(obj != null && this.GetType() == obj.GetType() )
+			{
+				CalibrationPoint cp = (CalibrationPoint)obj;
+				isEqual = true;
+				// float.Equals treats NaN as equal to NaN, unlike ==, so two points holding NaN
+				// compare equal.
+				isEqual &= cp.pixel.Equals(this.pixel);
+				isEqual &= cp.position.Equals(this.position);
+			}
+
+			return isEqual;
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode();
+		}
+
+		public override string ToString()
+		{
+			// Numbers are formatted with the current culture, so the decimal separator varies by
+			// machine.
+			return "Pixel:" + this.pixel.ToString() + ", Position:" + this.position.ToString();
+		}
+		
+		#endregion
+
+		#region Properties
+
+		public float Pixel
+		{
+            set
+            {
+                if (this.pixel != value)
+                {
+                    this.pixel = value;
+                    this.NotifyPropertyChanged("Pixel");
+                }
+            }
+			get
+			{
+				return this.pixel;
+			}
+		}
+
+		public float Position
+		{
+            set
+            {
+				if (this.position != value)
+                {
+                    this.position = value;
+                    this.NotifyPropertyChanged("Position");
+                }
+            }
+			get
+			{
+				return this.position;
+			}
+		}
+
+		#endregion
+
+		#region ICloneable Members & PropertyChanged
+
+		public object Clone()
+		{
+			return new CalibrationPoint(this);
+		}
+
+		public event PropertyChangedEventHandler PropertyChanged;
+		
+		private void NotifyPropertyChanged(string prop)
+		{
+			if (this.PropertyChanged != null)
+				this.PropertyChanged(this,new PropertyChangedEventArgs(prop));
+		}
+		
+		#endregion
+	}
+}
