@@ -9,6 +9,7 @@ namespace Lansavik.Hardware
 	/// Calibration data for one module: identifying context, a baseline array and a table. Copying,
 	/// comparing and serialization all go through the three fields.
 	/// </summary>
+	[Serializable]
 	public class Calibration : ICloneable, ISerializable
 	{
 		/// <summary>
@@ -57,14 +58,8 @@ namespace Lansavik.Hardware
 		{
 			info.AddValue("schema", Calibration.Schema);
 			info.AddValue("context", this.context);
-			if (this.baseline != null)
-			{
-				info.AddValue("baseline", this.baseline);
-			}
-			if (this.calibrationTable != null)
-			{
-				info.AddValue("calibrationTable", this.calibrationTable);
-			}
+			info.AddValue("baseline", this.baseline);
+			info.AddValue("calibrationTable", this.calibrationTable);
 		}
 
 		/// <summary>

@@ -9,12 +9,11 @@ namespace Lansavik.Hardware
 	/// Maps positions to pixels. It is stored as a start position (Offset), a step rate
 	/// (PointPerPixel) and one pixel value per evenly spaced position.
 	/// </summary>
+	[Serializable]
 	public class CalibrationTable : ICloneable, ISerializable
 	{
 		public const Int32 Schema = 1;
 
-		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private CalibrationPoint[] calibrationPoints;
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private Int32 offset;
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -46,7 +45,8 @@ namespace Lansavik.Hardware
 		{
 			Int32 schema = info.GetInt32("schema");
 
-			this.calibrationPoints = (CalibrationPoint[])info.GetValue("calibrationPoints", typeof(CalibrationPoint[]));
+			this.offset = info.GetInt32("offset");
+			this.pointPerPixel = info.GetDouble("pointPerPixel");
 			this.calibration = (Double[])info.GetValue("calibration", typeof(Double[]));
 		}
 
@@ -54,14 +54,9 @@ namespace Lansavik.Hardware
 		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			info.AddValue("schema", CalibrationTable.Schema);
-			if (this.calibrationPoints != null)
-			{
-				info.AddValue("calibrationPoints", this.calibrationPoints);
-			}
-			if (this.calibration != null)
-			{
-				info.AddValue("calibration", this.calibration);
-			}
+			info.AddValue("offset", this.offset);
+			info.AddValue("pointPerPixel", this.pointPerPixel);
+			info.AddValue("calibration", this.calibration);
 		}
 
 		/// <summary>

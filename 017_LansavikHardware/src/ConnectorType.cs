@@ -9,6 +9,7 @@ namespace Lansavik.Hardware
         Unknown,
         StandardConnector,
         SmartConnector1,
-        SmartConnector2
+        SmartConnector2,
+        Jumper = 4
     }
 }

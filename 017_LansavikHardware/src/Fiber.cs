@@ -153,7 +153,7 @@ namespace Lansavik.Hardware
 			}
 			set
 			{
-				if (coreDiameter <= 0)
+				if (value <= 0)
 				{
 					throw new ArgumentException("Core ferrule must be upper than 0µm.");
 				}
@@ -172,7 +172,7 @@ namespace Lansavik.Hardware
 			}
 			set
 			{
-				if (claddingDiameter <= 0)
+				if (value <= 0)
 				{
 					throw new ArgumentException("Cladding ferrule must be upper than 0µm.");
 				}

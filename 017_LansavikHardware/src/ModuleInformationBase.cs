@@ -277,7 +277,7 @@ namespace Lansavik.Hardware
 			[DebuggerStepThrough]
 			set
 			{
-				if (firmwareNumber < 0)
+				if (value < 0)
 					throw new ArgumentOutOfRangeException();
 				if (firmwareNumber != value)
 				{
@@ -438,7 +438,7 @@ namespace Lansavik.Hardware
 			[DebuggerStepThrough]
 			set
 			{
-				if (biosNumber < 0)
+				if (value < 0)
 					throw new ArgumentOutOfRangeException();
 				if (biosNumber != value)
 				{

@@ -36,14 +36,14 @@ namespace Lansavik.Hardware.CodeConverter
     /// <summary>Empty constructor.</summary>
     public ConnectorModelId()
     {
-      // Defaults are empty strings and None values rather than null, so ToString and Equals work
+      // Defaults are empty strings and Unknown values rather than null, so ToString and Equals work
       // on a new instance. XmlSerializer also needs this parameterless constructor to build the
       // object before it fills the public properties.
       description = string.Empty;
-      material = ConnectorMaterial.None;
+      material = ConnectorMaterial.Unknown;
       model = string.Empty;
       name = string.Empty;
-      polishing = Polishing.None;
+      polishing = Polishing.Unknown;
     }
 
     /// <summary>Parameterized constructor.</summary>

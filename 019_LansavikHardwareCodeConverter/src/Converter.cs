@@ -57,12 +57,10 @@ namespace Lansavik.Hardware.CodeConverter
     /// </summary>
     public void ReadConfiguration()
     {
-      // EscapedCodeBase is a file URI. The directory part of it is joined to the file name, and
-      // LocalPath turns the result back into a plain path, so escaped characters such as spaces
-      // are restored.
-      string filename = Path.GetDirectoryName(
-          Assembly.GetExecutingAssembly().EscapedCodeBase) + "\\" + Converter.filename;
-      filename = new Uri(filename).LocalPath;
+      // EscapedCodeBase is a file URI. LocalPath turns it back into a plain path, so escaped
+      // characters such as spaces are restored, and the file name is joined to its directory.
+      string filename = Path.Combine(Path.GetDirectoryName(
+          new Uri(Assembly.GetExecutingAssembly().EscapedCodeBase).LocalPath), Converter.filename);
       if (File.Exists(filename))
       {
         try
@@ -92,9 +90,8 @@ namespace Lansavik.Hardware.CodeConverter
     /// </summary>
     public void WriteConfiguration()
     {
-      string filename = Path.GetDirectoryName(
-          Assembly.GetExecutingAssembly().EscapedCodeBase) + "\\" + Converter.filename;
-      filename = new Uri(filename).LocalPath;
+      string filename = Path.Combine(Path.GetDirectoryName(
+          new Uri(Assembly.GetExecutingAssembly().EscapedCodeBase).LocalPath), Converter.filename);
       try
       {
         // StreamWriter overwrites the existing file. If serialization fails partway, the file may

@@ -45,8 +45,8 @@ namespace Lansavik.Hardware.CodeConverter
       this.claddingDiameter = double.NaN;
       this.coreDiameter = double.NaN;
       this.description = string.Empty;
-      this.indexProfile = IndexProfile.None;
-      this.material = FiberMaterial.None;
+      this.indexProfile = IndexProfile.Unknown;
+      this.material = FiberMaterial.Unknown;
       this.name = string.Empty;
     }
 

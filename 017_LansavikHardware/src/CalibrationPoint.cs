@@ -3,37 +3,37 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Diagnostics;
 
-namespace Lansavik.Hardware.Fpi
+namespace Lansavik.Hardware
 {
 	/// <summary>
 	/// A calibration point pairs a position with the pixel measured for it. Serialization goes
 	/// through the protected constructor and GetObjectData, and equality compares both values.
 	/// </summary>
 	[Serializable]
-	public class CalibrationPoint : ICloneable, ISerializable
+	public class CalibrationPoint : ICloneable, ISerializable, INotifyPropertyChanged
 	{		
 		public const int Schema = 1;
 		#region Members
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private float position;
+		private double position;
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private float pixel;	
+		private double pixel;	
 		#endregion
 
 		#region Constructors
 		public CalibrationPoint()
 		{
-			// Both fields start at float.MaxValue rather than 0, so an unset point never equals a
+			// Both fields start at double.MaxValue rather than 0, so an unset point never equals a
 			// real point at the origin.
-			this.position = float.MaxValue;
-			this.pixel = float.MaxValue;
+			this.position = double.MaxValue;
+			this.pixel = double.MaxValue;
 		}
 
         /// <summary>
         /// Construct a calibration point with the position in nm and the pixel
         /// measured by the FGPA.
         /// </summary>
-		public CalibrationPoint(float position, float pixel)
+		public CalibrationPoint(double position, double pixel)
 		{
 			this.position = position;
 			this.pixel = pixel;			
@@ -53,8 +53,8 @@ namespace Lansavik.Hardware.Fpi
 			// A stream without a "schema" entry fails here with SerializationException.
 			info.GetInt32("schema");
 			// Members are in alphabetic order for convenience
-			this.pixel = (float)info.GetValue("pixel",typeof(float));
-			this.position = (float)info.GetValue("position",typeof(float));
+			this.pixel = (double)info.GetValue("pixel",typeof(double));
+			this.position = (double)info.GetValue("position",typeof(double));
 		}
 
 		#endregion
@@ -88,7 +88,7 @@ namespace Lansavik.Hardware.Fpi
 			{
 				CalibrationPoint cp = (CalibrationPoint)obj;
 				isEqual = true;
-				// float.Equals treats NaN as equal to NaN, unlike ==, so two points holding NaN
+				// double.Equals treats NaN as equal to NaN, unlike ==, so two points holding NaN
 				// compare equal.
 				isEqual &= cp.pixel.Equals(this.pixel);
 				isEqual &= cp.position.Equals(this.position);
@@ -113,7 +113,7 @@ namespace Lansavik.Hardware.Fpi
 
 		#region Properties
 
-		public float Pixel
+		public double Pixel
 		{
             set
             {
@@ -129,7 +129,7 @@ namespace Lansavik.Hardware.Fpi
 			}
 		}
 
-		public float Position
+		public double Position
 		{
             set
             {

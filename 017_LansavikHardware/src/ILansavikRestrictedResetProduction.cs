@@ -1,0 +1,7 @@
+namespace Lansavik.Hardware
+{
+	public interface ILansavikRestrictedResetProduction
+	{
+		void ResetProduction();
+	}
+}
