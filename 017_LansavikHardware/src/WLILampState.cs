@@ -125,7 +125,7 @@ namespace Lansavik.Hardware
             pwm  = info.GetDouble("pwm");
             economy    = info.GetBoolean("economy");
             int g = info.GetInt32("gain");
-            if (g > 0)
+            if (g >= 0)
                 gain = (ushort)g;
         }
 

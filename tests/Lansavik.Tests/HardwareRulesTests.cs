@@ -1,0 +1,44 @@
+using System;
+using Lansavik.Hardware;
+using Xunit;
+
+namespace Lansavik.Tests
+{
+    public class HardwareRulesTests
+    {
+        [Fact]
+        public void SettersRefuseBadValues()
+        {
+            Fiber fiber = new Fiber(125, 9, "SM", IndexProfile.StepIndex, FiberMaterial.Glass);
+            Assert.Throws<ArgumentException>(() => fiber.CoreDiameter = 0);
+            Assert.Throws<ArgumentException>(() => fiber.CladdingDiameter = -1);
+            Assert.Equal(9.0, fiber.CoreDiameter);
+            Assert.Equal(125.0, fiber.CladdingDiameter);
+
+            ModuleInformationBase module = new ModuleInformationBase();
+            Assert.Throws<ArgumentOutOfRangeException>(() => module.FirmwareNumber = -1);
+            Assert.Throws<ArgumentOutOfRangeException>(() => module.BiosNumber = -1);
+            Assert.Throws<ArgumentOutOfRangeException>(() => module.Revision = -1);
+            Assert.Throws<ArgumentOutOfRangeException>(() => module.Rate = -1);
+
+            ChannelInformationBase channel = new ChannelInformationBase(1) { LowLevelOffsetUnitType = UnitType.Nanometer };
+            channel.LowLevelOffsetUnitType = UnitType.PhysicalUnitUser;
+            channel.LowLevelOffsetUnit = Unit.Bar;
+            Assert.Equal(UnitType.Nanometer, channel.LowLevelOffsetUnitType);
+            Assert.Equal(Unit.CavityNanometer, channel.LowLevelOffsetUnit);
+        }
+
+        [Fact]
+        public void LampGainIsCappedAndSurvivesBinaryRoundTrip()
+        {
+            WLILampState lamp = new WLILampState();
+            Assert.Equal(0xFFFF, lamp.GetGain());
+            lamp.SetGain(3000);
+            Assert.Equal((ushort)2047, lamp.Gain);
+
+            lamp.Gain = 0;
+            Assert.Equal(lamp, BinaryRoundTrip.Copy(lamp));
+            Assert.Equal(new WLILampState(), BinaryRoundTrip.Copy(new WLILampState()));
+        }
+    }
+}
