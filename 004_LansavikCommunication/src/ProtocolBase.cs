@@ -52,7 +52,7 @@ namespace Lansavik.Communication
         /// </summary>
         /// <param name="destination">A AddressBase that contains the module address.</param>
         /// <param name="message">A byte array with a message to be sent.</param>
-        /// <param name="length">Number of bytes to read.</param>
+        /// <param name="length">Number of bytes of message to send.</param>
         /// <param name="receiveTimeout">Maximum time in miliseconds to wait for an answer.</param>
         /// <returns></returns>
         public abstract byte[] SendAndReceive(AddressBase destination, byte[] message, int length, int receiveTimeout);

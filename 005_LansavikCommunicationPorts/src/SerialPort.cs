@@ -170,12 +170,12 @@ namespace Lansavik.Communication.Ports
                 // Setting the current mode again returns early without touching the port.
                 if (base.CommunicationMode == value) { return; }
 
-                // Outside Mode2 this is the snapshot that was stored in base.Configuration on
-                // entering Mode2, so leaving Mode2 restores the earlier baud rate, parity and
+                // Outside Bios mode this is the snapshot that was stored in base.Configuration on
+                // entering Bios mode, so leaving it restores the earlier baud rate, parity and
                 // handshake.
                 SerialPortConfiguration config = (SerialPortConfiguration)(base.Configuration);
                 // Secret Hack !
-                if (value == eCommunicationMode.Mode2)// change to manual
+                if (value == eCommunicationMode.Bios)// change to manual
                 {
                     //Make a copy of the configuration
                     base.Configuration = new SerialPortConfiguration(

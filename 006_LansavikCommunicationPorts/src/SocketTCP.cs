@@ -22,7 +22,7 @@ namespace Lansavik.Communication.Ports
         {
             pTcpClient = new TcpClient();
 
-            SetCommunicationMode(eCommunicationMode.Hex);
+            SetCommunicationMode(eCommunicationMode.Normal);
         }
 
         public SocketTCP(PhysicalPortConfigurationBase configuration)
@@ -33,7 +33,7 @@ namespace Lansavik.Communication.Ports
 
             pTcpClient = new TcpClient();
 
-            SetCommunicationMode(eCommunicationMode.Hex);
+            SetCommunicationMode(eCommunicationMode.Normal);
         }
 
         #region Public methods
@@ -103,9 +103,9 @@ namespace Lansavik.Communication.Ports
                 if (base.CommunicationMode == value)
                     return;
 
-                // Only Hex is accepted here; any other value throws before the connection is
+                // Only Normal (the XPort in hex mode) is accepted here; any other value throws before the connection is
                 // touched.
-                if (value != eCommunicationMode.Hex)
+                if (value != eCommunicationMode.Normal)
                     throw new Exception("Can not change communication mode");
 
                 // The TCP link is closed before the device is reconfigured and reopened only if
@@ -152,7 +152,7 @@ namespace Lansavik.Communication.Ports
 
                     switch (commMode)
                     {
-                        case eCommunicationMode.Ascii:
+                        case eCommunicationMode.Bios:
                             if (Configuration_Packet_Response[20] != 0x5f || Configuration_Packet_Response[21] != 0x08 || Configuration_Packet_Response[22] != 0x01)
                                 hasChanges = true;
                             Configuration_Packet_Response[20] = 0x5f;

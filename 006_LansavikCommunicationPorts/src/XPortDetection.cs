@@ -31,7 +31,7 @@ namespace Lansavik.Communication.Ports
             {
                 comm.EnableBroadcast = true;
                 comm.Client.ReceiveTimeout = AutoDiscoveryTimeout;
-                IPEndPoint RemoteEP = new IPEndPoint(IPAddress.Broadcast, AutoDiscoveryPort);
+                IPEndPoint RemoteEP = new IPEndPoint(IPAddress.Parse(Socket.Properties.Settings.Default.XPortBroadcastAddress), AutoDiscoveryPort);
                 IPEndPoint remoteEP = new IPEndPoint(IPAddress.Any, AutoDiscoveryPort);
                 byte[] DiscoveryTransmitResponse;
                 XPortDevice device;

@@ -7,6 +7,7 @@ namespace Lansavik.Communication.Ports
     /// <summary>
     /// A discovered device server; Port is its TCP data port and defaults to 10001.
     /// </summary>
+    [Serializable]
     public class XPortDevice
     {
         public XPortDevice() { }
@@ -33,6 +34,8 @@ namespace Lansavik.Communication.Ports
 
         public IPAddress IPAddress { get; set; }
 
+        // PhysicalAddress is not serializable; the MAC is shown only, so it is not kept.
+        [field: NonSerialized]
         public PhysicalAddress MacAddress { get; set; }
 
         public override string ToString()

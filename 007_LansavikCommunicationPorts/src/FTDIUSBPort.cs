@@ -301,8 +301,10 @@ namespace Lansavik.Communication.Ports
         {
             uint bytesWritten = 0;
 
-            // Only count bytes are written, starting at the beginning of message.
-            ftStatus = Driver.Write(message, count, ref bytesWritten);
+            // The driver writes from the start of its array, so the bytes from offset are copied first.
+            byte[] bytes = new byte[count];
+            Array.Copy(message, offset, bytes, 0, count);
+            ftStatus = Driver.Write(bytes, count, ref bytesWritten);
             if (ftStatus != FTDI.FT_STATUS.FT_OK)
                 throw new Exception("Comm error : " + ftStatus);
         }
@@ -311,9 +313,11 @@ namespace Lansavik.Communication.Ports
         {
             uint bytesRead = 0;
 
-            // Reads into the start of buffer; bytesRead may be less than count when the 600 ms
-            // read timeout set in SetComm expires.
-            ftStatus = Driver.Read(buffer, (uint)count, ref bytesRead);
+            // The driver reads into the start of its array, so the bytes are copied to offset;
+            // bytesRead may be less than count when the 600 ms read timeout set in SetComm expires.
+            byte[] bytes = new byte[count];
+            ftStatus = Driver.Read(bytes, (uint)count, ref bytesRead);
+            Array.Copy(bytes, 0, buffer, offset, (int)bytesRead);
 
             if (ftStatus != FTDI.FT_STATUS.FT_OK)
                 throw new Exception("Comm error : " + ftStatus);
@@ -360,9 +364,9 @@ namespace Lansavik.Communication.Ports
 
                 FTDIUSBPortConfiguration conf = (FTDIUSBPortConfiguration)this.Configuration;
 
-                // Sirius uses a copy of the configuration, so the saved settings keep their values
+                // Bios mode uses a copy of the configuration, so the saved settings keep their values
                 // and a later reopen goes back to them.
-                if (value == eCommunicationMode.Sirius)
+                if (value == eCommunicationMode.Bios)
                 {
                     conf = new FTDIUSBPortConfiguration((FTDIUSBPortConfiguration)this.Configuration);
 
@@ -372,7 +376,7 @@ namespace Lansavik.Communication.Ports
                     conf.Parity = 1;
                 }
                 // Open already applies the saved configuration, and the SetComm call after it then
-                // overrides it; because of this order the Sirius values are the ones that hold.
+                // overrides it; because of this order the Bios mode values are the ones that hold.
                 this.Close();
                 this.Open();
                 SetComm(conf);

@@ -57,7 +57,7 @@ namespace Lansavik.Hardware.Fpi
                 // 22 bytes = status (1) + channel (1) + five 4-byte floats (20).
                 if (inputBuffer.Length != 22)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 byte channelReceive = inputBuffer.GetByte();
                 if (channelNumber != channelReceive)
@@ -102,7 +102,7 @@ namespace Lansavik.Hardware.Fpi
                 // 7 bytes = status (1) + channel (1) + enabled flag (1) + divisor float (4).
                 if (inputBuffer.Length != 7)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 byte channelReceive = inputBuffer.GetByte();
                 if (channelReceive != channel.Number)
@@ -134,7 +134,7 @@ namespace Lansavik.Hardware.Fpi
                 // 2 bytes = status + one address byte.
                 if (inputBuffer.Length != 2)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
 
                 newInformation.DefaultNetworkAddress = inputBuffer.GetByte();
@@ -166,7 +166,7 @@ namespace Lansavik.Hardware.Fpi
                 // follows it.
                 if (inputBuffer.Length < 21)
                 {
-                    throw new MessageLengthException(LengthState.LessThanExpected);
+                    throw new MessageLengthException(LengthState.TooShort);
                 }
                 byte channelReceive = inputBuffer.GetByte();
                 if (channelNumber != channelReceive)
@@ -185,7 +185,7 @@ namespace Lansavik.Hardware.Fpi
                 // at least 21 + 400 = 421 bytes.
                 if (data.Length < (21 + tableLength * 4))
                 {
-                    throw new MessageLengthException(LengthState.LessThanExpected);
+                    throw new MessageLengthException(LengthState.TooShort);
                 }
                 float[] tableData = this.inputBuffer.GetFloatArray(tableLength);
                 opticCalibration.CalibrationTable.Calibration = new double[tableLength];
@@ -228,7 +228,7 @@ namespace Lansavik.Hardware.Fpi
                 // type.
                 if (inputBuffer.Length < 3)
                 {
-                    throw new MessageLengthException(LengthState.LessThanExpected);
+                    throw new MessageLengthException(LengthState.TooShort);
                 }
                 byte channelReceive = inputBuffer.GetByte();
                 if (channelReceive != channel)
@@ -244,7 +244,7 @@ namespace Lansavik.Hardware.Fpi
                         // special value).
                         if (data.Length != 31)
                         {
-                            throw new MessageLengthException(LengthState.Expected);
+                            throw new MessageLengthException(LengthState.Different);
                         }
 
                         result.Coefficients = new Coefficient[4];
@@ -266,7 +266,7 @@ namespace Lansavik.Hardware.Fpi
                         // no special value.
                         if (data.Length != 27)
                         {
-                            throw new MessageLengthException(LengthState.Expected);
+                            throw new MessageLengthException(LengthState.Different);
                         }
 
                         result.Coefficients = new Coefficient[4];
@@ -319,7 +319,7 @@ namespace Lansavik.Hardware.Fpi
                 // treated as corruption.
                 if (inputBuffer.Length != 2)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 byte channelReceive = inputBuffer.GetByte();
                 if (channelReceive != channel.Number)
@@ -375,7 +375,7 @@ namespace Lansavik.Hardware.Fpi
                 CheckStatus();
                 if (inputBuffer.Length != 2)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 byte channelReceive = inputBuffer.GetByte();
                 if (channelReceive != channel.Number)
@@ -403,7 +403,7 @@ namespace Lansavik.Hardware.Fpi
                 // count (1).
                 if (inputBuffer.Length < 7)
                 {
-                    throw new MessageLengthException(LengthState.LessThanExpected);
+                    throw new MessageLengthException(LengthState.TooShort);
                 }
                 byte channelNumber = inputBuffer.GetByte();
                 if (channelNumber != channel.Number)
@@ -415,7 +415,7 @@ namespace Lansavik.Hardware.Fpi
                 // For example, 3 coefficients need at least 7 + 12 = 19 bytes.
                 if (data.Length < (7 + coefficientNumber * 4))
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 channel.OperatingTemperatureCompensation.Coefficients = new Coefficient[coefficientNumber];
                 for (int i = 0; i < channel.OperatingTemperatureCompensation.Coefficients.Length; i++)
@@ -471,7 +471,7 @@ namespace Lansavik.Hardware.Fpi
                 CheckStatus();
                 if (inputBuffer.Length != 2)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 byte channelReceive = inputBuffer.GetByte();
                 if (channelReceive != channel.Number)
@@ -503,7 +503,7 @@ namespace Lansavik.Hardware.Fpi
                 CheckStatus();
                 if (inputBuffer.Length != 2)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 byte ChannelReceive = inputBuffer.GetByte();
                 if (ChannelReceive != channel )
@@ -746,7 +746,7 @@ namespace Lansavik.Hardware.Fpi
             // past it, so callers read their payload next.
             if (inputBuffer.Length < 1)
             {
-                throw new MessageLengthException(LengthState.LessThanExpected);
+                throw new MessageLengthException(LengthState.TooShort);
             }
             string text;
             int status = inputBuffer.GetByte();
@@ -756,7 +756,7 @@ namespace Lansavik.Hardware.Fpi
                 // has a name in ModuleStatus, that name is put in front of the text.
                 if (inputBuffer.Length < 2)
                 {
-                    throw new MessageLengthException(LengthState.LessThanExpected);
+                    throw new MessageLengthException(LengthState.TooShort);
                 }
                 if (!String.IsNullOrEmpty(Enum.GetName(typeof(ModuleStatus), status)))
                 {
@@ -796,7 +796,7 @@ namespace Lansavik.Hardware.Fpi
                 CheckStatus();
                 if (inputBuffer.Length != 2)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 byte channelReceive = inputBuffer.GetByte();
                 if (channelReceive != channel.Number)
@@ -827,7 +827,7 @@ namespace Lansavik.Hardware.Fpi
                 // The reply is the status byte alone.
                 if (inputBuffer.Length != 1)
                 {
-                    throw new MessageLengthException(LengthState.Expected);
+                    throw new MessageLengthException(LengthState.Different);
                 }
                 this.pInBios = true;
                 // Waits 1 s after the command before any BIOS text exchange.
@@ -846,7 +846,7 @@ namespace Lansavik.Hardware.Fpi
                 // Every BIOS text command requires GotoBios first. The finally block puts the port
                 // back in binary mode even on failure.
                 if (!this.pInBios) throw new Exception("Goto Bios first.");
-                protocol.Port.CommunicationMode = eCommunicationMode.Text;
+                protocol.Port.CommunicationMode = eCommunicationMode.Bios;
                 this.SendMessage("[BV]");
                 BiosInformation bios = new BiosInformation();
                 if (this.WaitForMessage("Done", 2000, ref answer))
@@ -871,7 +871,7 @@ namespace Lansavik.Hardware.Fpi
             }
             finally
             {
-                protocol.Port.CommunicationMode = eCommunicationMode.Binary;
+                protocol.Port.CommunicationMode = eCommunicationMode.Normal;
             }
         }
         public override void BiosErase(BiosSection section)
@@ -880,7 +880,7 @@ namespace Lansavik.Hardware.Fpi
             try
             {
                 if (!this.pInBios) throw new Exception("Goto Bios first.");
-                protocol.Port.CommunicationMode = eCommunicationMode.Text;
+                protocol.Port.CommunicationMode = eCommunicationMode.Bios;
                 if (section == BiosSection.Application)
                 {
                     this.SendMessage("[ZZ4660]");
@@ -900,7 +900,7 @@ namespace Lansavik.Hardware.Fpi
             }
             finally
             {
-                protocol.Port.CommunicationMode = eCommunicationMode.Binary;
+                protocol.Port.CommunicationMode = eCommunicationMode.Normal;
             }
         }
         public override void BiosWrite(MemoryInformation info)
@@ -910,7 +910,7 @@ namespace Lansavik.Hardware.Fpi
                 if (!this.pInBios) throw new Exception("Goto Bios first.");
                 // No finally block here, so the port stays in text mode between lines until
                 // another BIOS call restores binary.
-                protocol.Port.CommunicationMode = eCommunicationMode.Text;
+                protocol.Port.CommunicationMode = eCommunicationMode.Bios;
                 this.SendMessage(info.Line);
                 // A 25 ms pause after every line means, for example, that 1000 lines take at least
                 // 25 s.
@@ -928,7 +928,7 @@ namespace Lansavik.Hardware.Fpi
             {
                 // Rebooting when not in BIOS does nothing.
                 if (!this.pInBios) return;
-                protocol.Port.CommunicationMode = eCommunicationMode.Text;
+                protocol.Port.CommunicationMode = eCommunicationMode.Bios;
                 System.Threading.Thread.Sleep(500);
                 this.SendMessage("[RS]");
                 // If "Error" appears within 1 s, the text from "Error" up to the next carriage
@@ -949,14 +949,14 @@ namespace Lansavik.Hardware.Fpi
                     
                     try
                     {
-                        protocol.Port.CommunicationMode = eCommunicationMode.Binary;
+                        protocol.Port.CommunicationMode = eCommunicationMode.Normal;
 						protocol.SetModuleAddress(this.pModule.SerialNumber, this.address);
                         System.Threading.Thread.Sleep(500);
                         this.GetFirmwareInfo(newInformation);
                     }
                     catch (Exception)
                     {
-                        protocol.Port.CommunicationMode = eCommunicationMode.Text;
+                        protocol.Port.CommunicationMode = eCommunicationMode.Bios;
                         System.Threading.Thread.Sleep(500);
                         this.SendMessage("[RS]");
                         if (this.WaitForMessage("Error", 1000, ref answer))
@@ -983,7 +983,7 @@ namespace Lansavik.Hardware.Fpi
             }
             finally
             {
-                protocol.Port.CommunicationMode = eCommunicationMode.Binary;
+                protocol.Port.CommunicationMode = eCommunicationMode.Normal;
             }
         }
         public bool WaitForMessage(String searchMessage, int timeout, ref String answer)

@@ -91,7 +91,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.FpiHsSetSystem, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 1) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 1) throw new MessageLengthException(LengthState.TooLong);
 			}
 			catch (Exception e)
 			{
@@ -109,7 +109,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.CalibSystemGet);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 29) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 29) throw new MessageLengthException(LengthState.TooShort);
 				return new FpiHsModuleInternalInformation
 				{
 					FanOperatingTemperature = inputBuffer.GetFloat(),
@@ -141,7 +141,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.CalibChannelGet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 9) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 9) throw new MessageLengthException(LengthState.TooShort);
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (answerChannelNumber != channel.Number) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
 				channel.FPGASignalCenter = inputBuffer.GetUShort();
@@ -149,7 +149,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte num = inputBuffer.GetByte();
 				// The reply must hold the fixed 9-byte header plus 4 bytes for each coefficient.
 				// For example, 3 coefficients need at least 9 + 12 = 21 bytes.
-				if (response.Length < 9 + num * 4) throw new MessageLengthException(LengthState.Long);
+				if (response.Length < 9 + num * 4) throw new MessageLengthException(LengthState.TooLong);
 				channel.OperatingTemperatureCompensation.Coefficients = new Coefficient[num];
 				for (Int32 i = 0; i < channel.OperatingTemperatureCompensation.Coefficients.Length; ++i)
 				{
@@ -198,7 +198,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.CalibChannelSet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (answerChannelNumber != channel.Number) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
 			}
@@ -223,14 +223,14 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.ProdConfigAnaOutGet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 3) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 3) throw new MessageLengthException(LengthState.TooShort);
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (answerChannelNumber != channelNumber) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
 				info.Type = inputBuffer.GetAnalogOutputType();
 				if (!typeof(AnalogOutputType).IsEnumDefined(info.Type)) throw new Exception("Analog output type was corrupted.");
 				// The reply size is fixed: 3 header bytes, AnaOutCoeffCount4 coefficients of 4
 				// bytes, then three more floats for the minimum, maximum and special value.
-				if (response.Length != 3 + 4 * ChannelInternalConfiguration.AnaOutCoeffCount4 + 4 + 4 + 4) throw new MessageLengthException(LengthState.Long);
+				if (response.Length != 3 + 4 * ChannelInternalConfiguration.AnaOutCoeffCount4 + 4 + 4 + 4) throw new MessageLengthException(LengthState.TooLong);
 				info.Coefficients = new Coefficient[ChannelInternalConfiguration.AnaOutCoeffCount4];
 				for (Int32 i = 0; i < ChannelInternalConfiguration.AnaOutCoeffCount4; ++i)
 					info.Coefficients[i] = new Coefficient();
@@ -274,7 +274,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.ProdConfigAnaOutSet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 				Byte actualChannelNumber = inputBuffer.GetByte();
 				if (actualChannelNumber != channelNumber) throw new Exception("Channel number received - " + actualChannelNumber + " - was corrupted.");
 			}
@@ -299,7 +299,7 @@ namespace Lansavik.Hardware.Fpi
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
 				// The reply is a fixed 27 bytes long.
-				if (inputBuffer.Length != 27) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 27) throw new MessageLengthException(LengthState.TooLong);
 				CalibrationInformation info = new CalibrationInformation();
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (answerChannelNumber != channelNumber) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
@@ -331,13 +331,13 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.GetOpticCalibrationConfig, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 4) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 4) throw new MessageLengthException(LengthState.TooShort);
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (answerChannelNumber != channelNumber) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
 				Int32 num = inputBuffer.GetUShort();
 				// The count is 16 bits and the reply holds 4 header bytes plus 4 bytes per float.
 				// For example, a count of 5 needs 24 bytes.
-				if (response.Length != 4 + num * 4) throw new MessageLengthException(LengthState.Long);
+				if (response.Length != 4 + num * 4) throw new MessageLengthException(LengthState.TooLong);
 				Single[] buffer = inputBuffer.GetFloatArray(num);
 				Double[] coeffs = new Double[buffer.GetUpperBound(0) + 1];
 				for (int i = 0; i <= buffer.GetUpperBound(0); i++)
@@ -369,7 +369,7 @@ namespace Lansavik.Hardware.Fpi
 
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 26) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length < 26) throw new MessageLengthException(LengthState.TooLong);
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (channelNumber != answerChannelNumber) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
 				Diagnostic diag = new Diagnostic(info.SerialNumber, channelNumber, "FPI-HS");
@@ -408,7 +408,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.ClientConfigAcqChannelGet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 8) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 8) throw new MessageLengthException(LengthState.TooLong);
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (answerChannelNumber != channel.Number) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
 				channel.Enabled = inputBuffer.GetBool();
@@ -437,7 +437,7 @@ namespace Lansavik.Hardware.Fpi
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
 				// The reply is the status byte, the default address and a net mask byte.
-				if (inputBuffer.Length != 1 + 1 + 1) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 1 + 1 + 1) throw new MessageLengthException(LengthState.TooLong);
 				newInformation.DefaultNetworkAddress = inputBuffer.GetByte();
 				// The net mask address is read and ignored.
 				inputBuffer.GetByte();
@@ -466,7 +466,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.ClientConfigAcqChannelSet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 				Byte channelNumber = inputBuffer.GetByte();
 				if (channelNumber != channel.Number) throw new Exception("Channel number received - " + channelNumber + " - was corrupted.");
 			}
@@ -498,7 +498,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.ProdConfigAnaOutSet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 				Byte answerchannelNumber = inputBuffer.GetByte();
 				if (answerchannelNumber != channel.Number) throw new Exception("Channel number received - " + answerchannelNumber + " - was corrupted.");
 			}
@@ -625,7 +625,7 @@ namespace Lansavik.Hardware.Fpi
 				// The first request, with the JPEG flag false, gives the plain size of each
 				// sensor; the second, with the flag true, gives the compressed size.
 				infos = new CCD_Infos(inputBuffer.GetByte()); // CCD_count;
-				if (inputBuffer.Length < 2 + (infos.CCD_Count * 4)) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length < 2 + (infos.CCD_Count * 4)) throw new MessageLengthException(LengthState.TooLong);
 
 				for (Byte a = 0; a < infos.CCD_Count; a++)
 				{
@@ -642,7 +642,7 @@ namespace Lansavik.Hardware.Fpi
 				response = SendAndReceive(Command.CCDInfo, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 2 + (infos.CCD_Count * 4)) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length < 2 + (infos.CCD_Count * 4)) throw new MessageLengthException(LengthState.TooLong);
 
 				Byte numberCCD_JPG = inputBuffer.GetByte();
 				for (Byte a = 0; a < numberCCD_JPG; a++)
@@ -681,7 +681,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.CCDStart, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (info.CCD_Id != answerChannelNumber) throw new Exception("CCD Id received - " + answerChannelNumber + " - was corrupted.");
@@ -707,7 +707,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.CCDStop, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (info.CCD_Id != answerChannelNumber) throw new Exception("CCD Id received - " + answerChannelNumber + " - was corrupted.");
@@ -739,7 +739,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.CCDGet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 2 + 2 + 1) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 2 + 2 + 1) throw new MessageLengthException(LengthState.TooShort);
 
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (info.CCD_Id != answerChannelNumber) throw new Exception("CCD Id received - " + answerChannelNumber + " - was corrupted.");
@@ -760,7 +760,7 @@ namespace Lansavik.Hardware.Fpi
 				//Unscale
 				if (answerScaled)
 				{
-					if (inputBuffer.Length != 2 + 2 + 1 + answerColumnCount) throw new MessageLengthException(LengthState.Long);
+					if (inputBuffer.Length != 2 + 2 + 1 + answerColumnCount) throw new MessageLengthException(LengthState.TooLong);
 
 					if (info.JPG_Compression == false)
 					{
@@ -769,7 +769,7 @@ namespace Lansavik.Hardware.Fpi
 					}
 					else
 					{
-						if (answerColumnCount != info.Column_Count_JPG * 6) throw new MessageLengthException(LengthState.Long);
+						if (answerColumnCount != info.Column_Count_JPG * 6) throw new MessageLengthException(LengthState.TooLong);
 
 						for (UInt16 a = 0; a < info.Column_Count_JPG; a++)
 							info.JPG_DC[row_write_indix, a] = inputBuffer.GetByte();
@@ -782,7 +782,7 @@ namespace Lansavik.Hardware.Fpi
 				{
 					if (inputBuffer.Length != 2 + 2 + 1 + (answerColumnCount*2) &&
 						inputBuffer.Length != 2 + 2 + 1 + answerColumnCount)
-						throw new MessageLengthException(LengthState.Long);
+						throw new MessageLengthException(LengthState.TooLong);
 
 					for (UInt16 a = 0; a < answerColumnCount; a++)
 					{
@@ -816,7 +816,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.StartCis, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 2 + 2 + 1) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length < 2 + 2 + 1) throw new MessageLengthException(LengthState.TooLong);
 
 				info.NumberOfRows = inputBuffer.GetUShort();
 				info.NumberOfColumns = inputBuffer.GetUShort();
@@ -854,7 +854,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.GetCis, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 2 + 2 + 1 + 1) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 2 + 2 + 1 + 1) throw new MessageLengthException(LengthState.TooShort);
 
 				if (CISInfo.Scaled != inputBuffer.GetBool()) throw new Exception("Invalid received scale.");
 				Int32 answerNumberOfRows = inputBuffer.GetUShort();
@@ -865,7 +865,7 @@ namespace Lansavik.Hardware.Fpi
 				UInt16 answerNumberOfBytes = inputBuffer.GetUShort();
 				if (CISInfo.Scaled)
 				{
-					if (inputBuffer.Length != 2 + 2 + 1 + 1 + answerNumberOfBytes) throw new MessageLengthException(LengthState.Long);
+					if (inputBuffer.Length != 2 + 2 + 1 + 1 + answerNumberOfBytes) throw new MessageLengthException(LengthState.TooLong);
 					Byte[] read = inputBuffer.GetByteArray(answerNumberOfBytes);
 
 					if (CISInfo.Compression)
@@ -905,7 +905,7 @@ namespace Lansavik.Hardware.Fpi
 				{
 					if (inputBuffer.Length != 2 + 2 + 1 + 1 + (answerNumberOfBytes * 2) &&
 						inputBuffer.Length != 2 + 2 + 1 + 1 + answerNumberOfBytes)
-						throw new MessageLengthException(LengthState.Long);
+						throw new MessageLengthException(LengthState.TooLong);
 
 					// Unscaled samples are 16 bits when the reply holds two bytes per sample; the
 					// shorter one-byte form is multiplied by 16.
@@ -951,7 +951,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.StopCis);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 1) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 1) throw new MessageLengthException(LengthState.TooLong);
 			}
 			catch (Exception e)
 			{
@@ -975,14 +975,14 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.FPGAGetAddress, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length < 4 + 2 + 1) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 4 + 2 + 1) throw new MessageLengthException(LengthState.TooShort);
 				UInt32 answerAddress = inputBuffer.GetUInt32();
 				if (address != answerAddress) throw new Exception("Address received - " + answerAddress + " - was corrupted.");
 				MemoryInformation memory = new MemoryInformation();
 				memory.Address = answerAddress;
 				Int32 num = inputBuffer.GetUShort();
 				// The reply must hold 7 header bytes plus two bytes for each 16-bit word read.
-				if (response.Length < 4 + 2 + 1 + (num * 2)) throw new MessageLengthException(LengthState.Short);
+				if (response.Length < 4 + 2 + 1 + (num * 2)) throw new MessageLengthException(LengthState.TooShort);
 				memory.Data = inputBuffer.GetUShortArray(num);
 				return memory;
 			}
@@ -1047,7 +1047,7 @@ namespace Lansavik.Hardware.Fpi
 					info.BiosNumber = inputBuffer.GetUShort();
 					info.BiosVersion = inputBuffer.GetVersion();
 				}
-				else throw new MessageLengthException(LengthState.Long);
+				else throw new MessageLengthException(LengthState.TooLong);
 				return info;
 			}
 			catch (Exception e)
@@ -1284,13 +1284,13 @@ namespace Lansavik.Hardware.Fpi
 			// Every reply starts with one status byte; CheckStatus consumes it, so the length
 			// checks that follow in each command count that byte. For example, a reply of length 1
 			// is a bare success with no payload.
-			if (inputBuffer.Length < 1) throw new MessageLengthException(LengthState.Short);
+			if (inputBuffer.Length < 1) throw new MessageLengthException(LengthState.TooShort);
 			Int32 status = inputBuffer.GetByte();
 			if (status != (int)eErrorStatus.SUCCESS)
 			{
 				// A failure reply must hold at least 5 bytes before the error type and id are
 				// read; the argument case reads two more bytes for the argument number.
-				if (inputBuffer.Length < 5) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 5) throw new MessageLengthException(LengthState.TooShort);
 				eErrorType errorType = (eErrorType)inputBuffer.GetByte();
 				String errorMessage = errorType.ToString();
 				Byte errorId = inputBuffer.GetByte();
@@ -1345,7 +1345,7 @@ namespace Lansavik.Hardware.Fpi
 				Byte[] response = SendAndReceive(Command.ProdConfigChannelSet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
-				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.Long);
+				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 				Byte channelNumber = inputBuffer.GetByte();
 				if (channelNumber != channel.Number) throw new Exception("Channel number received - " + channelNumber + " - was corrupted.");
 			}
@@ -1386,7 +1386,7 @@ namespace Lansavik.Hardware.Fpi
 
 				// The minimum length is the status byte, seven 16-bit counters and one 64-bit
 				// uptime: 1 + 7*2 + 8 = 23 bytes.
-				if (inputBuffer.Length < 1 + 2 + 2 + 2 + 2 + 2 + 2 + 2 + 8) throw new MessageLengthException(LengthState.Short);
+				if (inputBuffer.Length < 1 + 2 + 2 + 2 + 2 + 2 + 2 + 2 + 8) throw new MessageLengthException(LengthState.TooShort);
 				var controllerResetsCount = inputBuffer.GetUShort();
 				var eepromEraseCount = inputBuffer.GetUShort();
 				var eepromWriteCount = inputBuffer.GetUShort();

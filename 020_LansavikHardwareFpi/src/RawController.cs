@@ -76,7 +76,7 @@ namespace Lansavik.Hardware.Fpi
 						byte[] messageIn = protocol.SendAndReceive(address, messageOut, messageOut.Length);
 						this.inputBuffer.SetBuffer(messageIn);
 						if (messageIn.Length < 1)
-							throw new MessageLengthException(LengthState.Shortened);
+							throw new MessageLengthException(LengthState.TooShort);
 						// The whole reply after any bytes already consumed is returned as is; no
 						// count, command or status check is made on this path.
 						byte[] data = inputBuffer.GetRemainingBytes();
@@ -170,7 +170,7 @@ namespace Lansavik.Hardware.Fpi
 						inputBuffer.SetBuffer(messageIn);
 
 						if (inputBuffer.Length < 2)
-							throw new MessageLengthException(LengthState.Shortened);
+							throw new MessageLengthException(LengthState.TooShort);
 
 						// The reply echoes the packet count and command byte first; a mismatch
 						// means the answer belongs to another request, so it is treated like a
@@ -202,7 +202,7 @@ namespace Lansavik.Hardware.Fpi
 				try
 				{
 					if (inputBuffer.Length < 3)
-						throw new MessageLengthException(LengthState.Shortened);
+						throw new MessageLengthException(LengthState.TooShort);
 
 					// Every packet of a multi-packet answer must carry the same status byte; the
 					// first one becomes byte 0 of the result and later ones are only compared
@@ -217,7 +217,7 @@ namespace Lansavik.Hardware.Fpi
 						throw new Exception("Inconsistent status received in multipaquet command. First status : " + ((ModuleStatus)result[0]).ToString() + ", New status : " + moduleStatus.ToString());
 
 					if (inputBuffer.Length < 4)
-						throw new MessageLengthException(LengthState.Shortened);
+						throw new MessageLengthException(LengthState.TooShort);
 
 					// The last byte of each packet is the count of packets still to come, so it is
 					// excluded from the data length. A packet of 4 bytes (count, command, status,
@@ -411,20 +411,20 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 2)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 				newInformation.InternalModel = inputBuffer.GetString();
 				// Each check assumes one length byte before each string: status, internal model
 				// length and model length give the 3 in 3 + length, and so on.
 				if (messageIn.Length < 3 + newInformation.InternalModel.Length)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 				newInformation.Model = inputBuffer.GetString();
 				if (messageIn.Length < 4 + newInformation.InternalModel.Length + newInformation.Model.Length)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 				newInformation.SerialNumber = inputBuffer.GetString();
 				// 27 fixed bytes plus the three strings: status, three length bytes, two ushorts,
 				// the hardware version, two dates and the channel count.
 				if (messageIn.Length != 27 + (newInformation.InternalModel.Length + newInformation.Model.Length + newInformation.SerialNumber.Length))
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 				newInformation.ModuleOptionGroup = inputBuffer.GetUShort();
 				newInformation.Revision = inputBuffer.GetUShort();
 				newInformation.Versions.Add("Hardware", this.inputBuffer.GetVersion());
@@ -453,7 +453,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				newInternalConfiguration.SelectedModuleLed = (LedStyle)inputBuffer.GetByte();
 			}
@@ -511,7 +511,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 				// Status byte, two-byte firmware number and a four-byte version.
 				if (inputBuffer.Length != 7)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				newInformation.FirmwareNumber = inputBuffer.GetUShort();
 				newInformation.Versions.Add("Embedded", inputBuffer.GetVersion());
@@ -538,7 +538,7 @@ namespace Lansavik.Hardware.Fpi
 				// | ChannelNumber | ConnectorType | ConnectorModel | FiberModel |
 				//		1				1				1				1
 				if (inputBuffer.Length < 5)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				// Checks if the module number received is the good.
 				byte number = inputBuffer.GetByte();
@@ -596,7 +596,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 6)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				// maxRate is kept for later conversions between rates and divisors. Until this
 				// command succeeds it stays NaN, and every rate computed from it is NaN too.
@@ -606,7 +606,7 @@ namespace Lansavik.Hardware.Fpi
 				// 1 status, 4 bytes of maximum rate and 1 count byte, then 4 bytes per divisor;
 				// each divisor becomes a frequency as maxRate / divisor.
 				if (messageIn.Length != 6 + (number * 4))
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				double[] list = new double[number];
 				for (int ctr = 0; ctr < number; ctr++)
@@ -659,7 +659,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 5)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				float divisor = inputBuffer.GetFloat();
 				// The inverse of SetClientConfigAcqSystem; a divisor of 0 gives an infinite rate.
@@ -688,7 +688,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 3)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channel.Number)
@@ -698,7 +698,7 @@ namespace Lansavik.Hardware.Fpi
 				// 1 status, 1 channel and 1 count byte, then one 4-byte divisor per low-pass
 				// value, converted to a frequency with maxRate.
 				if (messageIn.Length != 3 + nbValue * 4)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				double[] list = new double[nbValue];
 				for (int ctr = 0; ctr < nbValue; ctr++)
@@ -723,7 +723,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 6)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channel.Number)
@@ -749,7 +749,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 8)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channelNumber)
@@ -784,7 +784,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channelNumber)
@@ -808,7 +808,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 7)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channel.Number)
@@ -826,7 +826,7 @@ namespace Lansavik.Hardware.Fpi
 						// 1 status, 1 channel, 1 enable, 4 error value, 1 mode and two floats for
 						// scale and offset make 16 bytes.
 						if (messageIn.Length != 16)
-							throw new MessageLengthException(LengthState.Inconsistent);
+							throw new MessageLengthException(LengthState.Different);
 						analogOutput.Mode = AnalogOutputMode.VoltageAsLinearFunction;
 						analogOutput.Scale = inputBuffer.GetFloat();
 						analogOutput.Offset = inputBuffer.GetFloat();
@@ -843,7 +843,7 @@ namespace Lansavik.Hardware.Fpi
 						// Same header as the linear mode, followed by four floats: 8 + 16 = 24
 						// bytes.
 						if (messageIn.Length != 24)
-							throw new MessageLengthException(LengthState.Inconsistent);
+							throw new MessageLengthException(LengthState.Different);
 						analogOutput.Mode = AnalogOutputMode.VoltageAsIntervals;
 						analogOutput.MaxInput = inputBuffer.GetFloat();
 						analogOutput.MinInput = inputBuffer.GetFloat();
@@ -903,7 +903,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channel.Number)
@@ -927,7 +927,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 5)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channel)
@@ -985,7 +985,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channel)
@@ -1026,7 +1026,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (this.inputBuffer.Length < 7)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte number = this.inputBuffer.GetByte();
 				if (number != channel.Number)
@@ -1046,15 +1046,15 @@ namespace Lansavik.Hardware.Fpi
 				if (sensor.Version == new Version("2.1") || sensor.Version == new Version("2.2"))
 				{
 					if (messageIn.Length < 8)
-						throw new MessageLengthException(LengthState.Shortened);
+						throw new MessageLengthException(LengthState.TooShort);
 
 					sensor.SerialNumber = this.inputBuffer.GetString();
 					if (messageIn.Length < 9 + sensor.SerialNumber.Length)
-						throw new MessageLengthException(LengthState.Shortened);
+						throw new MessageLengthException(LengthState.TooShort);
 
 					sensor.Model = this.inputBuffer.GetString();
 					if (messageIn.Length < 10 + sensor.SerialNumber.Length + sensor.Model.Length)
-						throw new MessageLengthException(LengthState.Shortened);
+						throw new MessageLengthException(LengthState.TooShort);
 
 					sensor.ServicingDate = this.inputBuffer.GetDateTime();
 					this.inputBuffer.GetByte(); // Reserved
@@ -1087,7 +1087,7 @@ namespace Lansavik.Hardware.Fpi
 							// Coefficients take 4 bytes each, so this bound is smaller than the
 							// real size and only rules out badly short replies.
 							if (messageIn.Length < (55 + sensor.SerialNumber.Length + sensor.Model.Length + numCoefficient))
-								throw new MessageLengthException(LengthState.Inconsistent);
+								throw new MessageLengthException(LengthState.Different);
 							sensor.Coefficients = new Coefficient[numCoefficient];
 							for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 							{
@@ -1107,7 +1107,7 @@ namespace Lansavik.Hardware.Fpi
 							// FullSpectrum and SpectrumRawPeak layouts, which only check a lower
 							// bound.
 							if (messageIn.Length != (55 + sensor.SerialNumber.Length + sensor.Model.Length + numCoefficient))
-								throw new MessageLengthException(LengthState.Inconsistent);							
+								throw new MessageLengthException(LengthState.Different);							
 							sensor.Coefficients = new Coefficient[numCoefficient];
 							for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 							{
@@ -1132,7 +1132,7 @@ namespace Lansavik.Hardware.Fpi
 							{
 								numCoefficient = this.inputBuffer.GetByte();
 								if (messageIn.Length < (55 + sensor.SerialNumber.Length + sensor.Model.Length + numCoefficient))
-									throw new MessageLengthException(LengthState.Inconsistent);
+									throw new MessageLengthException(LengthState.Different);
 								sensor.Coefficients = new Coefficient[numCoefficient];
                                 for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 								{
@@ -1196,7 +1196,7 @@ namespace Lansavik.Hardware.Fpi
 						// Version 1.1 has no header strings: 28 fixed bytes plus one per
 						// coefficient.
 						if (messageIn.Length != (28 + numCoefficient))
-							throw new MessageLengthException(LengthState.Inconsistent);
+							throw new MessageLengthException(LengthState.Different);
 						sensor.Coefficients = new Coefficient[numCoefficient];
 						for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 						{
@@ -1323,7 +1323,7 @@ namespace Lansavik.Hardware.Fpi
 				this.CheckStatus();
 
 				if (this.inputBuffer.Length < 4)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte number = this.inputBuffer.GetByte();
 				if (number != channelNumber)
@@ -1337,17 +1337,17 @@ namespace Lansavik.Hardware.Fpi
 					throw new Exception("Version structure is not supported.");
 
 				if (messageIn.Length < 3)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				sensor.SerialNumber = this.inputBuffer.GetString();
 				if (messageIn.Length < 4 + sensor.SerialNumber.Length)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				sensor.Model = this.inputBuffer.GetString();
 				// The fixed fields up to the algorithm type are checked here, before any of them
 				// is read.
 				if (messageIn.Length < 30 + sensor.SerialNumber.Length + sensor.Model.Length)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				sensor.ServicingDate = this.inputBuffer.GetDateTime();
 				this.inputBuffer.GetByte(); // Reserved
@@ -1379,7 +1379,7 @@ namespace Lansavik.Hardware.Fpi
 					case AlgorithmType.FullSpectrum:
 						numCoefficient = this.inputBuffer.GetByte();
 						if (messageIn.Length < (52 + sensor.SerialNumber.Length + sensor.Model.Length + numCoefficient))
-							throw new MessageLengthException(LengthState.Inconsistent);
+							throw new MessageLengthException(LengthState.Different);
 						{
 							sensor.Coefficients = new Coefficient[numCoefficient];
 							for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
@@ -1399,7 +1399,7 @@ namespace Lansavik.Hardware.Fpi
 					case AlgorithmType.WSQ:
 						numCoefficient = this.inputBuffer.GetByte();
 						if (messageIn.Length != (52 + sensor.SerialNumber.Length + sensor.Model.Length + numCoefficient))
-							throw new MessageLengthException(LengthState.Inconsistent);
+							throw new MessageLengthException(LengthState.Different);
 						
 						sensor.Coefficients = new Coefficient[numCoefficient];
 						for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
@@ -1423,7 +1423,7 @@ namespace Lansavik.Hardware.Fpi
 						{
 							numCoefficient = this.inputBuffer.GetByte();
 							if (messageIn.Length < (52 + sensor.SerialNumber.Length + sensor.Model.Length + numCoefficient))
-								throw new MessageLengthException(LengthState.Inconsistent);
+								throw new MessageLengthException(LengthState.Different);
 							{
 								sensor.Coefficients = new Coefficient[numCoefficient];
 								for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
@@ -1619,7 +1619,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channelNumber)
@@ -1652,7 +1652,7 @@ namespace Lansavik.Hardware.Fpi
 
 				// 1 status, 1 channel, phenomenon and unit bytes, then two floats: 12 bytes.
 				if (inputBuffer.Length != 12)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				CurrentValue value = new CurrentValue();
 
@@ -1694,7 +1694,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channelNumber)
@@ -1743,7 +1743,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channelNumber)
@@ -1771,7 +1771,7 @@ namespace Lansavik.Hardware.Fpi
 				inputBuffer.SetBuffer(messageIn);
 				CheckStatus();
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channelNumber)
@@ -1805,7 +1805,7 @@ namespace Lansavik.Hardware.Fpi
 				inputBuffer.SetBuffer(messageIn);
 				CheckStatus();
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channelNumber)
@@ -1843,7 +1843,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channel)
@@ -1871,7 +1871,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 8)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channel)
@@ -1913,7 +1913,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 4)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte number = inputBuffer.GetByte();
 				if (channelNumber != number)
@@ -1922,7 +1922,7 @@ namespace Lansavik.Hardware.Fpi
 				int numberOfValues = inputBuffer.GetUShort();
 				// Only a lower bound is checked, so trailing bytes after the values are allowed.
 				if (messageIn.Length < 4 + (2 * numberOfValues))
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				ushort[] arrayShortValue = inputBuffer.GetUShortArray(numberOfValues);
 				int[] arrayInt = new int[arrayShortValue.Length];
@@ -1960,7 +1960,7 @@ namespace Lansavik.Hardware.Fpi
 				inputBuffer.SetBuffer(messageIn);
 				CheckStatus();
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channelNumber)
@@ -1990,7 +1990,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 4)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte number = inputBuffer.GetByte();
 				if (channelNumber != number)
@@ -1998,7 +1998,7 @@ namespace Lansavik.Hardware.Fpi
 
 				int numberOfValues = inputBuffer.GetUShort();
 				if (messageIn.Length != 4 + (2 * numberOfValues))
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				ushort[] arrayShortValue = inputBuffer.GetUShortArray(numberOfValues);
 				int[] arrayInt = new int[arrayShortValue.Length];
@@ -2036,7 +2036,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channelNumber)
@@ -2067,7 +2067,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 4)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte number = inputBuffer.GetByte();
 				if (channelNumber != number)
@@ -2077,7 +2077,7 @@ namespace Lansavik.Hardware.Fpi
 				// negative count fails the length check.
 				short numberOfValues = inputBuffer.GetShort();
 				if (messageIn.Length != 4 + (2 * numberOfValues))
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				short[] arrayShortValue = inputBuffer.GetShortArray((int)numberOfValues);
 				int[] arrayInt = new int[arrayShortValue.Length];
@@ -2117,7 +2117,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte number = inputBuffer.GetByte();
 				if (number != channelNumber)
@@ -2148,7 +2148,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 12)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				byte number = inputBuffer.GetByte();
 				if (channelNumber != number)
@@ -2160,13 +2160,13 @@ namespace Lansavik.Hardware.Fpi
 				// Layout: status, channel, raw count and values, pre-filter count and values, then
 				// phenomenon, unit and a float value. The fixed parts add up to 12 bytes.
 				if (messageIn.Length < 12 + (2 * numberOfRawValues))
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				ushort[] arrayRawShortValue = inputBuffer.GetUShortArray(numberOfRawValues);
 
 				short numberOfPreFilterValues = inputBuffer.GetShort();
 				if (messageIn.Length != (12 + (2 * numberOfRawValues) + (2 * numberOfPreFilterValues)))
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				short[] arrayPreFilterShortValue = inputBuffer.GetShortArray(numberOfPreFilterValues);
 
@@ -2224,7 +2224,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 8)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channel.Number)
@@ -2291,7 +2291,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 2)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				byte moduleNumber = inputBuffer.GetByte();
 				if (moduleNumber != channel.Number)
@@ -2326,7 +2326,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 6)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				acquisitionRetreivedData = new AcquisitionRetreivedData(inputBuffer.GetByte());
 				acquisitionRetreivedData.TimeStamp = inputBuffer.GetUInt32();
@@ -2336,14 +2336,14 @@ namespace Lansavik.Hardware.Fpi
 				int nbValue = (inputBuffer.Length - inputBuffer.Index) % 4;
 
 				if ((nbValue != 0))
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				acquisitionRetreivedData.Data = new List<double>((inputBuffer.Length - inputBuffer.Index) / 4);
 				while (inputBuffer.Length - inputBuffer.Index >= 4)
 					acquisitionRetreivedData.Data.Add(inputBuffer.GetFloat());
 
 				if (inputBuffer.Length - inputBuffer.Index != 0)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				return acquisitionRetreivedData;
 			}
@@ -2394,16 +2394,16 @@ namespace Lansavik.Hardware.Fpi
 		protected virtual void CheckStatus()
 		{
 			if (inputBuffer.Length < 1)
-				throw new MessageLengthException(LengthState.Shortened);
+				throw new MessageLengthException(LengthState.TooShort);
 
 			// Checks if there is no warning.
 			ModuleStatus status = (ModuleStatus)inputBuffer.GetByte();
 			// Any status other than None comes with a string describing the error, which is raised
 			// as the exception message.
-			if ((int)status != (int)ModuleStatus.None)
+			if ((int)status != (int)ModuleStatus.Ok)
 			{
 				if(inputBuffer.Length < 2)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 				string log = inputBuffer.GetString();
 				throw new MessageCommandStatusException((int)status, log);
 			}
@@ -2432,7 +2432,7 @@ namespace Lansavik.Hardware.Fpi
 				// Data received
 				// - Status
 				if (inputBuffer.Length != 1)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				BiosInformation biosInformation = null;
 
@@ -2460,7 +2460,7 @@ namespace Lansavik.Hardware.Fpi
 							// Data received
 							// - Status
 							if (inputBuffer.Length != 1)
-								throw new MessageLengthException(LengthState.Inconsistent);
+								throw new MessageLengthException(LengthState.Different);
 						}
 						Thread.Sleep(50);
 					}
@@ -2492,7 +2492,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 7)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				BiosInformation result = new BiosInformation();
 				result.DocumentNumber = inputBuffer.GetUShort();
@@ -2588,7 +2588,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length < 7)
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 
 				uint resultAddress = inputBuffer.GetUInt32();
 				if (address != resultAddress)
@@ -2599,7 +2599,7 @@ namespace Lansavik.Hardware.Fpi
 				result.Address = resultAddress;
 				int numberOfValues = inputBuffer.GetUShort();
 				if(messageIn.Length < 7 + (2*numberOfValues))
-					throw new MessageLengthException(LengthState.Shortened);
+					throw new MessageLengthException(LengthState.TooShort);
 				result.Data = inputBuffer.GetUShortArray(numberOfValues);
 
 				return result;
@@ -2650,7 +2650,7 @@ namespace Lansavik.Hardware.Fpi
 
 				// 1 status, a 2-byte status code, a 4-byte fail address and two 2-byte data words.
 				if (messageIn.Length != 11)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				BiosStatusInformation result = new BiosStatusInformation();
 				result.Status = (short)inputBuffer.GetShort();
@@ -2684,7 +2684,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 8)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				return inputBuffer.GetDateTime();
 			}
@@ -2712,7 +2712,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 1)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 			}
 			catch (Exception ex)
 			{
@@ -2759,7 +2759,7 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 
 				if (inputBuffer.Length != 1)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 			}
 			catch (Exception ex)
 			{
@@ -2781,7 +2781,7 @@ namespace Lansavik.Hardware.Fpi
 				// 24 bytes hold status, the flag byte and eleven ushorts; the fine integration
 				// time is only present when the reply is longer.
 				if (inputBuffer.Length < 24)
-					throw new MessageLengthException(LengthState.Inconsistent);
+					throw new MessageLengthException(LengthState.Different);
 
 				FPGACalibration calibration = new FPGACalibration();
 				byte bitfield = inputBuffer.GetByte();
