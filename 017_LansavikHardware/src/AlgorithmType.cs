@@ -11,6 +11,10 @@ namespace Lansavik.Hardware
         CoefV1,
         OldStyle,
         SqrtPolynomialRegression,
-        SignalDetect
+        SignalDetect,
+        FullSpectrum = 5,
+        WSQ = 6,
+        Temperature = 7,
+        SpectrumRawPeak = 8
     }
 }

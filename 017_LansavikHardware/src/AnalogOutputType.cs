@@ -7,6 +7,8 @@ namespace Lansavik.Hardware
     public enum AnalogOutputType
     {
         Current,
-        Voltage
+        Voltage,
+        Quadratic = 2,
+        Cubic = 3
     }
 }

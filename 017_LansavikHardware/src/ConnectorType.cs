@@ -10,6 +10,8 @@ namespace Lansavik.Hardware
         StandardConnector,
         SmartConnector1,
         SmartConnector2,
-        Jumper = 4
+        Jumper = 4,
+        Sensor = 5,
+        Calibration = 6
     }
 }

@@ -21,6 +21,10 @@ namespace Lansavik.Hardware
         Humidity,
         Acceleration,
         Internal,
-        Custom
+        Custom,
+        GaugePressure = 15,
+        DifferentialPressure = 16,
+        ChemicalConcentration = 17,
+        Release = 18
     }
 }

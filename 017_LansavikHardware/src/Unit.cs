@@ -59,6 +59,10 @@ namespace Lansavik.Hardware
         /// duplicate 48.
         /// </summary>
         CompensatedCavityNanometer = 48,
-        Arbitrary = 49
+        Arbitrary = 49,
+        Picometer = 50,
+        ADC = 51,
+        MilliVolt = 52,
+        Brix = 53
     }
 }

@@ -9,6 +9,9 @@ namespace Lansavik.Hardware
         Nanometer,
         PhysicalUnitUser,
         CompensatedNanometer,
-        PhysicalUnitSensor
+        PhysicalUnitSensor,
+        Default = 5,
+        None = 6,
+        Physical = 7
     }
 }

@@ -21,7 +21,7 @@ namespace Lansavik.Hardware.Fpi
         public Channel(object syncController, int index, ModuleInformation information, RawController module)
         {
             this.syncController = syncController;
-            this.channel = information.Channels[index];
+            this.channel = (ChannelInformation)information.Channels[index];
             this.information = information;
             this.module = module;
         }

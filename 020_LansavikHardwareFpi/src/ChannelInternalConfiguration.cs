@@ -13,6 +13,16 @@ namespace Lansavik.Hardware.Fpi
 	public class ChannelInternalConfiguration : ICloneable, ISerializable, INotifyPropertyChanged
 	{
 		public const int Schema = 1;
+
+		/// <summary>
+		/// Number of analog output coefficients a module holds per channel.
+		/// </summary>
+		public const int AnaOutCoeffCount4 = 4;
+
+		/// <summary>
+		/// Most coefficients of the operating temperature compensation a module holds per channel.
+		/// </summary>
+		public const int OptCompCoeffCount5 = 5;
         #region Members
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

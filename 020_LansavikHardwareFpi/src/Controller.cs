@@ -415,7 +415,7 @@ namespace Lansavik.Hardware.Fpi
                 currentValues[i] = new CurrentValue();
                 monitoringChannels[i] = false;
                 acquisitionManagement[i] = new AcquisitionManagement();
-                monitoringUnitType[i] = UnitType.Calibrated;
+                monitoringUnitType[i] = UnitType.PhysicalUnitUser;
             }
         }
         #endregion
@@ -1330,7 +1330,7 @@ namespace Lansavik.Hardware.Fpi
             {
                 throw new ArgumentOutOfRangeException("channelNumber");
             }
-            StartAcquisition(channelNumber, logStatus, UnitType.Calibrated);
+            StartAcquisition(channelNumber, logStatus, UnitType.PhysicalUnitUser);
         }
 
         void IAcquisitionController.Start(int channelNumber, bool logStatus, ref ModuleInformationBase moduleInformation)
@@ -1351,7 +1351,7 @@ namespace Lansavik.Hardware.Fpi
 
         void IAcquisitionController.Start(int channelNumber, bool logStatus, int nbOfData)
         {
-            AutoStopAcquisition(channelNumber, logStatus, UnitType.Calibrated, nbOfData);
+            AutoStopAcquisition(channelNumber, logStatus, UnitType.PhysicalUnitUser, nbOfData);
         }
 
         int IAcquisitionController.NumberOfAvailableData(int channelNumber)
@@ -1730,7 +1730,7 @@ namespace Lansavik.Hardware.Fpi
                                     // Lost samples are numbered 1-based within the buffer,
                                     // matching the numbering of device-reported NaN values.
                                     imeas.MeasurementNumber = acquisitionManagementContext.AcquisitionData.Measurements.Count;
-                                    imeas.Status = AcquisitionDataStatus.MeasurementNotTransmitted;
+                                    imeas.Status = AcquisitionDataStatus.Lost;
                                     acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Add(imeas);
                                 }
                             }
@@ -1761,7 +1761,7 @@ namespace Lansavik.Hardware.Fpi
                                     {
                                         InvalidMeasurement imeas = new InvalidMeasurement();
                                         imeas.MeasurementNumber = acquisitionManagementContext.AcquisitionData.Measurements.Count;
-                                        imeas.Status = AcquisitionDataStatus.Invalid;
+                                        imeas.Status = AcquisitionDataStatus.NoSignal;
                                         acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Add(imeas);
                                     }
                                 }
@@ -1884,7 +1884,7 @@ namespace Lansavik.Hardware.Fpi
                                 // Unknown unit types fall through to Calibrated and leave the
                                 // channel unchanged.
                                 default:
-                                case UnitType.Calibrated:
+                                case UnitType.PhysicalUnitUser:
                                     // don't change
                                     break;
                             }
@@ -1920,7 +1920,7 @@ namespace Lansavik.Hardware.Fpi
                                     information.Channels[channelNumber - 1] = (ChannelInformation)save.Clone();
                                     break;
                                 default:
-                                case UnitType.Calibrated:
+                                case UnitType.PhysicalUnitUser:
                                     break;
                             }
                         }
@@ -2027,7 +2027,7 @@ namespace Lansavik.Hardware.Fpi
         {
             MonitoringWorker monitoring = MonitoringWorker.GetInstance(protocol);
             monitoringChannels[channelNumber - 1] = true;
-            monitoringUnitType[channelNumber - 1] = UnitType.Calibrated;
+            monitoringUnitType[channelNumber - 1] = UnitType.PhysicalUnitUser;
             monitoring.Add(information.SerialNumber, channelNumber, this);
         }
 
@@ -2541,7 +2541,7 @@ namespace Lansavik.Hardware.Fpi
                 // The rate is kept across the refresh because it is a host-side setting that
                 // GetClientConfigGageFactor could overwrite.
                 double rate = current.Rate;
-                CurrentValue value = module.GetCurrentValue(current.Number, UnitType.Calibrated);
+                CurrentValue value = module.GetCurrentValue(current.Number, UnitType.PhysicalUnitUser);
                 current.Offset = value.Offset;
                 current.Unit = value.Unit;
                 current.Phenomenon = value.Phenomenon;
@@ -2611,7 +2611,7 @@ namespace Lansavik.Hardware.Fpi
                 {
                     // For calibrated and unitless low-level types, only the high offset is sent,
                     // and the stored low-level offset is left as it was.
-                    case UnitType.Calibrated:
+                    case UnitType.PhysicalUnitUser:
                     case UnitType.None:
                         // Piezo offset problem, piezo sensors have to deal with low and high offsets.
                         // High offset calculationis depending from low value in HR but not in HS ...

@@ -17,7 +17,7 @@ namespace Lansavik.Hardware.Fpi
         /// <summary>
         /// Módulo da conexão atual.
         /// </summary>
-        private Module pModule;
+        private Lansavik.Communication.Module pModule;
         /// <summary>
         /// Módulo se encontra em bios.
         /// </summary>
@@ -589,11 +589,11 @@ namespace Lansavik.Hardware.Fpi
                 channel.AnalogOutput.Type=_analogOutput.Type;
 				GetInfoAnaOut(channel);
 				GetClientConfigAnaOut(channel);
-                CurrentValue currentValue = GetCurrentValue(channel.Number, UnitType.Primary);
+                CurrentValue currentValue = GetCurrentValue(channel.Number, UnitType.PhysicalUnitUser);
                 channel.Offset = currentValue.Offset;
                 // An undefined phenomenon or unit is written to the module as temperature in
                 // Celsius, so reading information can change the module.
-                if ((currentValue.Phenomenon == Phenomenon.Undefined) || (currentValue.Unit == Unit.Undefined))
+                if ((currentValue.Phenomenon == Phenomenon.Unknown) || (currentValue.Unit == Unit.Unknown))
                 {
                     this.SetUnit(channel.Number, Phenomenon.Temperature, Unit.Celsius);
                     channel.Phenomenon = Phenomenon.Temperature;
@@ -682,7 +682,7 @@ namespace Lansavik.Hardware.Fpi
             newInformation.Rate = this.maxRate;
             for (int i = 0; i < newInformation.Channels.Length; i++)
             {
-                GetInfoAcqChannel(newInformation.Channels[i]);
+                GetInfoAcqChannel((ChannelInformation)newInformation.Channels[i]);
                 newInformation.Channels[i].MaxRate = this.maxRate;
                 newInformation.Channels[i].Rate = newInformation.Channels[i].MaxSoftwareRate;
             
@@ -881,7 +881,7 @@ namespace Lansavik.Hardware.Fpi
             {
                 if (!this.pInBios) throw new Exception("Goto Bios first.");
                 protocol.Port.CommunicationMode = eCommunicationMode.Bios;
-                if (section == BiosSection.Application)
+                if (section == BiosSection.Software)
                 {
                     this.SendMessage("[ZZ4660]");
                 }

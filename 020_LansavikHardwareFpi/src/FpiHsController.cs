@@ -103,7 +103,7 @@ namespace Lansavik.Hardware.Fpi
             lock (syncController)
             {
                 TechnologyType lTechnologyType = information.Channels[channelNumber - 1].TechnologyType;
-                if (lTechnologyType == TechnologyType.SwIr)
+                if (lTechnologyType == TechnologyType.GAAS)
                 {
                     lBaseLine = CalculateBaseLineGAAS(measurements, baseLineLength);
                 }
@@ -1278,7 +1278,7 @@ namespace Lansavik.Hardware.Fpi
         /// <summary>
         /// Gets information on CCDs available in the module.
         /// </summary>
-        public override Communication.CCD_Infos CCDInfos
+        public override CCD_Infos CCDInfos
         {
             get 
             {

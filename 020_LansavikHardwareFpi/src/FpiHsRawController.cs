@@ -1133,14 +1133,14 @@ namespace Lansavik.Hardware.Fpi
 				channel.AnalogOutput.Type = analogInfo.Type;
 				GetInfoAnaOut(channel);
 				GetClientConfigAnaOut(channel);
-				CurrentValue value = GetCurrentValue(channel.Number, UnitType.Current);
+				CurrentValue value = GetCurrentValue(channel.Number, UnitType.PhysicalUnitUser);
 				channel.Offset = value.Offset;
 				// A channel with no phenomenon or unit is given length in nanometers, and the
 				// module is written with that default during this read.
-				if (value.Phenomenon == Phenomenon.None || value.Unit == Unit.None)
+				if (value.Phenomenon == Phenomenon.Unknown || value.Unit == Unit.Unknown)
 				{
-					SetUnit(channel.Number, Phenomenon.Length, Unit.Nanometer);
-					channel.Phenomenon = Phenomenon.Length;
+					SetUnit(channel.Number, Phenomenon.Distance, Unit.Nanometer);
+					channel.Phenomenon = Phenomenon.Distance;
 					channel.Unit = Unit.Nanometer;
 				}
 			else
@@ -1151,17 +1151,17 @@ namespace Lansavik.Hardware.Fpi
 				// The low-level offset is taken from the first unit type, in the order
 				// compensated, measured, optical, that reports a non-zero offset; if all are zero,
 				// the optical offset of zero is kept.
-				value = GetCurrentValue(channel.Number, UnitType.Compensated);
-				channel.LowLevelOffsetUnitType = UnitType.Compensated;
+				value = GetCurrentValue(channel.Number, UnitType.CompensatedNanometer);
+				channel.LowLevelOffsetUnitType = UnitType.CompensatedNanometer;
 				if (value.Offset == 0)
 				{
-					value = GetCurrentValue(channel.Number, UnitType.Measured);
-					channel.LowLevelOffsetUnitType = UnitType.Measured;
+					value = GetCurrentValue(channel.Number, UnitType.Nanometer);
+					channel.LowLevelOffsetUnitType = UnitType.Nanometer;
 				}
 				if (value.Offset == 0)
 				{
-					value = GetCurrentValue(channel.Number, UnitType.Optical);
-					channel.LowLevelOffsetUnitType = UnitType.Optical;
+					value = GetCurrentValue(channel.Number, UnitType.Pixel);
+					channel.LowLevelOffsetUnitType = UnitType.Pixel;
 				}
 				channel.LowLevelOffset = value.Offset;
 				// A channel whose gage factor cannot be read is left without a sensor instead of

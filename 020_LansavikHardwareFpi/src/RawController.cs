@@ -574,7 +574,7 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length > 5)
 					channel.TechnologyType = (TechnologyType)inputBuffer.GetByte();
 				else
-					channel.TechnologyType = TechnologyType.Other;
+					channel.TechnologyType = TechnologyType.Unknown;
 
 			}
 			catch (Exception ex)
@@ -822,12 +822,12 @@ namespace Lansavik.Hardware.Fpi
 				byte mode = inputBuffer.GetByte();
 				switch ((AnalogOutputMode)mode)
 				{
-					case AnalogOutputMode.VoltageAsLinearFunction:
+					case AnalogOutputMode.ManualScale:
 						// 1 status, 1 channel, 1 enable, 4 error value, 1 mode and two floats for
 						// scale and offset make 16 bytes.
 						if (messageIn.Length != 16)
 							throw new MessageLengthException(LengthState.Different);
-						analogOutput.Mode = AnalogOutputMode.VoltageAsLinearFunction;
+						analogOutput.Mode = AnalogOutputMode.ManualScale;
 						analogOutput.Scale = inputBuffer.GetFloat();
 						analogOutput.Offset = inputBuffer.GetFloat();
 						analogOutput.MinOutput = analogOutput.MinOutputLimit;
@@ -839,12 +839,12 @@ namespace Lansavik.Hardware.Fpi
 						// MaxInput 21.
 						analogOutput.MaxInput = analogOutput.Scale * analogOutput.MaxOutput + analogOutput.Offset;
 						break;
-					case AnalogOutputMode.VoltageAsIntervals:
+					case AnalogOutputMode.AutomaticScale:
 						// Same header as the linear mode, followed by four floats: 8 + 16 = 24
 						// bytes.
 						if (messageIn.Length != 24)
 							throw new MessageLengthException(LengthState.Different);
-						analogOutput.Mode = AnalogOutputMode.VoltageAsIntervals;
+						analogOutput.Mode = AnalogOutputMode.AutomaticScale;
 						analogOutput.MaxInput = inputBuffer.GetFloat();
 						analogOutput.MinInput = inputBuffer.GetFloat();
 						analogOutput.MaxOutput = inputBuffer.GetFloat();
@@ -886,13 +886,13 @@ namespace Lansavik.Hardware.Fpi
 				// Only the two known modes add a body; any other mode sends just the header.
 				switch (analogOutput.Mode)
 				{
-					case AnalogOutputMode.VoltageAsIntervals:
+					case AnalogOutputMode.AutomaticScale:
 						parameters.AddValue((float)analogOutput.MaxInput);
 						parameters.AddValue((float)analogOutput.MinInput);
 						parameters.AddValue((float)analogOutput.MaxOutput);
 						parameters.AddValue((float)analogOutput.MinOutput);
 						break;
-					case AnalogOutputMode.VoltageAsLinearFunction:
+					case AnalogOutputMode.ManualScale:
 						parameters.AddValue((float)analogOutput.Scale);
 						parameters.AddValue((float)analogOutput.Offset);
 						break;
@@ -1096,9 +1096,9 @@ namespace Lansavik.Hardware.Fpi
 							}
 							sensor.Center = this.inputBuffer.GetUShort();
 							if (this.inputBuffer.GetBool())
-								sensor.SignalPolarity = SignalPolarity.PositiveIncreasing;
+								sensor.SignalPolarity = SignalPolarity.Positive;
 							else
-								sensor.SignalPolarity = SignalPolarity.NegativeIncreasing;
+								sensor.SignalPolarity = SignalPolarity.Negative;
 							sensor.WindowOrigin = this.inputBuffer.GetUShort();
 							break;
 						case AlgorithmType.WSQ:
@@ -1116,9 +1116,9 @@ namespace Lansavik.Hardware.Fpi
 							}
 							sensor.Center = this.inputBuffer.GetUShort();
 							if (this.inputBuffer.GetBool())
-								sensor.SignalPolarity = SignalPolarity.PositiveIncreasing;
+								sensor.SignalPolarity = SignalPolarity.Positive;
 							else
-								sensor.SignalPolarity = SignalPolarity.NegativeIncreasing;
+								sensor.SignalPolarity = SignalPolarity.Negative;
 							sensor.WindowOrigin = this.inputBuffer.GetUShort();
 							break;
 						case AlgorithmType.Temperature:
@@ -1141,9 +1141,9 @@ namespace Lansavik.Hardware.Fpi
 								}
 								sensor.Center = this.inputBuffer.GetUShort();
 								if (this.inputBuffer.GetBool())
-									sensor.SignalPolarity = SignalPolarity.PositiveIncreasing;
+									sensor.SignalPolarity = SignalPolarity.Positive;
 								else
-									sensor.SignalPolarity = SignalPolarity.NegativeIncreasing;
+									sensor.SignalPolarity = SignalPolarity.Negative;
 								sensor.WindowOrigin = this.inputBuffer.GetUShort();
 
 								// Flag bit layout: bits 0-1 bias toward cavity, bits 4-5 bias
@@ -1191,7 +1191,7 @@ namespace Lansavik.Hardware.Fpi
 					{
 						sensor.AlgorithmType = AlgorithmType.FullSpectrum;
 						sensor.Phenomenon = Phenomenon.GaugePressure;
-						sensor.Unit = Unit.psig;
+						sensor.Unit = Unit.Psi;
 						int numCoefficient = this.inputBuffer.GetByte();
 						// Version 1.1 has no header strings: 28 fixed bytes plus one per
 						// coefficient.
@@ -1205,9 +1205,9 @@ namespace Lansavik.Hardware.Fpi
 						}
 						sensor.Center = this.inputBuffer.GetUShort();
 						if (this.inputBuffer.GetBool())
-							sensor.SignalPolarity = SignalPolarity.PositiveIncreasing;
+							sensor.SignalPolarity = SignalPolarity.Positive;
 						else
-							sensor.SignalPolarity = SignalPolarity.NegativeIncreasing;
+							sensor.SignalPolarity = SignalPolarity.Negative;
 						sensor.WindowOrigin = this.inputBuffer.GetUShort();
 					}
 					else if (sensor.Version == new Version("3.1"))
@@ -1226,21 +1226,21 @@ namespace Lansavik.Hardware.Fpi
 								if ((algorithmWord / 100000) == 8)
 								{
 									sensor.Phenomenon = Phenomenon.DifferentialPressure;
-									sensor.Unit = Unit.psid;
+									sensor.Unit = Unit.Psi;
 								}
 								else
 								{
 									sensor.Phenomenon = Phenomenon.Temperature;
-									sensor.Unit = Unit.dC;
+									sensor.Unit = Unit.Celsius;
 								}
 								break;
 							case 1:
-								sensor.Phenomenon = Phenomenon.Strain;
-								sensor.Unit = Unit.microstrain;
+								sensor.Phenomenon = Phenomenon.Constraint;
+								sensor.Unit = Unit.MicroStrain;
 								break;
 							case 2:
 								sensor.Phenomenon = Phenomenon.Pressure;
-								sensor.Unit = Unit.psia;
+								sensor.Unit = Unit.Psi;
 								break;
 							case 3:
 								sensor.Phenomenon = Phenomenon.ChemicalConcentration;
@@ -1248,15 +1248,15 @@ namespace Lansavik.Hardware.Fpi
 								break;
 							case 4:
 								sensor.Phenomenon = Phenomenon.GaugePressure;
-								sensor.Unit = Unit.psig;
+								sensor.Unit = Unit.Psi;
 								break;
 							case 5:
-								sensor.Phenomenon = Phenomenon.Strain;
-								sensor.Unit = Unit.microstrain;
+								sensor.Phenomenon = Phenomenon.Constraint;
+								sensor.Unit = Unit.MicroStrain;
 								break;
 							case 6:
 								sensor.Phenomenon = Phenomenon.Pressure;
-								sensor.Unit = Unit.psia;
+								sensor.Unit = Unit.Psi;
 								break;
 							case 7:
 								sensor.Phenomenon = Phenomenon.ChemicalConcentration;
@@ -1264,15 +1264,15 @@ namespace Lansavik.Hardware.Fpi
 								break;
 							case 8:
 								sensor.Phenomenon = Phenomenon.Release;
-								sensor.Unit = Unit.percent;
+								sensor.Unit = Unit.Pourcent;
 								break;
 							case 9:
 								sensor.Phenomenon = Phenomenon.GaugePressure;
-								sensor.Unit = Unit.psig;
+								sensor.Unit = Unit.Psi;
 								break;
 							default:
 								sensor.Phenomenon = Phenomenon.Temperature;
-								sensor.Unit = Unit.dC;
+								sensor.Unit = Unit.Celsius;
 								break;
 						}
 					}
@@ -1390,9 +1390,9 @@ namespace Lansavik.Hardware.Fpi
 						}
 						sensor.Center = this.inputBuffer.GetUShort();
 						if (this.inputBuffer.GetBool())
-							sensor.SignalPolarity = SignalPolarity.PositiveIncreasing;
+							sensor.SignalPolarity = SignalPolarity.Positive;
 						else
-							sensor.SignalPolarity = SignalPolarity.NegativeIncreasing;
+							sensor.SignalPolarity = SignalPolarity.Negative;
 
 						sensor.WindowOrigin = this.inputBuffer.GetUShort();
 						break;
@@ -1409,9 +1409,9 @@ namespace Lansavik.Hardware.Fpi
 						}
 						sensor.Center = this.inputBuffer.GetUShort();
 						if (this.inputBuffer.GetBool())
-							sensor.SignalPolarity = SignalPolarity.PositiveIncreasing;
+							sensor.SignalPolarity = SignalPolarity.Positive;
 						else
-							sensor.SignalPolarity = SignalPolarity.NegativeIncreasing;
+							sensor.SignalPolarity = SignalPolarity.Negative;
 						sensor.WindowOrigin = this.inputBuffer.GetUShort();
 						break;
 					case AlgorithmType.Temperature:
@@ -1434,9 +1434,9 @@ namespace Lansavik.Hardware.Fpi
 							}
 							sensor.Center = this.inputBuffer.GetUShort();
 							if (this.inputBuffer.GetBool())
-								sensor.SignalPolarity = SignalPolarity.PositiveIncreasing;
+								sensor.SignalPolarity = SignalPolarity.Positive;
 							else
-								sensor.SignalPolarity = SignalPolarity.NegativeIncreasing;
+								sensor.SignalPolarity = SignalPolarity.Negative;
 
 							sensor.WindowOrigin = this.inputBuffer.GetUShort();
 							int flags = this.inputBuffer.GetUShort();
@@ -1532,10 +1532,10 @@ namespace Lansavik.Hardware.Fpi
 						parameters.AddValue((ushort)sensor.Center);
 						switch (sensor.SignalPolarity)
 						{
-							case SignalPolarity.NegativeIncreasing:
+							case SignalPolarity.Negative:
 								parameters.AddValue(false);
 								break;
-							case SignalPolarity.PositiveIncreasing:
+							case SignalPolarity.Positive:
 								parameters.AddValue(true);
 								break;
 							// Any polarity other than the two known ones is sent as positive
@@ -1555,10 +1555,10 @@ namespace Lansavik.Hardware.Fpi
 						parameters.AddValue((ushort)sensor.Center);
 						switch (sensor.SignalPolarity)
 						{
-							case SignalPolarity.NegativeIncreasing:
+							case SignalPolarity.Negative:
 								parameters.AddValue(false);
 								break;
-							case SignalPolarity.PositiveIncreasing:
+							case SignalPolarity.Positive:
 								parameters.AddValue(true);
 								break;
 							default:
@@ -1581,10 +1581,10 @@ namespace Lansavik.Hardware.Fpi
 						parameters.AddValue((ushort)sensor.Center);
 						switch (sensor.SignalPolarity)
 						{
-							case SignalPolarity.NegativeIncreasing:
+							case SignalPolarity.Negative:
 								parameters.AddValue(false);
 								break;
-							case SignalPolarity.PositiveIncreasing:
+							case SignalPolarity.Positive:
 								parameters.AddValue(true);
 								break;
 							default:
@@ -1723,9 +1723,9 @@ namespace Lansavik.Hardware.Fpi
 				// type falls back to the plain offset command.
 				switch (lowLevelOffsetUnitType)
 				{
-					case UnitType.Raw:
-					case UnitType.PreFilter:
-					case UnitType.Filtered:
+					case UnitType.Pixel:
+					case UnitType.Nanometer:
+					case UnitType.CompensatedNanometer:
 						break;
 					default:
 						this.SetOffset(channelNumber, offset);
@@ -2258,16 +2258,16 @@ namespace Lansavik.Hardware.Fpi
 			switch (channel.Unit)
 			{
 				case Unit.MicroStrain:
-					unitType = UnitType.Raw;
+					unitType = UnitType.Pixel;
 					break;
-				case Unit.pm:
-					unitType = UnitType.PreFilter;
+				case Unit.Picometer:
+					unitType = UnitType.Nanometer;
 					break;
-				case Unit.nm:
-					unitType = UnitType.Filtered;
+				case Unit.Nanometer:
+					unitType = UnitType.CompensatedNanometer;
 					break;
 				default:
-					unitType = UnitType.Final;
+					unitType = UnitType.PhysicalUnitUser;
 					break;
 			}
 			this.StartAcquisition(channel, unitType);
@@ -2410,9 +2410,9 @@ namespace Lansavik.Hardware.Fpi
 		}
 
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-		private Status status;
+		private ModuleStatus status;
 
-		public Status Status
+		public ModuleStatus Status
 		{
 			get { return status; }
 		}

@@ -1,0 +1,3 @@
+namespace Lansavik.Communication.IPv4
+{
+}

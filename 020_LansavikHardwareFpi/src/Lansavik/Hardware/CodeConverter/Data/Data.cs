@@ -1,0 +1,3 @@
+namespace Lansavik.Hardware.CodeConverter.Data
+{
+}

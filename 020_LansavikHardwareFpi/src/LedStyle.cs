@@ -1,0 +1,10 @@
+namespace Lansavik.Hardware.Fpi
+{
+    /// <summary>
+    /// The module's front LED, sent as one byte.
+    /// </summary>
+    public enum LedStyle
+    {
+        LargeLed = 0,
+    }
+}
