@@ -421,23 +421,22 @@ namespace Lansavik.Hardware.Fpi
 
         private void OnAcquisitionError(object sender, AcquisitionErrorEventArgs e)
         {
+            AcquisitionChannel item;
             lock (pThreadLocking)
             {
-                AcquisitionChannel item = pAcquisitionChannelList.Where(a => a.SerialNumber == e.ModuleSerialNumber && a.ChannelNumber == e.ChannelNumber).FirstOrDefault();
+                item = pAcquisitionChannelList.Where(a => a.SerialNumber == e.ModuleSerialNumber && a.ChannelNumber == e.ChannelNumber).FirstOrDefault();
 
                 if (item != null)
                 {
                     item.ErrorCount++;
-                    if (item.Controller != null)
-                    {
-                        // After three errors the controller is told to stop the channel. A
-                        // successful read resets the count.
-                        if (item.ErrorCount >= 3)
-                        {
-                            item.Controller.Stop(item.ChannelNumber);
-                        }
-                    }
                 }
+            }
+            // After three errors the controller is told to stop the channel; a successful read
+            // resets the count. Stop takes the controller's lock and then this worker's, so it is
+            // called outside this worker's lock.
+            if (item != null && item.Controller != null && item.ErrorCount >= 3)
+            {
+                item.Controller.Stop(item.ChannelNumber);
             }
         }
 

@@ -486,9 +486,8 @@ namespace Lansavik.Hardware.Fpi
 				OutputBuffer parameters = new OutputBuffer();
 				parameters.Reset();
 				parameters.AddValue(newInformation.DefaultNetworkAddress);
-				// The literal 0 is an int, so four validity bytes follow the address unless
-				// AddValue treats it otherwise.
-				parameters.AddValue(0); // Validity
+				// One validity byte follows the address, as ProdConfigNetGet reads it back.
+				parameters.AddValue((byte)0); // Validity
 				byte[] messageIn = SendAndReceive(Command.ProdConfigNetSet, parameters);
 				inputBuffer.SetBuffer(messageIn);
 				CheckStatus();
