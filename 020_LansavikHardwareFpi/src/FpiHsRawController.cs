@@ -568,9 +568,8 @@ namespace Lansavik.Hardware.Fpi
 
 			Assembly assembly;
 			// The folder of this assembly is searched; the escaped code base is turned into a
-			// local path so paths with spaces or special characters resolve.
-			String path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().EscapedCodeBase);
-			path = new Uri(path).LocalPath;
+			// local path first so paths with spaces or special characters resolve.
+			String path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().EscapedCodeBase).LocalPath);
 			if (Directory.Exists(path))
 			{
 				String[] files = Directory.GetFiles(path, "*.dll");

@@ -3,6 +3,8 @@
 // - TCP (default 10001): the LansavikBinary frames
 //   [address][LansavikCommand][payload length, 2 bytes big-endian][payload][CRC-16/Modbus, low byte first].
 // - UDP 30718: the XPort discovery (F6), firmware (F4), configuration (F8) and configuration write (FA).
+// - Application packets (FpiModuleCommands.cs): an FPI-HS module with its channel settings,
+//   monitoring and acquisition; the test hooks are there too.
 // Tests can run it in-process: new FpiModuleServer(serial, model, 0).Start(), then connect to Port.
 using System;
 using System.Collections.Generic;
@@ -14,7 +16,7 @@ using Lansavik.Communication;
 
 namespace FpiModule
 {
-    public class FpiModuleServer : IDisposable
+    public partial class FpiModuleServer : IDisposable
     {
         public const int XPortUdpPort = 30718;
         public const byte FactoryAddress = 255;
@@ -26,10 +28,6 @@ namespace FpiModule
         // LansavikCommand (008): the network-layer command of a frame.
         enum NetCommand : byte { Application = 0, GetSerialNumber = 1, SetAddress = 2, SetTokenRing = 3, ResetAddress = 5 }
 
-        // Application command codes (values of the Command enum of 020).
-        const byte ProbeCommand = 0x21; // Controller.GetControllerType: a reply of 6+ bytes means FPI-HS
-        const byte FirmwareInfoGet = (byte)GenericModuleCommand.FirmwareInfoGet;
-
         readonly int requestedPort;
         TcpListener listener;
         UdpClient udp;
@@ -37,11 +35,14 @@ namespace FpiModule
         volatile bool running;
         volatile byte[] xportConfig;
 
-        public FpiModuleServer(string serialNumber, string marketingModel, int port)
+        public FpiModuleServer(string serialNumber, string marketingModel, int port, int channelCount = 2)
         {
             SerialNumber = serialNumber;
             MarketingModel = marketingModel;
             requestedPort = port;
+            channels = new ChannelState[channelCount];
+            for (int i = 0; i < channelCount; i++)
+                channels[i] = new ChannelState(i + 1);
         }
 
         public string SerialNumber { get; }
@@ -254,62 +255,6 @@ namespace FpiModule
             var bytes = new byte[o.GetSize()];
             Array.Copy(o.GetBuffer(), bytes, bytes.Length);
             return bytes;
-        }
-
-        #endregion
-
-        #region Application commands
-
-        // Request [count][command][params...] -> reply [count][command][status][data...][remaining packets = 0].
-        // Each command method reads its params from the request and writes status and data.
-        byte[] HandleApplication(byte[] packet)
-        {
-            if (packet.Length < 2)
-                return null;
-            var request = new InputBuffer(packet);
-            byte count = request.GetByte();
-            byte command = request.GetByte();
-            var reply = new OutputBuffer(MaxPayload);
-            try
-            {
-                reply.AddValue(count);
-                reply.AddValue(command);
-                switch (command)
-                {
-                    case ProbeCommand: Probe(request, reply); break;
-                    case FirmwareInfoGet: GetFirmwareInfo(request, reply); break;
-                    default: Unsupported(reply); break;
-                }
-            }
-            catch (Exception) // e.g. parameters missing
-            {
-                reply.Reset();
-                reply.AddValue(count);
-                reply.AddValue(command);
-                Unsupported(reply);
-            }
-            reply.AddValue((byte)0); // remaining packets
-            return ToArray(reply);
-        }
-
-        static void Probe(InputBuffer request, OutputBuffer reply)
-        {
-            reply.AddValue((byte)0); // status
-            reply.AddValue((byte)0);
-            reply.AddValue((byte)0);
-        }
-
-        static void GetFirmwareInfo(InputBuffer request, OutputBuffer reply)
-        {
-            reply.AddValue((byte)0); // status
-            reply.AddValue((ushort)1); // firmware number (non-zero)
-            reply.AddValue(new Version(1, 2, 0, 0));
-        }
-
-        // FPI-HS error form: status 1, errType 1 (protocol), errId 4, u16 argument 0.
-        static void Unsupported(OutputBuffer reply)
-        {
-            reply.AddValue(new byte[] { 1, 1, 4, 0, 0 });
         }
 
         #endregion
