@@ -134,7 +134,8 @@ namespace Lansavik.Controls.SensorConfiguration
                     {
                         chkUseExtended.Checked = false;
                     }
-                    btnExtended.Enabled = (btnExtended.Visible && chkUseExtended.Checked);
+                    // Visible reads false until the control is shown, so only the checkbox counts.
+                    btnExtended.Enabled = chkUseExtended.Checked;
 
                 }
                 //The value was reset to null
@@ -417,7 +418,7 @@ namespace Lansavik.Controls.SensorConfiguration
 
                 #region ServicingDate
 
-                dtCalibrationDate.DataBindings.Add(new Binding("Text", bsList, "ServicingDate", true));
+                dtCalibrationDate.DataBindings.Add(new Binding("Value", bsList, "ServicingDate", true));
 
                 #endregion
 

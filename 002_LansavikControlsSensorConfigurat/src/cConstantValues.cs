@@ -635,10 +635,8 @@ namespace Lansavik.Controls.SensorConfiguration
                             Values[Count + 2] = value;
                         }
                     }
-                    // Stopping when Count reaches 2 keeps Count + 2 inside the four-slot array; a
-                    // third line is read but its values are written to 2 and 4, so Count 2 would
-                    // overflow index 4.
-                    if (Count == 2)
+                    // Stopping after the second line keeps Count + 2 inside the four-slot array.
+                    if (Count == 1)
                         break;
                     Count++;
                 }

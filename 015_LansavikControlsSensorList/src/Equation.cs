@@ -8,7 +8,7 @@ namespace Lansavik.Controls.SensorList
     /// Calibration equation of a gauge, with its version held as System.Version but written to XML
     /// as text.
     /// </summary>
-    internal class Equation
+    public class Equation
     {
         private Byte type;
         private System.Version version;

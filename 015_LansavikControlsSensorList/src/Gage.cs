@@ -6,7 +6,7 @@ namespace Lansavik.Controls.SensorList
     /// Description of one gauge: identity, calibration data, ranges, fiber and connector codes, and
     /// its calibration equation.
     /// </summary>
-    internal class Gage
+    public class Gage
     {
         private String serialNumber;
         private String model;

@@ -15,6 +15,8 @@ namespace Lansavik.Hardware
         FullSpectrum = 5,
         WSQ = 6,
         Temperature = 7,
-        SpectrumRawPeak = 8
+        SpectrumRawPeak = 8,
+        Polynomial = 9,
+        PolynomialWindow = 10
     }
 }

@@ -241,6 +241,7 @@ namespace RenbeTra.SmartFieldPackEditor.LatitudeLongitude
         _latFieldPack.FixedWidth = false;
         _latFieldPack.Value = _latitude;
         _latFieldPack.NullString = LatitudeNullString;
+        _latFieldPack.AcceptsDeleteKey = _latitudeAcceptsDeleteKey;
         _latFieldPack.SeparatorWidth = 0;
       }
 
@@ -264,6 +265,7 @@ namespace RenbeTra.SmartFieldPackEditor.LatitudeLongitude
         _longFieldPack.FixedWidth = false;
         _longFieldPack.Value = _longitude;
         _longFieldPack.NullString = LongitudeNullString;
+        _longFieldPack.AcceptsDeleteKey = _longitudeAcceptsDeleteKey;
       }
     }
     private void OnLongitudeChanged(object sender, EventArgs e)
