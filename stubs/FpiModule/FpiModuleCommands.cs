@@ -342,7 +342,7 @@ namespace FpiModule
                     Channel().Acquiring = false;
                     break;
                 default:
-                    return false;
+                    return ExecuteRestricted(command, q, r) || ExecuteImages(command, q, r);
             }
             return true;
         }
