@@ -134,7 +134,7 @@ namespace Lansavik.Controls.EvolutionChart
             }
             else 
             {
-                chartSerieInfo = BuildChartSerieInfo(channel.ChannelNumber, channel.Module.SerialNumber, ((IController)channel.Module.Controller).Information.Channels[channel.ChannelNumber - 1].Rate, "");
+                chartSerieInfo = BuildChartSerieInfo(channel.ChannelNumber, channel.Module.SerialNumber, channel.CalculatedRate ?? ((IController)channel.Module.Controller).Information.Channels[channel.ChannelNumber - 1].Rate, "");
             }
             if (!chart1.SerieModify(serieIndex, chartSerieInfo))
             {
@@ -214,7 +214,7 @@ namespace Lansavik.Controls.EvolutionChart
                         }
                         else
                         {
-                            updatedSerie = BuildChartSerieInfo(channel.ChannelNumber, channel.Module.SerialNumber, ((IController)channel.Module.Controller).Information.Channels[channel.ChannelNumber - 1].Rate, "");
+                            updatedSerie = BuildChartSerieInfo(channel.ChannelNumber, channel.Module.SerialNumber, channel.CalculatedRate ?? ((IController)channel.Module.Controller).Information.Channels[channel.ChannelNumber - 1].Rate, "");
                         }
                         if (updatedSerie.Name != cachedSerie.Name || updatedSerie.Channel_Number != cachedSerie.Channel_Number ||
                             updatedSerie.Frequency != cachedSerie.Frequency || updatedSerie.Period != cachedSerie.Period ||

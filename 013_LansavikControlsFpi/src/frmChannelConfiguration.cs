@@ -65,7 +65,7 @@ namespace Lansavik.Controls.Fpi
 						if (channel_origin.Unit != channel.Unit)
 						{
 							// Different unit
-							controller.SetUnit(channel.Number, channel.Phenomenon, channel.Unit);
+							((IController)controller).SetUnit(channel.Number, channel.Phenomenon, channel.Unit);
 							channel.Offset = controller.Channels[channel.Number - 1].Offset;
 						}
 					}
@@ -102,9 +102,10 @@ namespace Lansavik.Controls.Fpi
 		{
 			this.Text = "Configuration - Channel " + channel.Number.ToString();
 
-			// Binding to the type lets bindings be created against its properties before the
-			// instance is attached below.
-			bsChannel.DataSource = typeof(Lansavik.Hardware.Fpi.ChannelInformation);
+			// Binding to the constructor's channel lets bindings be created against its properties
+			// before the re-read instance is attached below (Mono cannot move from an empty typed
+			// list to an instance while bsSensor and bsAnalogOutput hang on bsChannel).
+			bsChannel.DataSource = channel;
 
 			Lansavik.Hardware.CodeConverter.Converter converter = Lansavik.Hardware.CodeConverter.Converter.GetServer();
 
@@ -275,6 +276,8 @@ namespace Lansavik.Controls.Fpi
 				txtMinInput.DataBindings[0].FormatString = converter.Data.Unit[ci.Unit].Format;
 				this.bsUnit.DataSource = unitsOfPhenomenon;
 				this.bsChannel.ResumeBinding();
+				// Mono's ResumeBinding does not push the channel's unit back to the new list.
+				cboUnit.DataBindings["SelectedValue"].ReadValue();
 			}
 		}
 
@@ -301,7 +304,7 @@ namespace Lansavik.Controls.Fpi
 				{
 					ISmartSensor ei = controller as ISmartSensor;
 
-					if (ei.Family(channel.Number) != SmartSensorFamilyCode.Invalid)
+					if (ei.Family(channel.Number) != SmartSensorFamilyCode.Unknown)
 					{
 						// Read values (counters, current values).
 						ei.Reload(channel.Number);

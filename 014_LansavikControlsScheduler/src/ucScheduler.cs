@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 namespace Lansavik.Controls.Scheduler
 {
-    public delegate void StartEventEventHandler(object sender, StartEventArgs e);
     public partial class ucScheduler : UserControl
     {
         private cScheduler pScheduler;
@@ -123,10 +122,13 @@ namespace Lansavik.Controls.Scheduler
             this.pScheduler.EndDate = value.EndDate;
 
             this.rbtDelay.Checked = this.pScheduler.Delay;
+            this.rbtnImmediatly.Checked = !this.pScheduler.Delay;
             this.dateTimePickerDelay.Value = this.pScheduler.StartDate;
+            this.rbtnTime.Checked = !this.pScheduler.Infinite;
             this.rbtnInfinite.Checked = this.pScheduler.Infinite;
             this.timeSpanEditorTime.Value = this.pScheduler.FiniteDuration;
             this.rbtnEvery.Checked = this.pScheduler.Repeat;
+            this.rbtnNone.Checked = !this.pScheduler.Repeat;
             this.timeSpanEditorEvery.Value = this.pScheduler.RepeatPeriod;
             this.dateTimePickerEndDate.Value = this.pScheduler.EndDate;
         }

@@ -157,7 +157,8 @@ namespace Lansavik.Controls.SystemConfiguration
                 Array.Sort<int>(indexPort);
                 ports = Array.ConvertAll<int, String>(indexPort, obj => "COM" + obj.ToString());
                 this.cboSerialPort.Items.AddRange(ports);
-                this.cboSerialPort.SelectedIndex = 0;
+                if (ports.Length > 0)
+                    this.cboSerialPort.SelectedIndex = 0;
             }
         }
 
@@ -388,7 +389,7 @@ namespace Lansavik.Controls.SystemConfiguration
                     rack = rack.Parent;
                 // The node is detached before it is added to the chassis, because a TreeNode can
                 // belong to only one collection at a time.
-                this.trvPort.Nodes.Remove(module);
+                module.Remove();
                 rack.Nodes.Add(module);
             }
         }
@@ -438,14 +439,14 @@ namespace Lansavik.Controls.SystemConfiguration
                 {
                     if (node.Tag.Equals(port))
                     {
-                        this.trvSystem.Nodes.Remove(moduleNode);
+                        moduleNode.Remove();
                         node.Nodes.Add(moduleNode);
                         break;
                     }
                 }
             }
             else
-            { this.trvSystem.Nodes.Remove(moduleNode); }
+            { moduleNode.Remove(); }
         }
 
         private void btnMoveUpModule_Click(object sender, System.EventArgs e)
@@ -461,7 +462,7 @@ namespace Lansavik.Controls.SystemConfiguration
                 {
                     nodes = this.trvSystem.Nodes;
                     nodes.RemoveAt(index);
-                    nodes.Insert(index - 1, node);
+                    nodes.Insert(Math.Max(index - 1, 0), node);
                     // The node is selected again because removing it from its collection clears
                     // the selection.
                     this.trvSystem.SelectedNode = node;
@@ -489,7 +490,7 @@ namespace Lansavik.Controls.SystemConfiguration
                 {
                     nodes = this.trvSystem.Nodes;
                     nodes.RemoveAt(index);
-                    nodes.Insert(index + 1, node);
+                    nodes.Insert(Math.Min(index + 1, nodes.Count), node);
                     this.trvSystem.SelectedNode = node;
                     return;
                 }

@@ -326,7 +326,7 @@ namespace Lansavik.Controls.SystemConfiguration
 						portConfiguration = new PortConfiguration(tcpPortConfiguration, new Lansavik.Communication.Protocols.LansavikBinaryConfiguration());
 						isTCP = true;
 					}
-					else if (SocketTCPConfiguration.IPEndPointTryParse(portName.ToString(), ref endPoint))
+					else if (SocketTCPConfiguration.IPEndPointTryParse(portName.ToString(), out endPoint))
 					{
 						SocketTCPConfiguration tcpPortConfiguration = new SocketTCPConfiguration(endPoint);
 						portConfiguration = new PortConfiguration(tcpPortConfiguration, new Lansavik.Communication.Protocols.LansavikBinaryConfiguration());
@@ -783,7 +783,7 @@ namespace Lansavik.Controls.SystemConfiguration
 					rack = rack.Parent;
 				// The node must leave the port tree before it is added to the chassis, since a
 				// TreeNode can belong to only one collection at a time.
-				trvPort.Nodes.Remove(module);
+				module.Remove();
 				rack.Nodes.Add(module);
 			}
 		}
@@ -808,18 +808,28 @@ namespace Lansavik.Controls.SystemConfiguration
 					// server reports for it. If none matches, it stays in its chassis.
 					if (portNode.Tag.Equals(port))
 					{
-						trvSystem.Nodes.Remove(moduleNode);
+						moduleNode.Remove();
 						portNode.Nodes.Add(moduleNode);
 						break;
 					}
 				}
 			}
 			else
-				trvSystem.Nodes.Remove(moduleNode);
+				moduleNode.Remove();
 		}
 
+		/// <summary>
+		/// Numbers again, after their place, the chassis that still carry the default name; names
+		/// the user gave are kept.
+		/// </summary>
 		private void RenameRacks()
 		{
+			string prefix = string.Format(DefaultRackName, "");
+			int number;
+
+			foreach (TreeNode rackNode in trvSystem.Nodes)
+				if (rackNode.Text.StartsWith(prefix) && int.TryParse(rackNode.Text.Substring(prefix.Length), out number))
+					rackNode.Text = string.Format(DefaultRackName, rackNode.Index + 1);
 		}
 
 		/// <summary>
@@ -964,9 +974,9 @@ namespace Lansavik.Controls.SystemConfiguration
 					nodes = trvSystem.Nodes;
 					// Rack selected
 					nodes.RemoveAt(index);
-					// The node is removed and reinserted one place up, and the selection is set
-					// again on the moved node.
-					nodes.Insert(index - 1, selectedNode);
+					// The node is removed and reinserted one place up (the first stays first), and
+					// the selection is set again on the moved node.
+					nodes.Insert(Math.Max(index - 1, 0), selectedNode);
 					trvSystem.SelectedNode = selectedNode;
 				}
 				else
@@ -999,7 +1009,7 @@ namespace Lansavik.Controls.SystemConfiguration
 					nodes = trvSystem.Nodes;
 					// Rack selected
 					nodes.RemoveAt(index);
-					nodes.Insert(index + 1, selectedNode);
+					nodes.Insert(Math.Min(index + 1, nodes.Count), selectedNode);
 					trvSystem.SelectedNode = selectedNode;
 				}
 				else

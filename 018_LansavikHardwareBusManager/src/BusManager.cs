@@ -85,7 +85,7 @@ namespace Lansavik.Hardware.BusManager
             // once can both find nothing and both open it.
             lock (pThreadLocking)
             {
-                portFound = ports.FindPort(portConfiguration);
+                portFound = ports.FindName(portConfiguration.PhysicalPort.Name);
             }
 
             if (portFound == null)
@@ -209,12 +209,12 @@ namespace Lansavik.Hardware.BusManager
         }
 
         /// <summary>
-        /// This disposes the module itself when it is disposable, not its controller. The
-        /// controller reference is then cleared in every case.
+        /// This disposes the module's controller when it is disposable. The controller
+        /// reference is then cleared in every case.
         /// </summary>
         public void DisposeController(Module module)
         {           
-            IDisposable d = module as IDisposable;
+            IDisposable d = module.Controller as IDisposable;
             if (d != null)
                 d.Dispose();
 

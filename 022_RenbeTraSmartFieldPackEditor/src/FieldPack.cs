@@ -128,6 +128,33 @@ namespace RenbeTra.SmartFieldPackEditor
 			Refresh();
 		}
 
+		// The fields a format shows: a run of one letter is the field create makes of it (none
+		// leaves the run as text), text between quotes and any other character are shown as they are.
+		protected void AddFields(string format, Func<string, Field> create)
+		{
+			int end;
+
+			for (int i = 0; i < format.Length; i = end)
+			{
+				end = i + 1;
+				if (format[i] == '\'')
+				{
+					int close = format.IndexOf('\'', end);
+
+					if (close < 0)
+						close = format.Length;
+					AddField(new StaticField(format.Substring(end, close - end)));
+					end = close + 1;
+					continue;
+				}
+				while (char.IsLetter(format[i]) && end < format.Length && format[end] == format[i])
+					end++;
+
+				string run = format.Substring(i, end - i);
+				AddField((char.IsLetter(format[i]) ? create(run) : null) ?? new StaticField(run));
+			}
+		}
+
 		public Field GetField(string name)
 		{
 			return (_fields.Find(f => f.Name == name));

@@ -11,7 +11,7 @@ namespace RenbeTra.SmartFieldPackEditor
 	/// Draws its field packs side by side and edits them from the keyboard: digits into the current
 	/// field, Left/Right (and Tab in Fields mode) between fields, a field's following separator
 	/// ('.' in an address) to the next one, Up/Down or the up/down buttons to step, Delete to
-	/// empty a pack that accepts it.
+	/// empty a pack that accepts it. A click on the check box (ShowCheckBox) turns Checked over.
 	/// </summary>
 	public class FieldPackEditor : Control, ISupportInitialize
 	{
@@ -26,11 +26,16 @@ namespace RenbeTra.SmartFieldPackEditor
 		}
 
 		private const int UpDownWidth = 15;
+		private const int CheckBoxWidth = 13;
 		private const TextFormatFlags Flags = TextFormatFlags.NoPadding | TextFormatFlags.SingleLine | TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter;
 		private List<FieldPack> _fieldPacks = new List<FieldPack>();
 		private Field _currentField = null;
 		private bool _showUpDown = false;
 		private bool _movedOn = false;
+		private bool _jumpToNextFieldOnEdition = true;
+		private bool _showCheckBox = false;
+		private bool _checked = true;
+		private CheckBoxModes _checkBoxMode = CheckBoxModes.NullValue;
 		private TabKeyNavigationModes _tabKeyNavigationMode = TabKeyNavigationModes.Control;
 
 		public FieldPackEditor()
@@ -94,6 +99,55 @@ namespace RenbeTra.SmartFieldPackEditor
 		{
 			get { return (_tabKeyNavigationMode); }
 			set { _tabKeyNavigationMode = value; }
+		}
+
+		[DefaultValue(true)]
+		[Category("Behavior")]
+		public bool JumpToNextFieldOnEdition
+		{
+			get { return (_jumpToNextFieldOnEdition); }
+			set { _jumpToNextFieldOnEdition = value; }
+		}
+
+		[DefaultValue(false)]
+		[Category("Appearance")]
+		public bool ShowCheckBox
+		{
+			get { return (_showCheckBox); }
+			set { _showCheckBox = value; Invalidate(); }
+		}
+
+		[DefaultValue(CheckBoxModes.NullValue)]
+		[Category("Behavior")]
+		public CheckBoxModes CheckBoxMode
+		{
+			get { return (_checkBoxMode); }
+			set { _checkBoxMode = value; }
+		}
+
+		public event EventHandler CheckedChanged;
+
+		/// <summary>
+		/// In NullValue mode clearing the box empties every valued pack.
+		/// </summary>
+		[DefaultValue(true)]
+		[Category("Behavior")]
+		public bool Checked
+		{
+			get { return (_checked); }
+			set
+			{
+				if (value == _checked)
+					return;
+
+				_checked = value;
+				if (!value && _checkBoxMode == CheckBoxModes.NullValue)
+					foreach (FieldPack pack in _fieldPacks.Where(p => p.IsValued))
+						pack.Value = null;
+				Invalidate();
+				if (CheckedChanged != null)
+					CheckedChanged(this, EventArgs.Empty);
+			}
 		}
 
 		public virtual string GetText()
@@ -218,10 +272,11 @@ namespace RenbeTra.SmartFieldPackEditor
 			_movedOn = false;
 			if (field.KeyPress(e.KeyChar))
 			{
-				// A full field moves on by itself; a full last field starts over with the next key.
+				// A full field moves on by itself (JumpToNextFieldOnEdition); a full field that stays
+				// starts over with the next key.
 				if (field.IsFull)
 				{
-					_movedOn = MoveField(1);
+					_movedOn = _jumpToNextFieldOnEdition && MoveField(1);
 					if (!_movedOn)
 						field.Leave();
 				}
@@ -241,7 +296,9 @@ namespace RenbeTra.SmartFieldPackEditor
 			if (field == null)
 				return;
 
-			if (_showUpDown && e.X >= ClientSize.Width - UpDownWidth - 2)
+			if (_showCheckBox && e.X < 3 + CheckBoxWidth)
+				Checked = !_checked;
+			else if (_showUpDown && e.X >= ClientSize.Width - UpDownWidth - 2)
 				field.Step(e.Y < ClientSize.Height / 2 ? 1 : -1);
 			else
 			{
@@ -285,7 +342,7 @@ namespace RenbeTra.SmartFieldPackEditor
 
 		private void LayoutFields()
 		{
-			int x = 3;
+			int x = _showCheckBox ? 5 + CheckBoxWidth : 3;
 
 			foreach (FieldPack pack in _fieldPacks)
 			{
@@ -329,6 +386,9 @@ namespace RenbeTra.SmartFieldPackEditor
 				}
 			}
 
+			if (_showCheckBox)
+				ControlPaint.DrawCheckBox(e.Graphics, new Rectangle(3, (ClientSize.Height - CheckBoxWidth) / 2, CheckBoxWidth, CheckBoxWidth),
+					(_checked ? ButtonState.Checked : ButtonState.Normal) | (Enabled ? ButtonState.Normal : ButtonState.Inactive));
 			if (_showUpDown)
 			{
 				int half = (ClientSize.Height - 4) / 2;

@@ -1,10 +1,12 @@
-// STAND-IN, NOT THE REAL DEVICE: plays one FPI signal conditioner module (FPI-HS) behind an
-// XPort device server, on 127.0.0.1 only, for tests and for running the program without hardware.
+// STAND-IN, NOT THE REAL DEVICE: plays one FPI signal conditioner module (FPI-HS, or FPI-HR with
+// hr) behind an XPort device server, on 127.0.0.1 only, for tests and for running the program
+// without hardware.
 // - TCP (default 10001): the LansavikBinary frames
 //   [address][LansavikCommand][payload length, 2 bytes big-endian][payload][CRC-16/Modbus, low byte first].
 // - UDP 30718: the XPort discovery (F6), firmware (F4), configuration (F8) and configuration write (FA).
 // - Application packets (FpiModuleCommands.cs): an FPI-HS module with its channel settings,
-//   monitoring and acquisition; the test hooks are there too.
+//   monitoring and acquisition; the test hooks are there too. Images (FpiModuleImages.cs).
+// - FPI-HR after GotoBios: the BIOS text mode, raw text outside frames, until [RS].
 // Tests can run it in-process: new FpiModuleServer(serial, model, 0).Start(), then connect to Port.
 using System;
 using System.Collections.Generic;
@@ -34,9 +36,12 @@ namespace FpiModule
         Thread tcpThread, udpThread;
         volatile bool running;
         volatile byte[] xportConfig;
+        readonly bool hr;
+        volatile bool biosText;
 
-        public FpiModuleServer(string serialNumber, string marketingModel, int port, int channelCount = 2)
+        public FpiModuleServer(string serialNumber, string marketingModel, int port, int channelCount = 2, bool hr = false)
         {
+            this.hr = hr;
             SerialNumber = serialNumber;
             MarketingModel = marketingModel;
             requestedPort = port;
@@ -147,13 +152,34 @@ namespace FpiModule
                 for (int i = 0; i < n; i++)
                     received.Add(chunk[i]);
                 byte[] frame;
-                while ((frame = TakeFrame(received)) != null)
+                while (!biosText && (frame = TakeFrame(received)) != null)
                 {
                     byte[] reply = HandleFrame(frame);
                     if (reply != null)
                         socket.Send(reply);
                 }
+                string text = biosText ? HandleBiosText(received) : null;
+                if (text != null)
+                    socket.Send(Encoding.ASCII.GetBytes(text));
             }
+        }
+
+        // The FPI-HR BIOS text mode, as FpiHrRawController talks it: [BV] gives the version
+        // (major.document.minor.build), [ZZ<section>] asks for C, which erases; the HEX lines that
+        // follow are taken without reply; [RS] reboots into the frames.
+        string HandleBiosText(List<byte> received)
+        {
+            string text = Encoding.ASCII.GetString(received.ToArray());
+            received.Clear();
+            if (text.Contains("[BV]"))
+                return "1.4711.2.0\r\nDone\r\n";
+            if (text.Contains("[ZZ"))
+                return "Erase the section? Press C to continue\r\n";
+            if (text == "C")
+                return "Erasing... Done\r\nWaiting for HEX\r\n";
+            if (text.Contains("[RS]"))
+                biosText = false;
+            return null;
         }
 
         // Removes the first complete frame from the buffer. A bad CRC or an impossible length
@@ -332,16 +358,22 @@ namespace FpiModule
 
     static class Program
     {
-        const string Usage = "usage: FpiModule.exe [--serial FS000001] [--model FPI-HS] [--port 10001]   (port 0 = any free port)";
+        const string Usage = "usage: FpiModule.exe [--serial FS000001] [--model FPI-HS] [--port 10001] [--hr]   (port 0 = any free port; --hr: an FPI-HR module)";
 
         static int Main(string[] args)
         {
-            string serial = "FS000001", model = "FPI-HS";
+            string serial = "FS000001", model = null;
             int port = 10001;
+            bool hr = false;
             for (int i = 0; i < args.Length; i += 2)
             {
                 string value = i + 1 < args.Length ? args[i + 1] : null;
-                if (value != null && args[i] == "--serial")
+                if (args[i] == "--hr")
+                {
+                    hr = true;
+                    i--;
+                }
+                else if (value != null && args[i] == "--serial")
                     serial = value;
                 else if (value != null && args[i] == "--model")
                     model = value;
@@ -352,7 +384,8 @@ namespace FpiModule
                 }
             }
 
-            using (var server = new FpiModuleServer(serial, model, port))
+            model = model ?? (hr ? "FPI-HR" : "FPI-HS");
+            using (var server = new FpiModuleServer(serial, model, port, hr: hr))
             {
                 try { server.Start(); }
                 catch (SocketException e)

@@ -6,6 +6,8 @@
 // 4 bytes, strings as a 1-byte length and Latin-1, Version 4 bytes, DateTime 7 bytes.
 // Each channel carries a signal Level + Amplitude * sin(2 pi t / 20 s) plus a little noise; the
 // offset of the channel is added to the values it reports.
+// FPI-HR (hr): the probe's reply is short; an error is [status][text] (FpiHrRawController.CheckStatus,
+// busy = status 14); the few layouts that differ branch on hr; GotoBios enters the BIOS text mode.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -103,7 +105,7 @@ namespace FpiModule
             var reply = new OutputBuffer(MaxPayload + 8);
             reply.AddValue(count);
             reply.AddValue(command);
-            reply.AddValue(status);
+            reply.AddValue(hr && status != Success ? HrStatus(status) : status);
             if (status == Success)
                 reply.AddValue(data.GetBuffer(), data.GetSize());
             reply.AddValue((byte)0); // remaining packets
@@ -125,12 +127,14 @@ namespace FpiModule
             ChannelState ch;
             if (command == ProbeCommand)
             {
-                r.AddValue(new byte[] { 0, 0 });
+                if (!hr)
+                    r.AddValue(new byte[] { 0, 0 });
                 return true;
             }
             switch ((Command)command)
             {
-                case Command.SetSystemProtected: // any password unlocks
+                case Command.GotoBios when hr:
+                    biosText = true;
                     break;
                 case Command.FirmwareInfoGet: // also the controller's ping
                     r.AddValue((ushort)1); // firmware number (non-zero)
@@ -149,7 +153,8 @@ namespace FpiModule
                     break;
                 case Command.ProdConfigNetGet:
                     r.AddValue(FactoryAddress); // default address
-                    r.AddValue((byte)0); // net mask
+                    if (!hr)
+                        r.AddValue((byte)0); // net mask
                     break;
                 case Command.InfoAcqSystemGet:
                     r.AddValue(MaxRate);
@@ -186,21 +191,22 @@ namespace FpiModule
                     ch = Channel();
                     r.AddValue(ch.Enabled);
                     r.AddValue(ch.LowPassDivisor); // low pass = MaxRate / divisor
-                    r.AddValue(ch.AtmosphericCompensation);
+                    if (!hr)
+                        r.AddValue(ch.AtmosphericCompensation);
                     break;
                 case Command.ClientConfigAcqChannelSet:
                 {
                     ch = Channel();
                     bool enabled = q.GetBool();
                     float divisor = Positive(q.GetFloat());
-                    ch.AtmosphericCompensation = q.GetBool();
+                    ch.AtmosphericCompensation = !hr && q.GetBool();
                     ch.Enabled = enabled;
                     ch.LowPassDivisor = divisor;
                     break;
                 }
                 case Command.ProdConfigAnaOutGet:
                     Channel();
-                    r.AddValue((byte)AnalogOutputType.Voltage);
+                    r.AddValue((byte)(hr ? AnalogOutputType.Quadratic : AnalogOutputType.Voltage));
                     foreach (float k in new float[] { 0, 1, 0, 0, 0, 10, 0 }) // 4 coefficients, min, max, special
                         r.AddValue(k);
                     break;
@@ -269,7 +275,7 @@ namespace FpiModule
                     r.AddValue(ch.Sensor);
                     break;
                 case Command.SensorIdRead:
-                    r.AddValue(Channel().Sensor);
+                    r.AddValue(Channel().Chip);
                     break;
                 case Command.SensorIdWriteGet: // the write of SensorIdWriteStart is complete
                     Channel();
@@ -277,12 +283,16 @@ namespace FpiModule
                 case Command.ClientConfigGageFacSet:
                 case Command.SensorIdWriteStart:
                 {
-                    // Kept as sent (version and body, RawController.WriteSensor) and replayed by the Gets.
+                    // Kept as sent (version and body, RawController.WriteSensor) and replayed by the Gets:
+                    // the sensor's own memory (chip) by SensorIdRead, the channel's copy by ClientConfigGageFacGet.
                     ch = Channel();
                     byte[] sensor = q.GetRemainingBytes();
                     if (sensor.Length < 2 || sensor[0] != 2 || (sensor[1] != 1 && sensor[1] != 2))
                         throw new ArgumentException("sensor layout version");
-                    ch.Sensor = sensor;
+                    if (command == (byte)Command.SensorIdWriteStart)
+                        ch.Chip = sensor;
+                    else
+                        ch.Sensor = sensor;
                     break;
                 }
                 case Command.FamilyCodeGet:
@@ -297,13 +307,16 @@ namespace FpiModule
                     q.GetBool(); // Q factor
                     ch = channels[diagnosticChannel - 1];
                     r.AddValue((byte)ch.Number);
-                    foreach (float v in new[] { 35f, 50f, ch.Signal ? 2.5f : 0f, 0.8f, Value(ch, clock.Elapsed.TotalSeconds), 101.3f })
-                        r.AddValue(v); // CCD temperature, lamp PWM, signal (V), modulation, position, pressure
-                    r.AddValue((ushort)100); // gain
+                    float[] diagnostic = { 35f, 50f, ch.Signal ? 2.5f : 0f, 0.8f, Value(ch, clock.Elapsed.TotalSeconds), 101.3f };
+                    for (int k = 0; k < (hr ? 5 : 6); k++)
+                        r.AddValue(diagnostic[k]); // CCD temperature, lamp PWM, signal (V), modulation, position, pressure (not HR)
+                    if (!hr)
+                        r.AddValue((ushort)100); // gain
                     break;
                 case Command.CalibChannelGet:
                     Channel();
-                    r.AddValue((ushort)512); // FPGA signal center
+                    if (!hr)
+                        r.AddValue((ushort)512); // FPGA signal center
                     r.AddValue(25f); // calibration temperature
                     AddList(r, new float[] { 0, 0, 0, 0, 0 }); // temperature compensation
                     r.AddValue(100f); // Q factor
@@ -344,7 +357,16 @@ namespace FpiModule
                 default:
                     return ExecuteRestricted(command, q, r) || ExecuteImages(command, q, r);
             }
-            return true;
+            return Replay(command, r);
+        }
+
+        // FPI-HR: [status][text]; the status is the error type, or 14 when busy.
+        static byte[] HrStatus(byte[] status)
+        {
+            var o = new OutputBuffer();
+            o.AddValue(status == Busy ? (byte)14 : status[1]);
+            o.AddValue(status == Busy ? "Busy" : status == Unsupported ? "Unknown command" : status == BadArgument ? "Invalid argument" : "Error");
+            return ToArray(o);
         }
 
         static void AddList(OutputBuffer r, float[] values)
@@ -398,6 +420,7 @@ namespace FpiModule
             public byte AnaOutMode;
             public float[] AnaOut;
             public byte[] Sensor; // layout version and body, as ClientConfigGageFacSet carries them
+            public byte[] Chip; // the same in the sensor's own memory, which SetDefaults leaves
 
             // Acquisition
             public bool Acquiring;
@@ -414,6 +437,7 @@ namespace FpiModule
                 Level = Pressure ? 14.7 : 25;
                 Amplitude = Pressure ? 0.5 : 2;
                 SetDefaults();
+                Chip = Sensor;
             }
 
             public void SetDefaults()

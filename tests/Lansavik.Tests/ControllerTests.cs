@@ -19,12 +19,13 @@ namespace Lansavik.Tests
     /// </summary>
     public class StandInModule : IDisposable
     {
-        public readonly FpiModuleServer Server = new FpiModuleServer("FS000042", "FPI-HS", 0) { UdpPort = 0 };
+        public readonly FpiModuleServer Server;
         public readonly LansavikBinary Protocol;
         public Controller Controller;
 
-        public StandInModule()
+        public StandInModule(bool hr = false)
         {
+            Server = new FpiModuleServer("FS000042", hr ? "FPI-HR" : "FPI-HS", 0, hr: hr) { UdpPort = 0 };
             Server.Start();
             SocketTCP port = new SocketTCP(new SocketTCPConfiguration(IPAddress.Parse("127.0.0.1"), Server.Port));
             port.Open();
