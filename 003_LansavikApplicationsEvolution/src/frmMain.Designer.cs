@@ -228,7 +228,7 @@ namespace Lansavik.Applications.Evolution
             this.splitMain.Panel1.Controls.Add(this.tabLeft);
             this.splitMain.Panel2.Controls.Add(this.splitRight);
             this.splitMain.Size = new System.Drawing.Size(1000, 651);
-            this.splitMain.SplitterDistance = 380;
+            this.splitMain.SplitterDistance = 470;
             this.splitMain.TabIndex = 2;
             // 
             // tabLeft
@@ -421,7 +421,7 @@ namespace Lansavik.Applications.Evolution
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(1000, 700);
+            this.ClientSize = new System.Drawing.Size(1040, 700);
             this.Controls.Add(this.splitMain);
             this.Controls.Add(this.tsMain);
             this.Controls.Add(this.mnuMain);
