@@ -400,7 +400,7 @@ namespace Lansavik.Applications.Evolution
                 if (lowPassFilter != value)
                 {
                     this.lowPassFilter = value;
-                    NotifyPropertyChanged("lowPassFilter");
+                    NotifyPropertyChanged("LowPassFilter");
                 }
             }
         }
