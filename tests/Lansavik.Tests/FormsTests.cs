@@ -66,6 +66,9 @@ namespace Lansavik.Tests
         [Fact]
         public void StartOpensMainWindowAndSendsUIErrorsToErrorDialog()
         {
+            // A first start: no saved configuration and no port left by another test.
+            Lansavik.Hardware.BusManager.BusManager.GetServer().RemoveAllPorts();
+            File.Delete(frmMain.ConfigurationFile);
             Thread main = UI.Start(() => typeof(frmMain).Assembly.EntryPoint.Invoke(null, null));
             frmMain window = UI.WaitFor<frmMain>();
             Assert.Equal("Lansavik Evolution", UI.Get(window, () => window.Text));
@@ -84,6 +87,7 @@ namespace Lansavik.Tests
 
             UI.Close(window);
             Assert.True(main.Join(10000));
+            File.Delete(frmMain.ConfigurationFile);
             Assert.False(Program.FatalErrorArrivedApplicationExit);
         }
 
