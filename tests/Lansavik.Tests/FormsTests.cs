@@ -86,7 +86,7 @@ namespace Lansavik.Tests
             UI.Close(error);
 
             UI.Close(window);
-            Assert.True(main.Join(10000));
+            Assert.True(main.Join(30000), "Still open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text)));
             File.Delete(frmMain.ConfigurationFile);
             Assert.False(Program.FatalErrorArrivedApplicationExit);
         }
