@@ -29,6 +29,17 @@ namespace Lansavik.Tests
             return thread;
         }
 
+        /// <summary>
+        /// Runs Program.Main. Mono keeps Application.ThreadException for the whole process and Main
+        /// attaches the program's handler on each run, so the one an earlier run left is detached
+        /// first: else each UI error would open one error dialog per earlier run.
+        /// </summary>
+        public static Thread StartProgram()
+        {
+            Application.ThreadException -= (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler), typeof(Program).GetMethod("UnexpectedError", BindingFlags.Static | BindingFlags.NonPublic));
+            return Start(() => typeof(Program).Assembly.EntryPoint.Invoke(null, null));
+        }
+
         public static T WaitFor<T>(Func<T, bool> match = null) where T : Form
         {
             for (int i = 0; i < 200; i++)
@@ -69,7 +80,7 @@ namespace Lansavik.Tests
             // A first start: no saved configuration and no port left by another test.
             Lansavik.Hardware.BusManager.BusManager.GetServer().RemoveAllPorts();
             File.Delete(frmMain.ConfigurationFile);
-            Thread main = UI.Start(() => typeof(frmMain).Assembly.EntryPoint.Invoke(null, null));
+            Thread main = UI.StartProgram();
             frmMain window = UI.WaitFor<frmMain>();
             Assert.Equal("Lansavik Evolution", UI.Get(window, () => window.Text));
 

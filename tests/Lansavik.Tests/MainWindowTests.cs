@@ -71,7 +71,7 @@ namespace Lansavik.Tests
         private void Open()
         {
             BusManager.GetServer().RemoveAllPorts();
-            main = UI.Start(() => typeof(frmMain).Assembly.EntryPoint.Invoke(null, null));
+            main = UI.StartProgram();
             window = UI.WaitFor<frmMain>(f => !f.IsDisposed);
         }
 
