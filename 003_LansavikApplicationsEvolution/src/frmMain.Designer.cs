@@ -276,6 +276,7 @@ namespace Lansavik.Applications.Evolution
             // 
             // ucScheduler
             // 
+            this.ucScheduler.AutoScroll = true;
             this.ucScheduler.Dock = System.Windows.Forms.DockStyle.Fill;
             this.ucScheduler.Name = "ucScheduler";
             this.ucScheduler.TabIndex = 0;

@@ -37,6 +37,9 @@ namespace Lansavik.Applications.Evolution
         /// <summary>Controllers whose acquisition events this window listens to.</summary>
         private readonly List<IAcquisitionController> acquisitionControllers = new List<IAcquisitionController>();
 
+        /// <summary>Set once the chart has refused data for being full, and while it takes some.</summary>
+        private bool chartFull;
+
         /// <summary>The calculated channel, when Settings.UseCalculChannel is set.</summary>
         private ICalculChannel calculChannel;
 
@@ -197,7 +200,7 @@ namespace Lansavik.Applications.Evolution
 
         /// <summary>
         /// Makes the monitor channels and the chart series follow the ticked channels: a new tick
-        /// starts its channel's monitoring, a removed one stops it.
+        /// starts its channel's monitoring, a removed one stops it, and its acquisition if one runs.
         /// </summary>
         private void UpdateMonitorChannels()
         {
@@ -206,6 +209,10 @@ namespace Lansavik.Applications.Evolution
             {
                 try
                 {
+                    if (saveAcquisition != null)
+                    {
+                        StopAcquisition(channel);
+                    }
                     ((IMonitoringController)channel.Controller).Stop(channel.ChannelNumber);
                 }
                 catch (Exception)
@@ -376,6 +383,7 @@ namespace Lansavik.Applications.Evolution
             saveAcquisition.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Settings.Default.MyDocumentsDataDirectoryName), txtComment.Text, chkStatus.Checked);
             evolutionChart.ClearData();
             evolutionChart.Start();
+            chartFull = false;
             if (calculChannel != null)
             {
                 calculChannel.ResetCalcul();
@@ -420,8 +428,7 @@ namespace Lansavik.Applications.Evolution
             {
                 try
                 {
-                    ((IAcquisitionController)channel.Controller).Stop(channel.ChannelNumber);
-                    SaveAvailableData(channel);
+                    StopAcquisition(channel);
                 }
                 catch (Exception)
                 {
@@ -434,6 +441,12 @@ namespace Lansavik.Applications.Evolution
             UpdateAcquisitionButtons();
         }
 
+        private void StopAcquisition(MonitorChannel channel)
+        {
+            ((IAcquisitionController)channel.Controller).Stop(channel.ChannelNumber);
+            SaveAvailableData(channel);
+        }
+
         /// <summary>
         /// Raised on the acquisition worker's thread: the data are read and shown on the UI
         /// thread.
@@ -443,9 +456,10 @@ namespace Lansavik.Applications.Evolution
             BeginInvoke(new Action(() =>
             {
                 MonitorChannel channel = monitorChannels.FindChannel(e.ModuleSerialNumber, e.ChannelNumber);
-                if (channel != null && saveAcquisition != null)
+                if (channel != null && saveAcquisition != null && !SaveAvailableData(channel))
                 {
-                    SaveAvailableData(channel);
+                    // The chart is full: the acquisition stops as Stop acquisition stops it.
+                    ucScheduler.Stop();
                 }
                 if (channel != null && saveAcquisition != null && !((IAcquisitionController)channel.Controller).AcquisitionRunning(channel.ChannelNumber) && !monitorChannels.Any(c => !c.IsCalculatedChannel && ((IAcquisitionController)c.Controller).AcquisitionRunning(c.ChannelNumber)))
                 {
@@ -455,16 +469,21 @@ namespace Lansavik.Applications.Evolution
             }));
         }
 
-        private void SaveAvailableData(MonitorChannel channel)
+        /// <summary>
+        /// Saves the data the channel's controller holds and adds them to the chart; false when
+        /// the chart has just refused them for being full.
+        /// </summary>
+        private bool SaveAvailableData(MonitorChannel channel)
         {
             AcquisitionData data = ((IAcquisitionController)channel.Controller).Data(channel.ChannelNumber);
             if (data.Measurements.Count == 0)
             {
-                return;
+                return true;
             }
-            saveAcquisition.SaveData(data, channel.AcquisitionStartDateOffset);
+            // SaveData places the data by their own Index from the start of the run.
+            saveAcquisition.SaveData(data, channel.AcquisitionStartDate);
             channel.AcquisitionIndexOffset += (ulong)data.Measurements.Count;
-            evolutionChart.AddData(data);
+            bool added = AddToChart(data);
             MonitorChannel calculated = monitorChannels.FirstOrDefault(c => c.IsCalculatedChannel);
             if (calculated != null && calculChannel.AddData(data))
             {
@@ -472,8 +491,25 @@ namespace Lansavik.Applications.Evolution
                 AcquisitionData result = calculChannel.CalculatedData;
                 result.SerialNumber = calculated.SerialNumber;
                 result.ChannelNumber = calculated.ChannelNumber;
-                evolutionChart.AddData(result);
+                added &= AddToChart(result);
             }
+            return added;
+        }
+
+        /// <summary>
+        /// A full chart tells so in a message box, whose loop lets further data events run: the
+        /// chart is left alone from the first call on, and again once it has refused data, until
+        /// the next acquisition.
+        /// </summary>
+        private bool AddToChart(AcquisitionData data)
+        {
+            if (chartFull)
+            {
+                return true;
+            }
+            chartFull = true;
+            chartFull = !evolutionChart.AddData(data);
+            return !chartFull;
         }
 
         private void AcquisitionError(object sender, AcquisitionErrorEventArgs e)
@@ -492,28 +528,39 @@ namespace Lansavik.Applications.Evolution
             }));
         }
 
+        /// <summary>
+        /// The channels of a running acquisition stay as they were when it started.
+        /// </summary>
         private void UpdateAcquisitionButtons()
         {
-            tsbStart.Enabled = mnuStart.Enabled = saveAcquisition == null;
-            tsbStop.Enabled = mnuStop.Enabled = saveAcquisition != null;
+            tsbStart.Enabled = mnuStart.Enabled = !ucScheduler.Running;
+            tsbStop.Enabled = mnuStop.Enabled = ucScheduler.Running;
+            channelConfiguration.Enabled = saveAcquisition == null;
         }
 
+        /// <summary>
+        /// Runs the schedule set on the Scheduler tab, which starts and ends the acquisitions.
+        /// </summary>
         private void tsbStart_Click(object sender, EventArgs e)
         {
             try
             {
-                StartAcquisition(null);
+                ucScheduler.Run();
             }
             catch (Exception ex)
             {
-                StopAcquisition();
+                ucScheduler.Stop();
                 new frmError(ex).ShowDialog(this);
             }
+            UpdateAcquisitionButtons();
         }
 
+        /// <summary>
+        /// Stops the schedule; its ScheduleDone stops the acquisition.
+        /// </summary>
         private void tsbStop_Click(object sender, EventArgs e)
         {
-            StopAcquisition();
+            ucScheduler.Stop();
         }
 
         private void ucScheduler_StartJob(object sender, StartEventArgs e)
@@ -532,6 +579,7 @@ namespace Lansavik.Applications.Evolution
         private void ucScheduler_EndJob(object sender, EventArgs e)
         {
             StopAcquisition();
+            UpdateAcquisitionButtons();
         }
 
         /// <summary>

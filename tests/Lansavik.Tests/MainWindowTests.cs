@@ -203,7 +203,7 @@ namespace Lansavik.Tests
         [Fact]
         public void AcquisitionGoesToTheChartAndTheFiles()
         {
-            string run = Acquire(new[] { 1, 2 }, () => UI.Get(window, () => MonitorChannels.All(c => c.AcquisitionIndexOffset >= 200)));
+            string run = Acquire(new[] { 1, 2 }, () => UI.Get(window, () => MonitorChannels.All(c => c.AcquisitionIndexOffset >= 500)));
             ChartControl chart = UI.Field<ChartControl>(Field<Control>("evolutionChart"), "chart1");
             foreach (MonitorChannel channel in MonitorChannels)
             {
@@ -213,6 +213,10 @@ namespace Lansavik.Tests
                 string[] data = lines.Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d{4}-\d\d-\d\d\t")).ToArray();
                 Assert.Equal((int)channel.AcquisitionIndexOffset, data.Length);
                 Assert.All(data, l => double.Parse(l.Split('\t')[2]));
+                // Consecutive points are one period apart across the data batches.
+                string format = "yyyy-MM-dd\tHH:mm:ss" + System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "ffffff";
+                DateTime[] times = data.Select(l => DateTime.ParseExact(l.Substring(0, l.LastIndexOf('\t')), format, null)).ToArray();
+                Assert.All(times.Skip(1).Zip(times, (next, previous) => next - previous), step => Assert.Equal(TimeSpan.FromSeconds(1 / channel.Rate), step));
             }
             Assert.Equal(2, chart.SerieListGet().Count);
             Assert.True(File.Exists(Path.Combine(run, "Acquisition.txt")));
@@ -230,24 +234,73 @@ namespace Lansavik.Tests
             Assert.NotEmpty(File.ReadAllLines(Path.Combine(run, "FS000077-Log.txt")));
         }
 
-        [Fact]
-        public void ScheduledFiniteAcquisitionStopsByItself()
+        private void Schedule(bool delay, bool infinite)
         {
-            Tick(1);
             ucScheduler scheduler = Field<ucScheduler>("ucScheduler");
             OnWindow(() =>
             {
                 cScheduler schedule = scheduler.Scheduler;
-                schedule.Delay = false;
-                schedule.Infinite = false;
+                schedule.Delay = delay;
+                schedule.StartDate = DateTime.Now.AddMinutes(2);
+                schedule.Infinite = infinite;
                 schedule.Repeat = false;
                 schedule.FiniteDuration = TimeSpan.FromSeconds(1);
                 scheduler.Scheduler = schedule;
-                scheduler.Run();
             });
-            StandInModule.WaitUntil(() => UI.Get(window, () => Field<SaveTextAcquisition>("saveAcquisition") == null && MonitorChannels[0].AcquisitionIndexOffset > 0 && !scheduler.Running), 15000);
+        }
+
+        [Fact]
+        public void StartAcquisitionRunsTheScheduleOfTheTab()
+        {
+            Tick(1);
+            ucScheduler scheduler = Field<ucScheduler>("ucScheduler");
+            Schedule(true, true);
+            OnWindow(() => Field<ToolStripMenuItem>("mnuStart").PerformClick());
+            Thread.Sleep(1500);
+            Assert.True(UI.Get(window, () => scheduler.Running && Field<ToolStripButton>("tsbStop").Enabled && Field<SaveTextAcquisition>("saveAcquisition") == null));
+            OnWindow(() => Field<ToolStripButton>("tsbStop").PerformClick());
+            Assert.False(UI.Get(window, () => scheduler.Running || Field<ToolStripButton>("tsbStop").Enabled));
+            Assert.False(Directory.Exists(dataDirectory));
+
+            Schedule(false, false);
+            OnWindow(() => Field<ToolStripButton>("tsbStart").PerformClick());
+            StandInModule.WaitUntil(() => UI.Get(window, () => Field<SaveTextAcquisition>("saveAcquisition") == null && MonitorChannels[0].AcquisitionIndexOffset > 0 && !scheduler.Running && Field<ToolStripButton>("tsbStart").Enabled), 15000);
             string run = Directory.GetDirectories(dataDirectory).Single();
             Assert.True(File.Exists(Path.Combine(run, "FS000077-1.txt")));
+        }
+
+        [Fact]
+        public void FullChartStopsTheAcquisitionOnce()
+        {
+            ChartControl chart = UI.Field<ChartControl>(Field<Control>("evolutionChart"), "chart1");
+            typeof(ChartControl).GetField("MaxPoints", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(chart, 300);
+            Tick(1, 2);
+            OnWindow(() => Field<ToolStripButton>("tsbStart").PerformClick());
+            Form message = UI.WaitFor<Form>(f => f.GetType().Name == "MessageBoxForm");
+            Thread.Sleep(1500);
+            Assert.Single(Application.OpenForms.OfType<Form>(), f => f.GetType().Name == "MessageBoxForm");
+            UI.Close(message);
+            StandInModule.WaitUntil(() => UI.Get(window, () => Field<SaveTextAcquisition>("saveAcquisition") == null && !Field<ucScheduler>("ucScheduler").Running));
+            Thread.Sleep(500);
+            Assert.DoesNotContain(Application.OpenForms.OfType<Form>(), f => f.GetType().Name == "MessageBoxForm");
+            Assert.All(MonitorChannels, c => Assert.False(((IAcquisitionController)c.Controller).AcquisitionRunning(c.ChannelNumber)));
+        }
+
+        [Fact]
+        public void ChannelsOfARunningAcquisitionStayAndOneThatLeavesStops()
+        {
+            Tick(1, 2);
+            IAcquisitionController controller = (IAcquisitionController)MonitorChannels[0].Controller;
+            OnWindow(() => Field<ToolStripButton>("tsbStart").PerformClick());
+            Assert.False(UI.Get(window, () => Field<Control>("channelConfiguration").Enabled));
+            // A channel leaves as when a changed system configuration drops it.
+            OnWindow(() => ChannelNode(2).Checked = false);
+            StandInModule.WaitUntil(() => UI.Get(window, () => MonitorChannels.Count) == 1);
+            Assert.True(controller.AcquisitionRunning(1));
+            Assert.False(controller.AcquisitionRunning(2));
+            OnWindow(() => Field<ToolStripButton>("tsbStop").PerformClick());
+            Assert.False(controller.AcquisitionRunning(1));
+            Assert.True(UI.Get(window, () => Field<Control>("channelConfiguration").Enabled));
         }
 
         [Fact]
