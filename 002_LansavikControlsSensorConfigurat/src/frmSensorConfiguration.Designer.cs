@@ -29,21 +29,34 @@ namespace Lansavik.Controls.SensorConfiguration
         private void InitializeComponent()
         {
             this.sensorConfiguration = new Lansavik.Controls.SensorConfiguration.SensorConfiguration();
+            this.btnClose = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // sensorConfiguration
             // 
-            this.sensorConfiguration.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.sensorConfiguration.Dock = System.Windows.Forms.DockStyle.Top;
             this.sensorConfiguration.Location = new System.Drawing.Point(0, 0);
             this.sensorConfiguration.Name = "sensorConfiguration";
             this.sensorConfiguration.Size = new System.Drawing.Size(555, 410);
             this.sensorConfiguration.TabIndex = 0;
             // 
+            // btnClose
+            // 
+            this.btnClose.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.btnClose.Location = new System.Drawing.Point(468, 413);
+            this.btnClose.Name = "btnClose";
+            this.btnClose.Size = new System.Drawing.Size(75, 26);
+            this.btnClose.TabIndex = 1;
+            this.btnClose.Text = "Close";
+            this.btnClose.UseVisualStyleBackColor = true;
+            // 
             // frmSensorConfiguration
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(555, 410);
+            this.CancelButton = this.btnClose;
+            this.ClientSize = new System.Drawing.Size(555, 445);
+            this.Controls.Add(this.btnClose);
             this.Controls.Add(this.sensorConfiguration);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
@@ -59,5 +72,6 @@ namespace Lansavik.Controls.SensorConfiguration
         #endregion
 
         private SensorConfiguration sensorConfiguration;
+        private System.Windows.Forms.Button btnClose;
     }
 }

@@ -183,7 +183,7 @@ namespace Lansavik.Applications.Evolution
             {
                 try
                 {
-                    new Sensors().Load(dialog.FileName);
+                    new Lansavik.Controls.SensorList.SensorList().ShowDialog(dialog.FileName, true);
                     Settings.Default.SensorListPath = dialog.FileName;
                     Settings.Default.Save();
                 }

@@ -387,6 +387,8 @@ namespace Lansavik.Controls.Fpi
 					}
 
 					SelectUnit();
+					// Mono's bindings show the new sensor and phenomenon only when told.
+					bsChannel.ResetBindings(false);
 				}
 			}
 			catch (Exception exception)

@@ -15,6 +15,7 @@ using Lansavik.Communication.Ports;
 using Lansavik.Communication.Protocols;
 using Lansavik.Controls.Fpi;
 using Lansavik.Controls.Scheduler;
+using Lansavik.Controls.SensorList;
 using Lansavik.Hardware;
 using Lansavik.Hardware.BusManager;
 using Lansavik.Hardware.Fpi;
@@ -184,6 +185,60 @@ namespace Lansavik.Tests
             OnWindow(() => UI.Field<TreeView>(Field<Control>("channelConfiguration"), "trvSystem").SelectedNode = ChannelNode(2));
             window.BeginInvoke(new Action(() => Field<ToolStripButton>("tsbChannelConfiguration").PerformClick()));
             UI.Close(UI.WaitFor<frmChannelConfiguration>());
+        }
+
+        [Fact]
+        public void ShippedSensorsAreWrittenToTheChannel()
+        {
+            Tick(1);
+            foreach (string serial in new[] { "P-1001", "T-2001", "S-3001" })
+            {
+                OnWindow(() => UI.Field<TreeView>(Field<Control>("channelConfiguration"), "trvSystem").SelectedNode = ChannelNode(1));
+                window.BeginInvoke(new Action(() => Field<ToolStripButton>("tsbChannelConfiguration").PerformClick()));
+                frmChannelConfiguration dialog = UI.WaitFor<frmChannelConfiguration>();
+                dialog.BeginInvoke(new Action(UI.Field<Button>(dialog, "btnSelect").PerformClick));
+                SensorList list = UI.WaitFor<SensorList>();
+                list.Invoke(new Action(() =>
+                {
+                    DataGridView gages = UI.Field<DataGridView>(list, "dgGages");
+                    gages.CurrentCell = gages.Rows.Cast<DataGridViewRow>().Single(r => ((Gage)r.DataBoundItem).SerialNumber == serial).Cells[0];
+                    UI.Field<Button>(list, "btnOK").PerformClick();
+                }));
+                // The Sensor box shows the chosen sensor once the list has closed.
+                string phenomenon = Lansavik.Hardware.CodeConverter.Converter.GetServer().Data.Phenomenon[list.SelectedSensor.Phenomenon];
+                StandInModule.WaitUntil(() => UI.Get(dialog, () => UI.Field<Label>(dialog, "lblSerialNumber").Text == serial && UI.Field<Label>(dialog, "lblPhenomenom").Text == phenomenon));
+                dialog.BeginInvoke(new Action(UI.Field<Button>(dialog, "btnClose").PerformClick));
+                StandInModule.WaitUntil(() => UI.Get(window, () => serial.Equals(Field<DataGridView>("dgvMonitorChannels").Rows[0].Cells["colSensor"].FormattedValue)) || Application.OpenForms.OfType<Lansavik.Controls.Error.frmError>().Any());
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is Lansavik.Controls.Error.frmError);
+            }
+        }
+
+        [Fact]
+        public void SensorListMenuShowsTheChosenListReadOnly()
+        {
+            string path = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SensorList).Assembly.EscapedCodeBase).LocalPath), "SensorList.xml");
+            Func<string, Form> choose = file =>
+            {
+                window.BeginInvoke(new Action(() => Field<ToolStripMenuItem>("mnuSensorList").PerformClick()));
+                Form chooser = UI.WaitFor<Form>(f => f.GetType().Name == "DialogForm");
+                chooser.Invoke(new Action(() =>
+                {
+                    FileDialog fileDialog = UI.Field<FileDialog>(chooser, "owner");
+                    UI.Field<ComboBox>(fileDialog, "fileNameComboBox").Text = file;
+                    UI.Field<Button>(fileDialog, "openSaveButton").PerformClick();
+                }));
+                return chooser;
+            };
+            choose(path);
+            SensorList list = UI.WaitFor<SensorList>();
+            Assert.Equal(new[] { "P-1001", "T-2001", "S-3001" }, UI.Get(list, () => UI.Field<DataGridView>(list, "dgGages").Rows.Cast<DataGridViewRow>().Select(r => ((Gage)r.DataBoundItem).SerialNumber).ToArray()));
+            Assert.False(UI.Get(list, () => UI.Field<Button>(list, "btnOK").Enabled));
+            UI.Close(list);
+            Assert.Equal(path, Settings.Default.SensorListPath);
+
+            choose(frmMain.ConfigurationFile);
+            UI.Close(UI.WaitFor<Lansavik.Controls.Error.frmError>());
+            Assert.Equal(path, Settings.Default.SensorListPath);
         }
 
         /// <summary>

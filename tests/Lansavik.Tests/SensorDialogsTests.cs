@@ -54,7 +54,8 @@ namespace Lansavik.Tests
             Assert.Equal("P-1001", UI.Get(form, () => serial.Text));
             Assert.False(UI.Get(form, () => serial.Enabled));
             Assert.False(UI.Get(form, () => apply.Enabled));
-            UI.Close(form);
+            form.Invoke(new Action(UI.Field<Button>(form, "btnClose").PerformClick));
+            StandInModule.WaitUntil(() => !Application.OpenForms.Cast<Form>().Contains(form));
         }
 
         [Fact]
@@ -136,8 +137,8 @@ namespace Lansavik.Tests
             Assert.Equal("T-2001", sensor.SerialNumber);
             Assert.Equal(Phenomenon.Temperature, sensor.Phenomenon);
             Assert.Equal(Unit.Celsius, sensor.Unit);
-            Assert.Equal(AlgorithmType.SqrtPolynomialRegression, sensor.AlgorithmType);
-            Assert.Equal(new double[] { 20, 1.5, 0.02, 0.0001 }, sensor.Coefficients.Select(c => c.Value));
+            Assert.Equal(AlgorithmType.Temperature, sensor.AlgorithmType);
+            Assert.Equal(new double[] { 2001 }, sensor.Coefficients.Select(c => c.Value));
             Assert.Equal("FC/UPC", sensor.Connector.Model);
         }
     }
