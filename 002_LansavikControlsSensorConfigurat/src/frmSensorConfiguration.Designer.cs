@@ -34,7 +34,7 @@ namespace Lansavik.Controls.SensorConfiguration
             // 
             // sensorConfiguration
             // 
-            this.sensorConfiguration.Dock = System.Windows.Forms.DockStyle.Top;
+            this.sensorConfiguration.Dock = System.Windows.Forms.DockStyle.Fill;
             this.sensorConfiguration.Location = new System.Drawing.Point(0, 0);
             this.sensorConfiguration.Name = "sensorConfiguration";
             this.sensorConfiguration.Size = new System.Drawing.Size(555, 410);
@@ -42,6 +42,7 @@ namespace Lansavik.Controls.SensorConfiguration
             // 
             // btnClose
             // 
+            this.btnClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnClose.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnClose.Location = new System.Drawing.Point(468, 413);
             this.btnClose.Name = "btnClose";
