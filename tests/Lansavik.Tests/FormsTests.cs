@@ -64,6 +64,20 @@ namespace Lansavik.Tests
             return (T)type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).GetValue(owner);
         }
 
+        /// <summary>
+        /// Types the file into the open or save dialog that Mono shows, and accepts it.
+        /// </summary>
+        public static void ChooseFile(string file)
+        {
+            Form dialog = WaitFor<Form>(f => f.GetType().Name == "DialogForm");
+            dialog.Invoke(new Action(() =>
+            {
+                FileDialog fileDialog = Field<FileDialog>(dialog, "owner");
+                Field<ComboBox>(fileDialog, "fileNameComboBox").Text = file;
+                Field<Button>(fileDialog, "openSaveButton").PerformClick();
+            }));
+        }
+
         public static void Close(Form form)
         {
             form.Invoke(new Action(form.Close));
@@ -125,14 +139,7 @@ namespace Lansavik.Tests
 
             string file = Path.Combine(Path.GetTempPath(), "frmError-" + Guid.NewGuid() + ".dat");
             form.BeginInvoke(new Action(save.PerformClick));
-            Form dialog = UI.WaitFor<Form>(f => f.GetType().Name == "DialogForm");
-            dialog.Invoke(new Action(() =>
-            {
-                FileDialog fileDialog = UI.Field<FileDialog>(dialog, "owner");
-                ComboBox name = UI.Field<ComboBox>(fileDialog, "fileNameComboBox");
-                name.Text = file;
-                UI.Field<Button>(fileDialog, "openSaveButton").PerformClick();
-            }));
+            UI.ChooseFile(file);
             for (int i = 0; i < 100 && !File.Exists(file); i++) Thread.Sleep(50);
             Thread.Sleep(200);
             UI.Close(form);

@@ -217,17 +217,10 @@ namespace Lansavik.Tests
         public void SensorListMenuShowsTheChosenListReadOnly()
         {
             string path = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SensorList).Assembly.EscapedCodeBase).LocalPath), "SensorList.xml");
-            Func<string, Form> choose = file =>
+            Action<string> choose = file =>
             {
                 window.BeginInvoke(new Action(() => Field<ToolStripMenuItem>("mnuSensorList").PerformClick()));
-                Form chooser = UI.WaitFor<Form>(f => f.GetType().Name == "DialogForm");
-                chooser.Invoke(new Action(() =>
-                {
-                    FileDialog fileDialog = UI.Field<FileDialog>(chooser, "owner");
-                    UI.Field<ComboBox>(fileDialog, "fileNameComboBox").Text = file;
-                    UI.Field<Button>(fileDialog, "openSaveButton").PerformClick();
-                }));
-                return chooser;
+                UI.ChooseFile(file);
             };
             choose(path);
             SensorList list = UI.WaitFor<SensorList>();
