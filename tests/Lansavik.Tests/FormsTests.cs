@@ -20,6 +20,33 @@ namespace Lansavik.Tests
     /// </summary>
     internal static class UI
     {
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern IntPtr XOpenDisplay(IntPtr name);
+
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern int XCloseDisplay(IntPtr display);
+
+        /// <summary>
+        /// Mono opens the X display once per process, with the first form, and if that fails every
+        /// later form fails too. On a loaded machine the first form's thread was seen to fail it, so
+        /// the display is first opened here, retried until Xvfb answers, and Windows Forms is started
+        /// on this thread before any form's thread.
+        /// </summary>
+        static UI()
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                IntPtr display = XOpenDisplay(IntPtr.Zero);
+                if (display != IntPtr.Zero)
+                {
+                    XCloseDisplay(display);
+                    break;
+                }
+                Thread.Sleep(100);
+            }
+            GC.KeepAlive(Application.OpenForms);
+        }
+
         public static Thread Start(ThreadStart run)
         {
             Thread thread = new Thread(run);
