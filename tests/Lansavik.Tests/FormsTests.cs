@@ -23,28 +23,23 @@ namespace Lansavik.Tests
         [System.Runtime.InteropServices.DllImport("libX11.so.6")]
         private static extern IntPtr XOpenDisplay(IntPtr name);
 
-        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
-        private static extern int XCloseDisplay(IntPtr display);
-
         /// <summary>
         /// Mono opens the X display once per process, with the first form, and if that fails every
-        /// later form fails too. On a loaded machine the first form's thread was seen to fail it, so
-        /// the display is first opened here, retried until Xvfb answers, and Windows Forms is started
-        /// on this thread before any form's thread.
+        /// later form fails too. On a loaded machine that first open was seen to fail, also right
+        /// after another client had closed its connection (Xvfb resets when its last client leaves).
+        /// So a connection is opened here, retried until Xvfb answers, and kept for the whole run,
+        /// and Windows Forms opens its own on this thread before any form's thread starts.
         /// </summary>
+        private static readonly IntPtr display;
+
         static UI()
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 100 && display == IntPtr.Zero; i++)
             {
-                IntPtr display = XOpenDisplay(IntPtr.Zero);
-                if (display != IntPtr.Zero)
-                {
-                    XCloseDisplay(display);
-                    break;
-                }
-                Thread.Sleep(100);
+                display = XOpenDisplay(IntPtr.Zero);
+                if (display == IntPtr.Zero) Thread.Sleep(100);
             }
-            GC.KeepAlive(Application.OpenForms);
+            new Control().Dispose();
         }
 
         public static Thread Start(ThreadStart run)
