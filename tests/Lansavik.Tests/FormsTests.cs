@@ -30,15 +30,9 @@ namespace Lansavik.Tests
         /// So a connection is opened here, retried until Xvfb answers, and kept for the whole run,
         /// and Windows Forms opens its own on this thread before any form's thread starts.
         /// </summary>
-        private static readonly IntPtr display;
-
         static UI()
         {
-            for (int i = 0; i < 100 && display == IntPtr.Zero; i++)
-            {
-                display = XOpenDisplay(IntPtr.Zero);
-                if (display == IntPtr.Zero) Thread.Sleep(100);
-            }
+            StandInModule.WaitUntil(() => XOpenDisplay(IntPtr.Zero) != IntPtr.Zero, 10000);
             new Control().Dispose();
         }
 
