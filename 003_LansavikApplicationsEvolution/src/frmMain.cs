@@ -370,10 +370,10 @@ namespace Lansavik.Applications.Evolution
         #region Acquisition
 
         /// <summary>
-        /// Starts an acquisition on every monitor channel into a new folder of text files; a
-        /// finite one stops by itself after numberOfData points of each channel.
+        /// Starts an acquisition on every monitor channel together into a new folder of text
+        /// files; the schedule ends it.
         /// </summary>
-        private void StartAcquisition(TimeSpan? duration)
+        private void StartAcquisition()
         {
             if (saveAcquisition != null || monitorChannels.Count == 0)
             {
@@ -398,14 +398,7 @@ namespace Lansavik.Applications.Evolution
                     acquisitionControllers.Add(controller);
                 }
                 ModuleInformationBase information = channel.Controller.Information;
-                if (duration.HasValue)
-                {
-                    controller.Start(channel.ChannelNumber, chkStatus.Checked, ref information, (int)(duration.Value.TotalSeconds * channel.Rate));
-                }
-                else
-                {
-                    controller.Start(channel.ChannelNumber, chkStatus.Checked, ref information);
-                }
+                controller.Start(channel.ChannelNumber, chkStatus.Checked, ref information);
                 channel.AcquisitionStartDate = controller.StartedDate(channel.ChannelNumber) ?? DateTime.Now;
                 channel.AcquisitionIndexOffset = 0;
                 channel.OnError = false;
@@ -460,11 +453,6 @@ namespace Lansavik.Applications.Evolution
                 {
                     // The chart is full: the acquisition stops as Stop acquisition stops it.
                     ucScheduler.Stop();
-                }
-                if (channel != null && saveAcquisition != null && !((IAcquisitionController)channel.Controller).AcquisitionRunning(channel.ChannelNumber) && !monitorChannels.Any(c => !c.IsCalculatedChannel && ((IAcquisitionController)c.Controller).AcquisitionRunning(c.ChannelNumber)))
-                {
-                    // A finite acquisition has ended on every channel.
-                    StopAcquisition();
                 }
             }));
         }
@@ -567,7 +555,7 @@ namespace Lansavik.Applications.Evolution
         {
             try
             {
-                StartAcquisition(e.Infinite ? (TimeSpan?)null : e.FiniteDuration);
+                StartAcquisition();
             }
             catch (Exception ex)
             {

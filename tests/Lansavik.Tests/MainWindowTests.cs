@@ -300,7 +300,7 @@ namespace Lansavik.Tests
         [Fact]
         public void StartAcquisitionRunsTheScheduleOfTheTab()
         {
-            Tick(1);
+            Tick(1, 2);
             ucScheduler scheduler = Field<ucScheduler>("ucScheduler");
             Schedule(true, true);
             OnWindow(() => Field<ToolStripMenuItem>("mnuStart").PerformClick());
@@ -310,11 +310,14 @@ namespace Lansavik.Tests
             Assert.False(UI.Get(window, () => scheduler.Running || Field<ToolStripButton>("tsbStop").Enabled));
             Assert.False(Directory.Exists(dataDirectory));
 
+            // A finite run acquires both channels together while the window goes on answering.
             Schedule(false, false);
             OnWindow(() => Field<ToolStripButton>("tsbStart").PerformClick());
+            Assert.True(UI.Get(window, () => Field<SaveTextAcquisition>("saveAcquisition") != null));
             StandInModule.WaitUntil(() => UI.Get(window, () => Field<SaveTextAcquisition>("saveAcquisition") == null && MonitorChannels[0].AcquisitionIndexOffset > 0 && !scheduler.Running && Field<ToolStripButton>("tsbStart").Enabled), 15000);
             string run = Directory.GetDirectories(dataDirectory).Single();
-            Assert.True(File.Exists(Path.Combine(run, "FS000077-1.txt")));
+            DateTime[] first = new[] { 1, 2 }.Select(n => DateTime.Parse(File.ReadLines(Path.Combine(run, "FS000077-" + n + ".txt")).First(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d{4}-\d\d-\d\d\t")).Split('\t')[1])).ToArray();
+            Assert.True(Math.Abs((first[1] - first[0]).TotalSeconds) < 0.5);
         }
 
         [Fact]
