@@ -235,6 +235,14 @@ namespace Lansavik.Tests
         }
 
         /// <summary>
+        /// The lines of a channel's file that hold a saved point: date, time and value.
+        /// </summary>
+        private static IEnumerable<string> DataLines(IEnumerable<string> lines)
+        {
+            return lines.Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d{4}-\d\d-\d\d\t"));
+        }
+
+        /// <summary>
         /// Starts an acquisition from the tool strip and stops it once each channel has saved
         /// points; returns the run's folder.
         /// </summary>
@@ -258,7 +266,7 @@ namespace Lansavik.Tests
                 string[] lines = File.ReadAllLines(Path.Combine(run, "FS000077-" + channel.ChannelNumber + ".txt"));
                 Assert.Contains("SerialNumber\tFS000077", lines);
                 Assert.Contains("Id\t" + channel.ChannelNumber, lines);
-                string[] data = lines.Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d{4}-\d\d-\d\d\t")).ToArray();
+                string[] data = DataLines(lines).ToArray();
                 Assert.Equal((int)channel.AcquisitionIndexOffset, data.Length);
                 Assert.All(data, l => double.Parse(l.Split('\t')[2]));
                 // Consecutive points are one period apart across the data batches.
@@ -316,7 +324,7 @@ namespace Lansavik.Tests
             Assert.True(UI.Get(window, () => Field<SaveTextAcquisition>("saveAcquisition") != null));
             StandInModule.WaitUntil(() => UI.Get(window, () => Field<SaveTextAcquisition>("saveAcquisition") == null && MonitorChannels[0].AcquisitionIndexOffset > 0 && !scheduler.Running && Field<ToolStripButton>("tsbStart").Enabled), 15000);
             string run = Directory.GetDirectories(dataDirectory).Single();
-            DateTime[] first = new[] { 1, 2 }.Select(n => DateTime.Parse(File.ReadLines(Path.Combine(run, "FS000077-" + n + ".txt")).First(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\d{4}-\d\d-\d\d\t")).Split('\t')[1])).ToArray();
+            DateTime[] first = new[] { 1, 2 }.Select(n => DateTime.Parse(DataLines(File.ReadLines(Path.Combine(run, "FS000077-" + n + ".txt"))).First().Split('\t')[1])).ToArray();
             Assert.True(Math.Abs((first[1] - first[0]).TotalSeconds) < 0.5);
         }
 
