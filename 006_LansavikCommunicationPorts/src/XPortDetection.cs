@@ -56,7 +56,7 @@ namespace Lansavik.Communication.Ports
                             }
                             if (DiscoveryTransmitResponse[3] == 0xF7)
                             {
-                                if (DiscoveryTransmitResponse.Length > 24)
+                                if (DiscoveryTransmitResponse.Length > 29)
                                 {
                                     device.ID = Encoding.ASCII.GetString(DiscoveryTransmitResponse, 8, 2);
 

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using FpiModule;
@@ -63,6 +64,17 @@ namespace Lansavik.Tests
             XPortDevice device = XPortDetection.XportDevicesList.Single(d => d.IPAddress.ToString() == "127.0.0.1");
             Assert.Equal(module.Port, device.Port);
             Assert.Equal(new Version(FpiModuleServer.XPortFirmware), device.Firmware);
+
+            // A 0xF7 reply too short to hold the MAC address at 24-29 keeps the device, without its ID.
+            byte[] reply = new byte[26];
+            reply[3] = 0xF7;
+            module.Stop();
+            using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, XPortDetection.AutoDiscoveryPort)))
+            {
+                new Thread(() => { IPEndPoint from = null; peer.Receive(ref from); peer.Send(reply, reply.Length, from); }).Start();
+                XPortDetection.DetectXPortDevices();
+            }
+            Assert.Null(XPortDetection.XportDevicesList.Single().ID);
         }
 
         [Fact]
