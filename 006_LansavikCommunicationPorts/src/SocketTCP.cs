@@ -89,7 +89,8 @@ namespace Lansavik.Communication.Ports
 
         public override void Clear()
         {
-            pTcpClient.GetStream().Flush();
+            if (pTcpClient.Available > 0)
+                pTcpClient.Client.Receive(new byte[pTcpClient.Available]);
         }
 
         public override eCommunicationMode CommunicationMode

@@ -83,6 +83,13 @@ namespace Lansavik.Tests
             SocketTCP port = OpenTcp();
             Assert.True(port.IsOpen);
             Assert.Equal("FS000042", AskSerialNumber(port));
+
+            // Clear discards a reply already received.
+            byte[] frame = FpiModuleServer.BuildFrame(255, 1, new byte[0]);
+            port.Send(frame, 0, frame.Length);
+            for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 3000 && port.ReceivedBytes < 22; Thread.Sleep(10)) { }
+            port.Clear();
+            Assert.Equal(0, port.ReceivedBytes);
             port.Close();
         }
 
