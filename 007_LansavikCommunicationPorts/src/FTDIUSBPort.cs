@@ -183,11 +183,13 @@ namespace Lansavik.Communication.Ports
 
         /// <summary>
         /// The finalizer closes the device and stops the polling thread; it runs on the finalizer
-        /// thread and blocks there until the worker exits.
+        /// thread and blocks there until the worker exits. A port whose constructor failed before
+        /// its driver and events were made has nothing to close.
         /// </summary>
         ~FTDIUSBPort()
         {
-            this.Close();
+            if (this.pStopWorker != null)
+                this.Close();
         }
 
         /// <summary>

@@ -220,7 +220,7 @@ namespace Lansavik.Communication.Ports
         }
         /// <summary>
         /// Values are FTD2XX flow-control flags: 0x0100 for RTS/CTS, 0x0200 for DTR/DSR, 0x0400 for
-        /// XON/XOFF. RequestToSendXOnXOff is therefore mapped to DTR/DSR.
+        /// XON/XOFF. RequestToSendXOnXOff therefore combines RTS/CTS and XON/XOFF.
         /// </summary>
         public static ushort GetHandshake(Handshake handshake)
         {
@@ -234,7 +234,7 @@ namespace Lansavik.Communication.Ports
                     return 0x0100;
 
                 case System.IO.Ports.Handshake.RequestToSendXOnXOff:
-                    return 0x0200;
+                    return 0x0500;
 
                 case System.IO.Ports.Handshake.XOnXOff:
                     return 0x0400;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using FpiModule;
@@ -104,6 +105,12 @@ namespace Lansavik.Tests
                 port.Open();
                 Assert.Equal("FS000042", AskSerialNumber(port));
                 port.Close();
+                // A port whose constructor failed (fields left null) is finalized without throwing;
+                // the test host swallows a finalizer's exception, so the finalizer is called here.
+                object refused = FormatterServices.GetUninitializedObject(typeof(FTDIUSBPort));
+                typeof(FTDIUSBPort).GetMethod("Finalize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(refused, null);
+                // RTS with XON/XOFF asks for both flow controls.
+                Assert.Equal(0x0500, new FTDIUSBPortConfiguration(new SerialPortConfiguration("COM3", 115200, System.IO.Ports.Parity.None, System.IO.Ports.StopBits.One, System.IO.Ports.Handshake.RequestToSendXOnXOff)).Handshake);
             }
             finally
             {
