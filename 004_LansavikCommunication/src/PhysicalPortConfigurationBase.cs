@@ -140,9 +140,8 @@ namespace Lansavik.Communication
 
         public override int GetHashCode()
         {
-            // Uses reference identity, so equal configurations can hash differently. Do not use
-            // these as dictionary keys expecting value equality.
-            return base.GetHashCode();
+            // Combines the fields Equals compares, so equal configurations hash alike.
+            return (name ?? String.Empty).GetHashCode() ^ estimatedBbaudRate.GetHashCode() ^ ConnectTimeout.GetHashCode() ^ ReadingTimeout.GetHashCode();
         }
 
         public override string ToString()

@@ -111,8 +111,8 @@ namespace Lansavik.Communication
 
         public override int GetHashCode()
         {
-            // Uses reference identity, which is inconsistent with the value-based Equals.
-            return base.GetHashCode();
+            // Combines both parts' hashes, as Equals compares both parts.
+            return (physicalPort == null ? 0 : physicalPort.GetHashCode()) ^ (protocol == null ? 0 : protocol.GetHashCode());
         }
 
         public override string ToString()

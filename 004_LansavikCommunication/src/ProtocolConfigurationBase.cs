@@ -110,8 +110,8 @@ namespace Lansavik.Communication
 
         public override int GetHashCode()
         {
-            // Uses reference identity, which is inconsistent with Equals.
-            return base.GetHashCode();
+            // Hashes the retry count, the value Equals compares.
+            return numberOfRetry.GetHashCode();
         }
 
         #endregion

@@ -188,6 +188,7 @@ namespace Lansavik.Communication.Ports
                 }
             }
             catch { }
+            udpClient.Close();
 
             return opened;
         }

@@ -20,7 +20,7 @@ namespace Lansavik.Communication.Ports
         private XPortDevice pXPortDevice;
 
         public SocketTCPConfiguration()
-            : base("127.0.0.1")
+            : base("127.0.0.1:10001")
         {
             this.pIpEndPoint = new IPEndPoint(IPAddress.Parse("127.0.0.1"), 10001);
             this.pXPortDevice = new XPortDevice(this.pIpEndPoint);
