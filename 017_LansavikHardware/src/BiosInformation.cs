@@ -79,8 +79,8 @@ namespace Lansavik.Hardware
 			}
 			return ret;
 		}
-		/// <summary>Provides default for GetHashCode() to silence Compiler Warning</summary>
-		public override int GetHashCode() { return base.GetHashCode() ; }
+		/// <summary>Combines the fields that Equals compares</summary>
+		public override int GetHashCode() { return (version == null ? 0 : version.GetHashCode()) ^ documentNumber.GetHashCode(); }
 		/// <summary>
 		/// Provides a nice ToString for this object
 		/// </summary>

@@ -91,8 +91,8 @@ namespace Lansavik.Hardware
 			}
 			return ret;
 		}
-		/// <summary>Defaults GetHashCode to silence Compiler Warning</summary>
-		public override int GetHashCode() { return base.GetHashCode ();}
+		/// <summary>Combines the fields that Equals compares</summary>
+		public override int GetHashCode() { return status.GetHashCode() ^ flashFirstFailAddress.GetHashCode() ^ flashExpectedData.GetHashCode() ^ flashActualData.GetHashCode();}
 
 		/// <summary>
 		/// Provides a nice ToString for this object

@@ -99,7 +99,7 @@ namespace Lansavik.Hardware
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.pixel.GetHashCode() ^ this.position.GetHashCode();
 		}
 
 		public override string ToString()

@@ -115,7 +115,7 @@ namespace Lansavik.Hardware
 				// diameters compare equal; the == operator would not.
 				ret &= o.claddingDiameter.Equals(this.claddingDiameter);
 				ret &= o.coreDiameter.Equals(this.coreDiameter);
-				ret &= o.description.Equals(this.description);
+				ret &= String.Equals(o.description, this.description);
 				ret &= o.indexProfile.Equals(this.indexProfile);
 				ret &= o.material.Equals(this.material);
 			}
@@ -125,7 +125,8 @@ namespace Lansavik.Hardware
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return claddingDiameter.GetHashCode() ^ coreDiameter.GetHashCode() ^ (description == null ? 0 : description.GetHashCode()) ^
+				indexProfile.GetHashCode() ^ material.GetHashCode();
 		}
 
 		public override string ToString()

@@ -301,8 +301,7 @@ namespace Lansavik.Hardware
 		/// </param>
 		public Connector(String description, ConnectorMaterial material, String model, Polishing polishing, ConnectorType type)
 		{
-			// Values are stored as given, with no null check. A null description or model passes
-			// through here and later breaks Equals.
+			// Values are stored as given, with no null check.
 			this.description = description;
 			this.material = material;
 			this.model = model;
@@ -392,12 +391,10 @@ namespace Lansavik.Hardware
 				// Starts true and ANDs in each field, so every field is compared even after one
 				// differs. The result is true only when all five match.
 				b = true;
-				// Compares from the other object's side, so a null description or model on the
-				// compared object throws NullReferenceException. Fields set to null through the
-				// properties or the full constructor reach this line.
-				b &= v.description.Equals(this.description);
+				// String.Equals takes a null description or model on either side.
+				b &= String.Equals(v.description, this.description);
 				b &= v.material.Equals(this.material);
-				b &= v.model.Equals(this.model);
+				b &= String.Equals(v.model, this.model);
 				b &= v.polishing.Equals(this.polishing);
 				b &= v.type.Equals(this.type);
 			}
@@ -415,9 +412,9 @@ namespace Lansavik.Hardware
 		/// </returns>
 		public override Int32 GetHashCode ()
 		{
-			// Uses the reference-based hash, so two connectors that are Equal usually have
-			// different hash codes. Dictionaries and HashSets will not treat them as the same key.
-			return base.GetHashCode();
+			// Combines the five fields that Equals compares, so equal connectors share a key.
+			return (description == null ? 0 : description.GetHashCode()) ^ material.GetHashCode() ^
+				(model == null ? 0 : model.GetHashCode()) ^ polishing.GetHashCode() ^ type.GetHashCode();
 		}
 		
 		/// <summary>

@@ -78,7 +78,9 @@ namespace Lansavik.Hardware
                 equal = true;
 
                 equal &= info.address.Equals(address); 
-                if (info.data.Length != this.data.Length)
+                if (info.data == null || this.data == null)
+                    equal &= info.data == this.data;
+                else if (info.data.Length != this.data.Length)
                     equal = false;
                 else
                 {
@@ -100,7 +102,11 @@ namespace Lansavik.Hardware
 
         public  override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = address.GetHashCode() ^ (Line == null ? 0 : Line.GetHashCode());
+            if (data != null)
+                foreach (ushort word in data)
+                    hash = hash * 31 + word;
+            return hash;
         }
 
         public override String ToString()

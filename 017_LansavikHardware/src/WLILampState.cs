@@ -168,7 +168,7 @@ namespace Lansavik.Hardware
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return mode.GetHashCode() ^ pwm.GetHashCode() ^ economy.GetHashCode() ^ gain.GetHashCode();
         }
 
         public override string ToString()

@@ -171,8 +171,9 @@ namespace Lansavik.Hardware.CodeConverter
     /// <summary>Hash code for connectors.</summary>
     public override int GetHashCode()
     {
-      // This returns the reference-based hash, independent of the fields compared in Equals.
-      return base.GetHashCode();
+      // Combines the fields compared in Equals; name is left out, as it is there.
+      return (description == null ? 0 : description.GetHashCode()) ^ material.GetHashCode() ^
+        (model == null ? 0 : model.GetHashCode()) ^ polishing.GetHashCode();
     }
 
     /// <summary>Shows the Connector in a readable way.</summary>

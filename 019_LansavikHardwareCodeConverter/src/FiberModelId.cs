@@ -178,8 +178,9 @@ namespace Lansavik.Hardware.CodeConverter
     /// <summary>Hash code for fiber.</summary>
     public override int GetHashCode()
     {
-      // This is the reference-based hash, which does not depend on the fields compared in Equals.
-      return base.GetHashCode();
+      // Combines the fields compared in Equals; name is left out, as it is there.
+      return claddingDiameter.GetHashCode() ^ coreDiameter.GetHashCode() ^
+        (description == null ? 0 : description.GetHashCode()) ^ indexProfile.GetHashCode() ^ material.GetHashCode();
     }
 
     /// <summary>Shows the fiber in a readable way.</summary>

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using Lansavik.Hardware;
+using Lansavik.Hardware.CodeConverter;
 using Xunit;
 
 namespace Lansavik.Tests
@@ -39,6 +41,24 @@ namespace Lansavik.Tests
             lamp.Gain = 0;
             Assert.Equal(lamp, BinaryRoundTrip.Copy(lamp));
             Assert.Equal(new WLILampState(), BinaryRoundTrip.Copy(new WLILampState()));
+        }
+
+        [Fact]
+        public void EqualValuesLandOnOneKey()
+        {
+            Func<object>[] makes =
+            {
+                () => new BiosInformation { Version = new Version(6, 1), DocumentNumber = 100 },
+                () => new BiosStatusInformation { Status = 8, FlashFirstFailAddress = 0x30000 },
+                () => new Connector("ST", ConnectorMaterial.Ceramic, "FC/APC", Polishing.Apc, ConnectorType.Jumper),
+                () => new ConnectorModelId("ST", ConnectorMaterial.Ceramic, "FC/APC", Polishing.Apc),
+                () => new CalibrationPoint(100.5, 20),
+                () => new Fiber(125, 9, null, IndexProfile.StepIndex, FiberMaterial.Glass),
+                () => new MemoryInformation { Address = 16, Data = new ushort[] { 1, 2 } },
+                () => new MemoryInformation(),
+            };
+            foreach (Func<object> make in makes)
+                Assert.Single(new HashSet<object> { make(), make() });
         }
     }
 }
