@@ -111,8 +111,8 @@ namespace Lansavik.Hardware
 
         public override String ToString()
         { 
-            // Address 16 with four words prints "Address:16, Data:4 points".
-            return "Address:" + this.address + ", Data:" + (data.GetUpperBound(0)+1) + " points"; 
+            // Address 16 with four words prints "Address:16, Data:4 points"; no data prints 0 points.
+            return "Address:" + this.address + ", Data:" + (data == null ? 0 : data.GetUpperBound(0)+1) + " points"; 
         }
         #region properties
         public uint Address { 
@@ -125,7 +125,7 @@ namespace Lansavik.Hardware
                 if (address != value)
                 {
                     address = value;
-                    NotifyPropertyChanged("address");
+                    NotifyPropertyChanged("Address");
                 }
             }
         }

@@ -60,5 +60,16 @@ namespace Lansavik.Tests
             foreach (Func<object> make in makes)
                 Assert.Single(new HashSet<object> { make(), make() });
         }
+
+        [Fact]
+        public void MemoryInformationWithoutDataPrintsAndRaisesAddress()
+        {
+            MemoryInformation memory = new MemoryInformation();
+            Assert.Equal("Address:0, Data:0 points", memory.ToString());
+            string changed = null;
+            memory.PropertyChanged += (sender, e) => changed = e.PropertyName;
+            memory.Address = 16;
+            Assert.Equal("Address", changed);
+        }
     }
 }
