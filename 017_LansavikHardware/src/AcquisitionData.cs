@@ -22,10 +22,6 @@ namespace Lansavik.Hardware
         private Phenomenon phenomenon;
         private Unit unit;
         private double rate;
-        /// <summary>
-        /// Never written by GetObjectData nor read by the serialization constructor, so a
-        /// serialized instance comes back with an index of zero.
-        /// </summary>
         private ulong FIndex;
         private List<Double> measurements;
         /// <summary>
@@ -399,6 +395,7 @@ namespace Lansavik.Hardware
             // Stored under the key "frequency"; renaming the key would break reading data already
             // written.
             rate = info.GetDouble("frequency");
+            FIndex = info.GetUInt64("index");
         }
 
         /// <summary>
@@ -417,9 +414,9 @@ namespace Lansavik.Hardware
             info.AddValue("invalidMeasurements", invalidMeasurements);
             info.AddValue("phenomenon", phenomenon);
             info.AddValue("unit", unit);
-            // Must match the key read in the serialization constructor; the Index value is not
-            // written.
+            // Must match the key read in the serialization constructor.
             info.AddValue("frequency", rate);
+            info.AddValue("index", FIndex);
         }
 
         /// <summary>
