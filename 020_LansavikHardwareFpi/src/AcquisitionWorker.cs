@@ -354,36 +354,43 @@ namespace Lansavik.Hardware.Fpi
 
                                     now = DateTime.Now;
 
-                                    if (controller.ReadAcquisitionData(channel, out rawValue, out rawLevel))
+                                    // The channel goes back in the queue even when the read
+                                    // throws (an event handler may), so its reading goes on.
+                                    try
                                     {
-                                        item.ErrorCount = 0;
-                                        // While either reading is above 450, read the same channel
-                                        // again, but only while the next queued channel is less
-                                        // than 100 ms overdue, so one channel cannot starve the
-                                        // others.
-                                        while ((rawValue > 450 || rawLevel > 450) && pChannelsQueue.Count > 0 && pChannelsQueue.Peek().Priority > DateTime.Now.AddMilliseconds(-100).Ticks)
+                                        if (controller.ReadAcquisitionData(channel, out rawValue, out rawLevel))
                                         {
-                                            now = DateTime.Now;
-                                            if(!controller.ReadAcquisitionData(channel, out rawValue, out rawLevel))
-                                            {
-                                                break;
-                                            }
                                             item.ErrorCount = 0;
+                                            // While either reading is above 450, read the same channel
+                                            // again, but only while the next queued channel is less
+                                            // than 100 ms overdue, so one channel cannot starve the
+                                            // others.
+                                            while ((rawValue > 450 || rawLevel > 450) && pChannelsQueue.Count > 0 && pChannelsQueue.Peek().Priority > DateTime.Now.AddMilliseconds(-100).Ticks)
+                                            {
+                                                now = DateTime.Now;
+                                                if(!controller.ReadAcquisitionData(channel, out rawValue, out rawLevel))
+                                                {
+                                                    break;
+                                                }
+                                                item.ErrorCount = 0;
+                                            }
                                         }
                                     }
-
-                                    // The next run is measured from the last read, not from the
-                                    // due time. One tick is 100 ns, so 10000 ticks make 1 ms; a
-                                    // WaitTime of 300 gives 3000000 ticks.
-                                    nextRun = (now.Ticks + 10000 * (long)waitTime);
-
-                                    lock (pThreadLocking)
+                                    finally
                                     {
-                                        // A channel removed during its read is not put back in the
-                                        // queue.
-                                        if(pAcquisitionChannelList.Contains(item))
+                                        // The next run is measured from the last read, not from the
+                                        // due time. One tick is 100 ns, so 10000 ticks make 1 ms; a
+                                        // WaitTime of 300 gives 3000000 ticks.
+                                        nextRun = (now.Ticks + 10000 * (long)waitTime);
+
+                                        lock (pThreadLocking)
                                         {
-                                            pChannelsQueue.Enqueue(item, nextRun);
+                                            // A channel removed during its read is not put back in the
+                                            // queue.
+                                            if(pAcquisitionChannelList.Contains(item))
+                                            {
+                                                pChannelsQueue.Enqueue(item, nextRun);
+                                            }
                                         }
                                     }
                                 }

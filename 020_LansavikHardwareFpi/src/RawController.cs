@@ -853,7 +853,7 @@ namespace Lansavik.Hardware.Fpi
 						if (analogOutput.MaxInput - analogOutput.MinInput != 0)
 						{
 							analogOutput.Scale = (analogOutput.MaxOutput - analogOutput.MinOutput) / (analogOutput.MaxInput - analogOutput.MinInput);
-							analogOutput.Offset = analogOutput.Scale * analogOutput.MaxInput - analogOutput.MinOutput;
+							analogOutput.Offset = analogOutput.Scale * analogOutput.MaxInput - analogOutput.MaxOutput;
 						}
 						else
 						{

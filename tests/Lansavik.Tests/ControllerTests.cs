@@ -100,7 +100,8 @@ namespace Lansavik.Tests
             IAcquisitionController acquisition = module.Controller;
             int available = 0, errors = 0;
             acquisition.AcquisitionDataAvailable += (sender, e) => Interlocked.Increment(ref available);
-            acquisition.AcquisitionError += (sender, e) => Interlocked.Increment(ref errors);
+            // A subscriber that throws does not stop the reading.
+            acquisition.AcquisitionError += (sender, e) => { Interlocked.Increment(ref errors); throw new InvalidOperationException(); };
             acquisition.Start(1, true);
             StandInModule.WaitUntil(() => available > 0);
             AcquisitionData first = acquisition.Data(1);
@@ -112,6 +113,8 @@ namespace Lansavik.Tests
             module.Server.FailNext(Command.AcqData);
             StandInModule.WaitUntil(() => errors > 0);
             Assert.True(acquisition.AcquisitionRunning(1));
+            acquisition.Data(1);
+            StandInModule.WaitUntil(() => acquisition.NumberOfAvailableData(1) > 0);
             acquisition.Stop(1);
             Assert.False(acquisition.AcquisitionRunning(1));
         }
@@ -126,6 +129,12 @@ namespace Lansavik.Tests
             double lowPass = information.Channels[1].LowPassList.First(l => l != information.Channels[1].LowPass);
             information.Rate = FpiModuleServer.MaxRate / 4;
             information.Channels[1].LowPass = lowPass;
+            AnalogOutputInformationBase output = information.Channels[0].AnalogOutput; // inputs 0-10 give 0-5 V
+            output.Mode = AnalogOutputMode.AutomaticScale;
+            output.MinInput = 0;
+            output.MaxInput = 10;
+            output.MinOutput = 0;
+            output.MaxOutput = 5;
             controller.Information = information;
 
             module.Controller.Dispose();
@@ -135,6 +144,9 @@ namespace Lansavik.Tests
             Assert.Equal(Unit.Fahrenheit, information.Channels[1].Unit);
             Assert.Equal(FpiModuleServer.MaxRate / 4, information.Rate);
             Assert.Equal(lowPass, information.Channels[1].LowPass);
+            output = information.Channels[0].AnalogOutput;
+            Assert.Equal(0.5, output.Scale);
+            Assert.Equal(0, output.Offset); // output = Scale * input - Offset
         }
 
         [Fact]
