@@ -1084,7 +1084,7 @@ namespace Lansavik.Hardware.Fpi
                         }
                         n += linedata.GetLength(0) - start;
                     }
-                    while (n + 1 < numberOfRows);
+                    while (n < numberOfRows);
                     return lReturnData;
                 }
             }
@@ -1115,7 +1115,7 @@ namespace Lansavik.Hardware.Fpi
                     }
                     n += data.GetLength(0);
                 }
-                while (n + 1 < pCISInfo.NumberOfRows);
+                while (n < pCISInfo.NumberOfRows);
             }
             return lTotalData;
         }
@@ -1448,35 +1448,27 @@ namespace Lansavik.Hardware.Fpi
                 throw new Exception(String.Format("Start CCD # {0} first", CCD_Id));
             }
 
-            try
-            {
-                if (!CCDInfos[CCD_Id - 1].JPG_Compression)
-                { 
-                    for (ushort index = 0; index < CCDInfos[CCD_Id - 1].Row_Count; index++)
-                    {
-                        lock (syncController)
-                        {
-                            pFpiHsModule.CCDGetRowData(this.CCDInfos[CCD_Id - 1], index);
-                        }
-                    }
-                }
-                else
+            if (!CCDInfos[CCD_Id - 1].JPG_Compression)
+            { 
+                for (ushort index = 0; index < CCDInfos[CCD_Id - 1].Row_Count; index++)
                 {
-                    // With JPG compression one request fetches an 8-row block, so only every
-                    // eighth row index is requested. Errors are swallowed and whatever was read is
-                    // returned.
-                    for (ushort index = 0; index < CCDInfos[CCD_Id - 1].Row_Count_JPG; index++)
+                    lock (syncController)
                     {
-                        lock (syncController)
-                        {
-                            pFpiHsModule.CCDGetRowData(this.CCDInfos[CCD_Id - 1], (ushort)(index * 8));
-                        }
+                        pFpiHsModule.CCDGetRowData(this.CCDInfos[CCD_Id - 1], index);
                     }
                 }
             }
-            catch
+            else
             {
-                
+                // With JPG compression one request fetches an 8-row block, so only every
+                // eighth row index is requested.
+                for (ushort index = 0; index < CCDInfos[CCD_Id - 1].Row_Count_JPG; index++)
+                {
+                    lock (syncController)
+                    {
+                        pFpiHsModule.CCDGetRowData(this.CCDInfos[CCD_Id - 1], (ushort)(index * 8));
+                    }
+                }
             }
 
             // Decoding runs once after all blocks are fetched.
@@ -1542,46 +1534,40 @@ namespace Lansavik.Hardware.Fpi
                 throw new ArgumentOutOfRangeException("Column_Increment");
             }
             
-            try
+            lRow_Index = 0;
+
+            for (lRow_Read_Count = 0; lRow_Read_Count < Row_Count; lRow_Read_Count++)
             {
-                lRow_Index = 0;
-
-                for (lRow_Read_Count = 0; lRow_Read_Count < Row_Count; lRow_Read_Count++)
+                // Reading stops at the last CCD row instead of throwing. The ushort cast wraps
+                // on overflow.
+                if ((ushort)(Row_Index_Start + lRow_Index) >= CCDInfos[CCD_Id - 1].Row_Count)
                 {
-                    // Reading stops at the last CCD row instead of throwing. The ushort cast wraps
-                    // on overflow.
-                    if ((ushort)(Row_Index_Start + lRow_Index) >= CCDInfos[CCD_Id - 1].Row_Count)
-                    {
-                        break;
-                    }
+                    break;
+                }
 
-                    lock (syncController)
+                lock (syncController)
+                {
+                    if (!CCDInfos[CCD_Id - 1].JPG_Compression)
                     {
-                        if (!CCDInfos[CCD_Id - 1].JPG_Compression)
+                        pFpiHsModule.CCDGetRowData(this.CCDInfos[CCD_Id - 1], (ushort)(Row_Index_Start + lRow_Index));
+                    }
+                    else
+                    {
+                        /*
+                         * Each 8 lines are JPG encoded so if lRow_Last_JPG != current lRow / 8
+                         * then the current line belongs to the new 8 lines block so we have to
+                         * recompute the new 8 lines block.
+                         */
+                        if (lRow_Last_JPG != (short)((Row_Index_Start + lRow_Index) / 8))
                         {
                             pFpiHsModule.CCDGetRowData(this.CCDInfos[CCD_Id - 1], (ushort)(Row_Index_Start + lRow_Index));
-                        }
-                        else
-                        {
-                            /*
-                             * Each 8 lines are JPG encoded so if lRow_Last_JPG != current lRow / 8
-                             * then the current line belongs to the new 8 lines block so we have to
-                             * recompute the new 8 lines block.
-                             */
-                            if (lRow_Last_JPG != (short)((Row_Index_Start + lRow_Index) / 8))
-                            {
-                                pFpiHsModule.CCDGetRowData(this.CCDInfos[CCD_Id - 1], (ushort)(Row_Index_Start + lRow_Index));
-                                lRow_Last_JPG = (short)((Row_Index_Start + lRow_Index) / 8);
-                                lRows_Computed.Add(lRow_Last_JPG * 8);
-                            }
+                            lRow_Last_JPG = (short)((Row_Index_Start + lRow_Index) / 8);
+                            lRows_Computed.Add(lRow_Last_JPG * 8);
                         }
                     }
-
-                    lRow_Index += Row_Increment;
                 }
-            }
-            catch
-            {
+
+                lRow_Index += Row_Increment;
             }
 
             if (CCDInfos[CCD_Id - 1].JPG_Compression)
@@ -1625,12 +1611,10 @@ namespace Lansavik.Hardware.Fpi
         /// <param name="password">the password</param>
         void ILansavikRestrictedSecure.SetSecureMode(bool secureMode, string password)
         {
-            // Failures are swallowed, so callers cannot tell whether the mode changed.
-            try
+            if (!pFpiHsModule.SetSecureMode(secureMode, password))
             {
-                pFpiHsModule.SetSecureMode(secureMode, password);
+                throw new CommandException(Command.SetSystemProtected);
             }
-            catch { }
         }
         #endregion
 

@@ -533,7 +533,8 @@ namespace Lansavik.Hardware.Fpi
 		/// <summary>Configure the system to protect or unprotect.</summary>
 		/// <param name="secureMode">Set the system to unprotected/protected mode.</param>
 		/// <param name="password">Password to protect the system.</param>		
-		public void SetSecureMode(Boolean secureMode, string password)
+		/// <returns>False if the request failed or the module refused the password.</returns>
+		public Boolean SetSecureMode(Boolean secureMode, string password)
 		{
 			try
 			{
@@ -553,7 +554,9 @@ namespace Lansavik.Hardware.Fpi
 			}
 			catch (Exception)
 			{
+				return false;
 			}
+			return true;
 		}
 
 

@@ -16,7 +16,6 @@ namespace FpiModule
     public partial class FpiModuleServer
     {
         const int CisRows = 64, CisColumns = 128, CcdRows = 16, CcdColumns = 256; // multiples of 8
-        const int MaxImageBytes = 2048; // data of a GetCis that asks for 0 rows ("as many as fit")
         static readonly int[,] ZigZag = { { 0, 0 }, { 0, 1 }, { 1, 0 }, { 2, 0 }, { 1, 1 }, { 0, 2 } }; // (row, column)
 
         bool cisStarted, cisScaled, ccdStarted, ccdScaled;
@@ -24,6 +23,9 @@ namespace FpiModule
 
         /// <summary>Scaled image transfers are JPEG-compressed (false by default).</summary>
         public bool JpegCompression { get; set; }
+
+        /// <summary>Most data bytes of a GetCis that asks for 0 rows ("as many as fit"), 2048 by default.</summary>
+        public int MaxImageBytes { get; set; } = 2048;
 
         /// <summary>The frame captured last by the CMOS image sensor or the CCD (12-bit pixels).</summary>
         public ushort[,] LastImage { get; private set; }

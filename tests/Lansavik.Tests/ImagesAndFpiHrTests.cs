@@ -40,13 +40,14 @@ namespace Lansavik.Tests
         [Fact]
         public void ReadsTheCmosImageSensor()
         {
+            module.Server.MaxImageBytes = 9 * 128; // 9 scaled rows a read: 64 rows end with one alone
             ILansavikRestrictedFPGA sensor = module.Controller;
             CmosImageSensorInfo info = sensor.StartCmosImageSensor(true);
             Assert.False(info.Compression);
             int[,] image = sensor.GetCompleteCmosImageSensor();
             Assert.Equal(module.Server.LastImage.GetLength(1), image.GetLength(1));
             Assert.Equal(Scaled(), image.Cast<int>());
-            Assert.Equal(Scaled((y, x) => y >= 5 && y < 8), sensor.GetCmosImageSensor(5, 3).Cast<int>());
+            Assert.Equal(Scaled((y, x) => y >= 5 && y < 15), sensor.GetCmosImageSensor(5, 10).Cast<int>());
 
             sensor.StartCmosImageSensor(false);
             int[,] row = sensor.GetCmosImageSensor(0, 1);
@@ -117,6 +118,11 @@ namespace Lansavik.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => ccd.CCDGetInfo(2));
             Exception notStarted = Assert.ThrowsAny<Exception>(() => ccd.CCDGetRowData(1, 0));
             Assert.Contains("Start CCD", notStarted.Message);
+            ccd.CCDStart(1, true);
+            module.Server.FailNext(Command.CCDGet);
+            Assert.Throws<CommandException>(() => ccd.CCDGetAllRowData(1));
+            module.Server.FailNext(Command.CCDGet);
+            Assert.Throws<CommandException>(() => ccd.CCDGetData(1, 0, 2, 1, 0, 1, 1));
         }
     }
 

@@ -125,7 +125,7 @@ namespace Lansavik.Tests
             Assert.False(secure.GetSecureMode());
             secure.SetSecureMode(true, FpiModuleServer.SecurePassword);
             Assert.True(secure.GetSecureMode());
-            secure.SetSecureMode(false, "wrong");
+            Assert.Throws<CommandException>(() => secure.SetSecureMode(false, "wrong"));
             Assert.True(secure.GetSecureMode());
 
             controller.GotoBios();
