@@ -10,7 +10,8 @@ namespace Lansavik.Hardware.Fpi
 	/// <summary>
 	/// Object responsible for storing settings of an Analog Output channel
 	/// </summary>
-	public class AnalogOutputInternalInformation : ICloneable
+	[Serializable]
+	public class AnalogOutputInternalInformation : ICloneable, ISerializable, INotifyPropertyChanged
 	{
 		/// <summary>
 		/// Schema Version

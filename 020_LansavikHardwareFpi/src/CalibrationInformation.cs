@@ -6,6 +6,7 @@ using System.Diagnostics;
 
 namespace Lansavik.Hardware.Fpi
 {
+	[Serializable]
 	public class CalibrationInformation : ICloneable, INotifyPropertyChanged, ISerializable
 	{
 		public const int Schema = 1;
@@ -88,7 +89,7 @@ namespace Lansavik.Hardware.Fpi
                 if (this.maximumNumberOfCalibrationPoints != value)
                 {
                     this.maximumNumberOfCalibrationPoints = value;
-                    this.NotifyPropertyChange("Size");
+                    this.NotifyPropertyChange("MaximumNumberOfCalibrationPoints");
                 }
             }
 			get
@@ -229,20 +230,20 @@ namespace Lansavik.Hardware.Fpi
 		protected CalibrationInformation(SerializationInfo info, StreamingContext context)
 		{
 			info.GetInt32("schema");
-			info.AddValue("address", this.address);
-			info.AddValue("size", this.maximumNumberOfCalibrationPoints);
-			info.AddValue("version", this.version.Major.ToString() + "." + this.version.Minor.ToString() + ".");
-			info.AddValue("calibrationDate", this.calibrationDate);
-			info.AddValue("fPGASignalCenter", this.fPGASignalCenter);
-			info.AddValue("pixelToNmPixelOffset", this.pixelToNmPixelOffset);
-			info.AddValue("pixelToNmPointsPerPixel", this.pixelToNmPointsPerPixel);
+			this.address = info.GetInt32("address");
+			this.maximumNumberOfCalibrationPoints = info.GetInt32("size");
+			this.version = (Version)info.GetValue("version",typeof(Version));
+			this.calibrationDate = info.GetDateTime("calibrationDate");
+			this.fPGASignalCenter = info.GetInt32("fPGASignalCenter");
+			this.pixelToNmPixelOffset = info.GetInt32("pixelToNmPixelOffset");
+			this.pixelToNmPointsPerPixel = info.GetDouble("pixelToNmPointsPerPixel");
 		}
 
 		#endregion
 		
 		#region Serialization.		
 		/// <summary>
-		/// Object derialization from its serializable data.
+		/// Object serialization into its serializable data.
 		/// </summary>
 		/// <param name="info">Serialization container.</param>
 		/// <param name="context">Serialization context.</param>
@@ -250,13 +251,13 @@ namespace Lansavik.Hardware.Fpi
 		public void GetObjectData(SerializationInfo info,StreamingContext context)
 		{
 			info.AddValue("schema",CalibrationInformation.Schema);
-			this.address = info.GetInt32("address");
-			this.maximumNumberOfCalibrationPoints = info.GetInt32("size");
-			this.version = (Version)info.GetValue("version",typeof(Version));
-			this.calibrationDate = info.GetDateTime("calibrationDate");
-			this.pixelToNmPixelOffset = info.GetInt32("pixelToNmPixelOffset");
-			this.pixelToNmPointsPerPixel = info.GetInt32("pixelToNmPointsPerPixel");
-			this.pixelToNmPointsPerPixel = info.GetDouble("pixelToNmPointsPerPixel");
+			info.AddValue("address", this.address);
+			info.AddValue("size", this.maximumNumberOfCalibrationPoints);
+			info.AddValue("version", this.version);
+			info.AddValue("calibrationDate", this.calibrationDate);
+			info.AddValue("fPGASignalCenter", this.fPGASignalCenter);
+			info.AddValue("pixelToNmPixelOffset", this.pixelToNmPixelOffset);
+			info.AddValue("pixelToNmPointsPerPixel", this.pixelToNmPointsPerPixel);
 		}
 		#endregion
 

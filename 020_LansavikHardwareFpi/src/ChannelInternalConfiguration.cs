@@ -80,7 +80,7 @@ namespace Lansavik.Hardware.Fpi
 		    this.analogOutputControl = (AnalogOutputInternalControl)obj.analogOutputControl.Clone();
             this.analogOutputInformation = (AnalogOutputInternalInformation)obj.analogOutputInformation.Clone();			
 			// Q Factor
-			this.hasQFactor = false;
+			this.hasQFactor = obj.hasQFactor;
 		    // Copied straight into the field, so the 0.001 minimum in the QFactor setter is not
 		    // re-checked.
 		    this.qFactor = obj.QFactor;

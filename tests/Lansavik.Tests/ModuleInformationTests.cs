@@ -1,5 +1,7 @@
 using System;
+using System.Windows.Forms;
 using Lansavik.Hardware;
+using Lansavik.Hardware.Fpi;
 using Xunit;
 
 namespace Lansavik.Tests
@@ -60,6 +62,37 @@ namespace Lansavik.Tests
             Assert.True(backChannel.Enabled);
             Assert.Equal(Unit.Celsius, backChannel.Unit);
             Assert.Equal("S-9", backChannel.Sensor.SerialNumber);
+        }
+
+        [Fact]
+        public void FpiChannelSettingsSurviveCopiesAndNotifyBindings()
+        {
+            CalibrationInformation calibration = new CalibrationInformation { Address = 12, Version = new Version(1, 4), FPGASignalCenter = 300, PixelToNmPixelOffset = 7, PixelToNmPointsPerPixel = 2.5 };
+            string changed = null;
+            calibration.PropertyChanged += (sender, e) => changed = e.PropertyName;
+            calibration.MaximumNumberOfCalibrationPoints = 256;
+            Assert.Equal("MaximumNumberOfCalibrationPoints", changed);
+            CalibrationInformation calibrationBack = BinaryRoundTrip.Copy(calibration);
+            Assert.Equal(12, calibrationBack.Address);
+            Assert.Equal(256, calibrationBack.MaximumNumberOfCalibrationPoints);
+            Assert.Equal(new Version(1, 4), calibrationBack.Version);
+            Assert.Equal(calibration.CalibrationDate, calibrationBack.CalibrationDate);
+            Assert.Equal(300, calibrationBack.FPGASignalCenter);
+            Assert.Equal(7, calibrationBack.PixelToNmPixelOffset);
+            Assert.Equal(2.5, calibrationBack.PixelToNmPointsPerPixel);
+
+            ChannelInternalConfiguration channel = new ChannelInternalConfiguration(2) { HasQFactor = true };
+            channel.AnalogOutputInformation.MaxOutputLimit = 10;
+            Assert.True(((ChannelInternalConfiguration)channel.Clone()).HasQFactor);
+            ChannelInternalConfiguration channelBack = BinaryRoundTrip.Copy(channel);
+            Assert.True(channelBack.HasQFactor);
+            Assert.Equal(10, channelBack.AnalogOutputInformation.MaxOutputLimit);
+
+            BindingSource bound = new BindingSource { DataSource = channel.AnalogOutputInformation };
+            bool refreshed = false;
+            bound.ListChanged += (sender, e) => refreshed = true;
+            channel.AnalogOutputInformation.MinOutputLimit = 1;
+            Assert.True(refreshed);
         }
     }
 }
