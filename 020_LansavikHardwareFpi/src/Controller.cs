@@ -1713,14 +1713,14 @@ namespace Lansavik.Hardware.Fpi
                         }
                         dataLost = nbOfLostData;
 
-                        // increment capacity buffer
-                        acquisitionManagementContext.AcquisitionData.Measurements.Capacity = acquisitionManagementContext.AcquisitionData.Measurements.Count + (int)nbOfLostData;
-                        if (acquisitionManagementContext.LogStatus)
-                        {
-                            acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Capacity = acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Count + (int)nbOfLostData;
-                        }
                         lock (syncAcquisition)
                         {
+                            // increment capacity buffer
+                            acquisitionManagementContext.AcquisitionData.Measurements.Capacity = acquisitionManagementContext.AcquisitionData.Measurements.Count + (int)nbOfLostData;
+                            if (acquisitionManagementContext.LogStatus)
+                            {
+                                acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Capacity = acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Count + (int)nbOfLostData;
+                            }
                             for (uint timeStamp = 0; timeStamp != nbOfLostData; timeStamp++)
                             {
                                 acquisitionManagementContext.AcquisitionData.Measurements.Add(double.NaN);
@@ -1737,8 +1737,11 @@ namespace Lansavik.Hardware.Fpi
                         }
                         acquisitionManagementContext.TimeStamp = retreivedData.TimeStamp;
                     }
-                    // increment capacity buffer
-                    acquisitionManagementContext.AcquisitionData.Measurements.Capacity = acquisitionManagementContext.AcquisitionData.Measurements.Count + retreivedData.Data.Count;
+                    lock (syncAcquisition)
+                    {
+                        // increment capacity buffer
+                        acquisitionManagementContext.AcquisitionData.Measurements.Capacity = acquisitionManagementContext.AcquisitionData.Measurements.Count + retreivedData.Data.Count;
+                    }
                     if (acquisitionManagementContext.LogStatus)
                     {
                         // Find the values not a number
@@ -1746,12 +1749,12 @@ namespace Lansavik.Hardware.Fpi
                         // Check if they are invalid measurement
                         if (invalidMeasurement.Count > 0)
                         {
-                            //capacity buffer invalid measurements
-                            acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Capacity = acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Count + invalidMeasurement.Count;
                             // The buffer is changed only under syncAcquisition, the same lock that
                             // Data takes to swap or drain it.
                             lock (syncAcquisition)
                             {
+                                //capacity buffer invalid measurements
+                                acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Capacity = acquisitionManagementContext.AcquisitionData.InvalidMeasurements.Count + invalidMeasurement.Count;
                                 // Transfer values to buffer
                                 foreach (double value in retreivedData.Data)
                                 {
