@@ -893,6 +893,7 @@ namespace Lansavik.Hardware.Fpi
                 bool status = this.WaitForMessage("Press C to continue", 10000, ref answer);
                 this.SendMessage("C");
                 status &= this.WaitForMessage("Waiting for HEX", 35000, ref answer);
+                if (!status) throw new Exception("Erase not confirmed by the module: " + answer);
             }
             catch (Exception ex)
             {
