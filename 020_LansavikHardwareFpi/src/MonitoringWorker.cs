@@ -169,13 +169,13 @@ namespace Lansavik.Hardware.Fpi
         }
         
         /// <summary>
-        /// If the previous thread has left its loop but is still finishing, wait for it so that a
-        /// second worker is never started for the same port.
+        /// If the previous thread was told to exit but is still finishing, wait for it so that a
+        /// second worker is never started for the same port and a new one is started after it.
         /// </summary>
         private void Start()
         {
             if (pWorkerThread != null)
-                if ((pWorkerThread.IsAlive) && (pStopingExecution))
+                if ((pWorkerThread.IsAlive) && (pStopingExecution || pExitThreadEvent.WaitOne(0, false)))
                     pWorkerThread.Join();
 
             if ((pWorkerThread == null) || (!pWorkerThread.IsAlive))
