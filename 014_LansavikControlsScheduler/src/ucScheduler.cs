@@ -164,8 +164,8 @@ namespace Lansavik.Controls.Scheduler
             if (this.pScheduler.Delay && this.pScheduler.StartDate > DateTime.Now)
             {
                 // Waits until the requested start. A StartDate ten minutes ahead gives an Interval
-                // of 600000.
-                this.timerDelaiStart.Interval = (int)(this.pScheduler.StartDate - DateTime.Now).TotalMilliseconds;
+                // of 600000; a start past the longest Interval (about 24.8 days) waits again on tick.
+                this.timerDelaiStart.Interval = (int)Math.Min((this.pScheduler.StartDate - DateTime.Now).TotalMilliseconds, int.MaxValue);
                 this.timerDelaiStart.Start();
             }
             else
@@ -181,7 +181,7 @@ namespace Lansavik.Controls.Scheduler
                 this.timerRepeat.Interval = (int)this.pScheduler.RepeatPeriod.TotalMilliseconds;
             if (this.pScheduler.EndDate != null && this.pScheduler.EndDate.Value > DateTime.Now)
             {
-                this.timerFullStop.Interval = (int)(this.pScheduler.EndDate.Value - DateTime.Now).TotalMilliseconds;
+                this.timerFullStop.Interval = (int)Math.Min((this.pScheduler.EndDate.Value - DateTime.Now).TotalMilliseconds, int.MaxValue);
                 this.timerFullStop.Start();
             }
         }
@@ -294,12 +294,24 @@ namespace Lansavik.Controls.Scheduler
         }
         private void timerFullStop_Tick(object sender, EventArgs e)
         {
+            // An end date past the longest Interval waits again for the rest of the time.
+            if ((this.pScheduler.EndDate.Value - DateTime.Now).TotalMilliseconds >= 1)
+            {
+                this.timerFullStop.Interval = (int)Math.Min((this.pScheduler.EndDate.Value - DateTime.Now).TotalMilliseconds, int.MaxValue);
+                return;
+            }
             // EndJob is raised before Stop, so the host sees the run end before ScheduleDone.
             this.OnEndJob();
             this.Stop();
         }
         private void timerDelaiStart_Tick(object sender, EventArgs e)
         {
+            // A delayed start past the longest Interval waits again for the rest of the time.
+            if (sender == this.timerDelaiStart && (this.pScheduler.StartDate - DateTime.Now).TotalMilliseconds >= 1)
+            {
+                this.timerDelaiStart.Interval = (int)Math.Min((this.pScheduler.StartDate - DateTime.Now).TotalMilliseconds, int.MaxValue);
+                return;
+            }
             this.OnStartJob(new StartEventArgs(this.pScheduler.Infinite, this.pScheduler.FiniteDuration));
             if (this.pScheduler.Infinite == false)
             {
@@ -338,7 +350,11 @@ namespace Lansavik.Controls.Scheduler
             if (this.pScheduler.Repeat == false)
                 this.Stop();
             else
+            {
+                // The run's timer waits for the next repeat, which starts it again.
+                this.timerDuration.Stop();
                 this.OnEndJob();
+            }
         }
         #endregion
 

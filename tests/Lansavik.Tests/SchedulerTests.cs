@@ -199,6 +199,40 @@ namespace Lansavik.Tests
         }
 
         [Fact]
+        public void LongWaitsAndRepeatsKeepTheirTimers()
+        {
+            List<string> events = new List<string>();
+            Form form;
+            ucScheduler scheduler = Scheduler(out form, events, new Stopwatch());
+            System.Windows.Forms.Timer start = UI.Field<System.Windows.Forms.Timer>(scheduler, "timerDelaiStart");
+            System.Windows.Forms.Timer end = UI.Field<System.Windows.Forms.Timer>(scheduler, "timerFullStop");
+            System.Windows.Forms.Timer duration = UI.Field<System.Windows.Forms.Timer>(scheduler, "timerDuration");
+
+            // A start 30 days ahead and an end 40 days ahead wait past the longest Interval, and
+            // the start's first tick waits again.
+            scheduler.Invoke(new Action(() =>
+            {
+                scheduler.Scheduler = new cScheduler { Delay = true, StartDate = DateTime.Now.AddDays(30), Infinite = false, FiniteDuration = TimeSpan.FromHours(1), Repeat = true, RepeatPeriod = TimeSpan.FromDays(1), EndDate = DateTime.Now.AddDays(40) };
+                scheduler.Run();
+                typeof(ucScheduler).GetMethod("timerDelaiStart_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scheduler, new object[] { start, EventArgs.Empty });
+            }));
+            Assert.Empty(events);
+            Assert.Equal(new object[] { true, int.MaxValue, true, int.MaxValue }, UI.Get(scheduler, () => new object[] { start.Enabled, start.Interval, end.Enabled, end.Interval }));
+            scheduler.Invoke(new Action(scheduler.Stop));
+
+            // With a repeat longer than the run, the run's end stops its timer until the next repeat.
+            scheduler.Invoke(new Action(() =>
+            {
+                scheduler.Scheduler = new cScheduler { Infinite = false, FiniteDuration = TimeSpan.FromHours(1), Repeat = true, RepeatPeriod = TimeSpan.FromDays(1) };
+                scheduler.Run();
+                typeof(ucScheduler).GetMethod("timerDuration_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scheduler, new object[] { duration, EventArgs.Empty });
+            }));
+            Assert.Equal(new[] { "ScheduleDone", "StartJob", "EndJob" }, events.Select(e => e.Split(' ')[0]));
+            Assert.False(UI.Get(scheduler, () => duration.Enabled));
+            UI.Close(form);
+        }
+
+        [Fact]
         public void SchedulerSettingsRoundTrip()
         {
             Form form;
