@@ -35,10 +35,10 @@ namespace Lansavik.Controls.SensorList
         [XmlElement("Version")]
         public String SerializableVersion
         {
-            // Throws NullReferenceException when no version has been set.
+            // No version set writes no Version element.
             get 
             { 
-                return version.ToString(); 
+                return version == null ? null : version.ToString(); 
             }
             set
             {

@@ -118,6 +118,17 @@ namespace Lansavik.Tests
         }
 
         [Fact]
+        public void EquationWithoutVersionIsWrittenAndReadBack()
+        {
+            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(Equation));
+            StringWriter text = new StringWriter();
+            serializer.Serialize(text, new Equation { Type = 3, Unit = "Bar", Coefficients = new[] { 1.5 } });
+            Equation back = (Equation)serializer.Deserialize(new StringReader(text.ToString()));
+            Assert.Null(back.Version);
+            Assert.Equal("Bar", back.Unit);
+        }
+
+        [Fact]
         public void SensorListReturnsSelectedGageAsSensor()
         {
             SensorList list = null;
