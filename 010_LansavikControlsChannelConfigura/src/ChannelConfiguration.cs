@@ -90,7 +90,16 @@ namespace Lansavik.Controls.ChannelConfiguration
                         {
                             if (module.Controller != null)
                             {
-                                marketingModelIfModuleNotDetected = ((IController)module.Controller).Information.Model;
+                                // A failed read is kept on the module, which is then shown in red.
+                                try
+                                {
+                                    marketingModelIfModuleNotDetected = ((IController)module.Controller).Information.Model;
+                                }
+                                catch (Exception ex)
+                                {
+                                    module.Error = ex;
+                                    marketingModelIfModuleNotDetected = module.MarketingModel;
+                                }
                             }
                             else
                             {

@@ -188,6 +188,22 @@ namespace Lansavik.Tests
         }
 
         [Fact]
+        public void ModuleWhoseInformationFailsIsShownInRed()
+        {
+            using (StandInModule stand = new StandInModule())
+            {
+                stand.Protocol.Port.Close();
+                Module module = new Module("FS000042", "") { Controller = stand.Controller };
+                Rack rack = new Rack { Name = "Chassis 2" };
+                rack.Modules.Add(module);
+                Lansavik.Controls.ChannelConfiguration.ChannelConfiguration tree = Field<Lansavik.Controls.ChannelConfiguration.ChannelConfiguration>("channelConfiguration");
+                OnWindow(() => tree.Racks = new Racks { rack });
+                Assert.NotNull(module.Error);
+                Assert.Equal(System.Drawing.Color.Red, UI.Get(window, () => tree.Nodes[0].Nodes[0].ForeColor));
+            }
+        }
+
+        [Fact]
         public void ShippedSensorsAreWrittenToTheChannel()
         {
             Tick(1);
