@@ -35,8 +35,8 @@ namespace Lansavik.Controls.SystemConfiguration
             //
             this.messageForeColor = Color.Gray;
             this.messageBackColor = Color.White;
-            // The normal colors captured here are the ones restored when the hint is cleared on
-            // focus.
+            // The normal colors, captured here and on each later assignment, are the ones restored
+            // when the hint is cleared on focus.
             this.foreColor = this.ForeColor;
             this.backColor = this.BackColor;
             this.message = DefaultMessage;
@@ -76,12 +76,12 @@ namespace Lansavik.Controls.SystemConfiguration
         public override Color ForeColor
         {
             get { return base.ForeColor;  }
-            set { base.ForeColor = value; }
+            set { base.ForeColor = value; this.foreColor = value; }
         }
         public override Color BackColor
         {
             get { return base.BackColor;  }
-            set { base.BackColor = value; }
+            set { base.BackColor = value; this.backColor = value; }
         }
 
         #endregion

@@ -199,6 +199,7 @@ namespace Lansavik.Controls.SystemConfiguration
                 //reajustement de taille (le delta de taille recalcule et
                 //reajuste la position)
                 Size deltaSize = this.ClientSize - this.lastSize;
+                this.lastSize = this.ClientSize;
                 // Each tree view takes half the extra width, and trvSystem also moves right by
                 // half. The middle buttons move by half in both directions, so they stay between
                 // the trees. The right-hand column moves by the full width. Example: 100 px wider
@@ -292,8 +293,8 @@ namespace Lansavik.Controls.SystemConfiguration
 
         /// <summary>
         /// Rebuilds the Racks instance in place from the tree order. Rack numbers start at 1 in
-        /// display order, and chassis names come from the node text. If CreateController throws,
-        /// racks holds only the chassis finished before that point.
+        /// display order, and chassis names come from the node text. A module whose controller
+        /// cannot be created keeps the error and is shown in red, so every chassis is kept.
         /// </summary>
         private void ApplyModifications()
         {
@@ -309,7 +310,14 @@ namespace Lansavik.Controls.SystemConfiguration
                 foreach (TreeNode nodeModule in nodeRack.Nodes)
                 {
                     Module module = (Module)nodeModule.Tag;
-                    this.server.CreateController(module);
+                    try
+                    {
+                        this.server.CreateController(module);
+                    }
+                    catch (Exception ex)
+                    {
+                        module.Error = ex;
+                    }
                     //Validation que le controlleur est alive
                     if (module.Error == null)
                     {
