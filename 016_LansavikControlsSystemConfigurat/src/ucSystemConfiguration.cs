@@ -395,7 +395,7 @@ namespace Lansavik.Controls.SystemConfiguration
 						// Only the final attempt for a port records an error. Earlier attempts at
 						// other settings fail silently, so the user sees one "name : message"
 						// entry per port.
-						if ((!DetectRS232 && isDefaultHsDetection) || found || (isUSB && isDefaultHsDetection) || isTCP)
+						if ((!DetectRS232 && (isDefaultHsDetection || !DetectHighSpeed)) || found || (isUSB && (isDefaultHsDetection || !DetectHighSpeed)) || isTCP)
 						{
 							#region Regular detection
 							exceptions.Add(new Exception(portName + " : " + ex.Message));
@@ -407,7 +407,7 @@ namespace Lansavik.Controls.SystemConfiguration
 					// If no module detected and high speed detection
 					if (!DetectRS232 || isUSB || isTCP)
 					{
-						if (!DetectHighSpeed || isTCP)
+						if (!DetectHighSpeed || isTCP || isDefaultHsDetection)
 							break;
 						isDefaultHsDetection = true;
 					}
@@ -1137,6 +1137,8 @@ namespace Lansavik.Controls.SystemConfiguration
 				// The port list is read back from the bus manager and redrawn without reset, so
 				// ports still held are not enumerated again.
 				pPortConfigurations = ((IBusManager)BusManager.GetServer()).Ports.ToList();
+				// The racks are read from the tree first, as when a port is added.
+				pRacks = RacksFromSystemTree();
 				RefreshPortTree(pPortConfigurations, pRacks, false);
 			}
 		}
@@ -1223,8 +1225,11 @@ namespace Lansavik.Controls.SystemConfiguration
 
 		private void btnAddTCPIP_Click(object sender, EventArgs e)
 		{
-			// IPAddress.Parse throws FormatException on text that is not an address.
-			XPortDevice tcpEP = new XPortDevice(System.Net.IPAddress.Parse(toolStripIpAddressEditor1.Text));
+			// Text that is not a whole address adds nothing.
+			System.Net.IPAddress address;
+			if (!System.Net.IPAddress.TryParse(toolStripIpAddressEditor1.Text, out address))
+				return;
+			XPortDevice tcpEP = new XPortDevice(address);
 			tcpEP.Port = (int)toolStripNumber1.Value;
 
 			List<object> ports;

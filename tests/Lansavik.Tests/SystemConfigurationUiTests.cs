@@ -224,6 +224,41 @@ namespace Lansavik.Tests
         }
 
         [Fact]
+        public void PortsAddedOrRemovedKeepUnappliedChassisAndReportEachFailedPortOnce()
+        {
+            OpenPorts();
+            ucSystemConfiguration control = ShowControl();
+            string firstPort = "127.0.0.1:" + first.Port, secondPort = "127.0.0.1:" + second.Port;
+
+            // An address that is not whole adds no port.
+            control.Invoke(new Action(() => UI.Field<ToolStripIpAddressEditor>(control, "toolStripIpAddressEditor1").Text = ""));
+            Click(control, "tsBtnAddTCP");
+            Assert.Equal(2, Tree(control, "trvPort").Length);
+
+            // A module moved into a chassis, not yet applied, stays out of the port tree when
+            // another port is removed.
+            Click(control, "btnAddRack");
+            Select(control, "trvPort", firstPort);
+            Click(control, "btnAddModule");
+            Select(control, "trvPort", secondPort);
+            Click(control, "tsBtnRemovePort");
+            Assert.Equal(new[] { firstPort + " []" }, Tree(control, "trvPort"));
+
+            // A USB port without modules gives one error, with or without the high-speed attempt.
+            foreach (bool highSpeed in new[] { false, true })
+            {
+                Exception[] errors = UI.Get(control, () =>
+                {
+                    control.DetectHighSpeed = highSpeed;
+                    typeof(ucSystemConfiguration).GetMethod("RefreshPortTree", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(System.Collections.Generic.List<object>), typeof(Racks), typeof(bool) }, null)
+                        .Invoke(control, new object[] { new System.Collections.Generic.List<object> { "FT999999" }, new Racks(), false });
+                    return UI.Field<ListException>(control, "pSerialPortExceptions").List.ToArray();
+                });
+                Assert.StartsWith("FT999999 : ", Assert.Single(errors).Message);
+            }
+        }
+
+        [Fact]
         public void ConfigurationDialogEditsTheRacksItIsGiven()
         {
             OpenPorts();
@@ -264,6 +299,37 @@ namespace Lansavik.Tests
             Assert.Empty(racks[0].Modules);
             Assert.Equal(new[] { 1, 2 }, racks.Select(r => r.Number));
             Assert.True(((IController)Assert.Single(racks[1].Modules).Controller).Ping());
+        }
+
+        [Fact]
+        public void ConfigurationDialogGrowsItsControlsOnceAndTheSerialBoxKeepsItsColor()
+        {
+            UI.Start(() => new frmConfiguration(new Racks()).ShowDialog());
+            frmConfiguration form = UI.WaitFor<frmConfiguration>();
+            TreeView ports = UI.Field<TreeView>(form, "trvPort");
+            ComboBox serial = UI.Field<ComboBox>(form, "cboSerialPort");
+            int width = UI.Get(form, () => ports.Width);
+
+            // A drag 100 px wider lays the form out several times; the port tree grows by half, once.
+            form.Invoke(new Action(() =>
+            {
+                typeof(frmConfiguration).GetMethod("frmConfiguration_ResizeBegin", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+                form.ClientSize = new Size(form.ClientSize.Width + 100, form.ClientSize.Height);
+                form.PerformLayout();
+                form.PerformLayout();
+            }));
+            Assert.Equal(width + 50, UI.Get(form, () => ports.Width));
+
+            // A color set on the box showing its hint is the one focus gives back.
+            Color back = UI.Get(form, () =>
+            {
+                serial.ResetText();
+                serial.BackColor = Color.LightYellow;
+                typeof(Control).GetMethod("OnGotFocus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(serial, new object[] { EventArgs.Empty });
+                return serial.BackColor;
+            });
+            Assert.Equal(Color.LightYellow, back);
+            UI.Close(form);
         }
 
         [Fact]
