@@ -778,6 +778,7 @@ namespace Lansavik.Controls.SensorConfiguration
             dialog.ShowDialog();
 
             Sensor = dialog.Sensor;
+            dialog.Dispose();
 
         }
         #endregion
@@ -860,6 +861,7 @@ namespace Lansavik.Controls.SensorConfiguration
                 savedSensor.Center = calibration.GetPolynomialCenter();
                 ((Sensor)bsList.Current).Center = savedSensor.Center;
             }
+            calibration.Dispose();
         }
 
         #endregion

@@ -53,6 +53,7 @@ namespace Lansavik.Controls.AboutBox
 		{
 			frmAbout frm = new frmAbout(productCode, applicationPath, applicationBuildDate);											   
 			frm.ShowDialog();
+			frm.Dispose();
 		}
 
 		/// <summary>
@@ -62,6 +63,7 @@ namespace Lansavik.Controls.AboutBox
 		{
 			frmAbout frm = new frmAbout(productCode, applicationPath, applicationBuildDate, useCulture);											   
 			frm.ShowDialog();
+			frm.Dispose();
 		}
 				 
 		protected override void Dispose( bool disposing )
