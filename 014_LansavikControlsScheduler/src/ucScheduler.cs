@@ -7,6 +7,7 @@ namespace Lansavik.Controls.Scheduler
     {
         private cScheduler pScheduler;
         private bool pRunning;
+        private DateTime pRepeatDate;
 
         public ucScheduler()
         {
@@ -178,7 +179,7 @@ namespace Lansavik.Controls.Scheduler
             if (!this.pScheduler.Infinite)
                 this.timerDuration.Interval = (int)this.pScheduler.FiniteDuration.TotalMilliseconds;
             if (this.pScheduler.Repeat)
-                this.timerRepeat.Interval = (int)this.pScheduler.RepeatPeriod.TotalMilliseconds;
+                this.timerRepeat.Interval = (int)Math.Min(this.pScheduler.RepeatPeriod.TotalMilliseconds, int.MaxValue);
             if (this.pScheduler.EndDate != null && this.pScheduler.EndDate.Value > DateTime.Now)
             {
                 this.timerFullStop.Interval = (int)Math.Min((this.pScheduler.EndDate.Value - DateTime.Now).TotalMilliseconds, int.MaxValue);
@@ -324,7 +325,10 @@ namespace Lansavik.Controls.Scheduler
             }
             if (this.pScheduler.Repeat == true)
             {
+                // A period past the longest Interval waits in steps until this date.
+                this.pRepeatDate = DateTime.Now + this.pScheduler.RepeatPeriod;
                 this.timerRepeat.Stop();
+                this.timerRepeat.Interval = (int)Math.Min(this.pScheduler.RepeatPeriod.TotalMilliseconds, int.MaxValue);
                 this.timerRepeat.Start();
             }
             // Makes the delayed-start timer fire once. This method is also reused directly by Run
@@ -333,6 +337,11 @@ namespace Lansavik.Controls.Scheduler
         }
         private void timerRepeat_Tick(object sender, EventArgs e)
         {
+            if ((this.pRepeatDate - DateTime.Now).TotalMilliseconds >= 1)
+            {
+                this.timerRepeat.Interval = (int)Math.Min((this.pRepeatDate - DateTime.Now).TotalMilliseconds, int.MaxValue);
+                return;
+            }
             if (this.pScheduler.Infinite == false)
             {
                 // Pairs with the check in timerDelaiStart_Tick. timerDuration never runs in this

@@ -207,6 +207,7 @@ namespace Lansavik.Tests
             System.Windows.Forms.Timer start = UI.Field<System.Windows.Forms.Timer>(scheduler, "timerDelaiStart");
             System.Windows.Forms.Timer end = UI.Field<System.Windows.Forms.Timer>(scheduler, "timerFullStop");
             System.Windows.Forms.Timer duration = UI.Field<System.Windows.Forms.Timer>(scheduler, "timerDuration");
+            System.Windows.Forms.Timer repeat = UI.Field<System.Windows.Forms.Timer>(scheduler, "timerRepeat");
 
             // A start 30 days ahead and an end 40 days ahead wait past the longest Interval, and
             // the start's first tick waits again.
@@ -220,15 +221,17 @@ namespace Lansavik.Tests
             Assert.Equal(new object[] { true, int.MaxValue, true, int.MaxValue }, UI.Get(scheduler, () => new object[] { start.Enabled, start.Interval, end.Enabled, end.Interval }));
             scheduler.Invoke(new Action(scheduler.Stop));
 
-            // With a repeat longer than the run, the run's end stops its timer until the next repeat.
+            // With a repeat longer than the run, the run's end stops its timer until the next repeat;
+            // a 26-day repeat's first tick waits again.
             scheduler.Invoke(new Action(() =>
             {
-                scheduler.Scheduler = new cScheduler { Infinite = false, FiniteDuration = TimeSpan.FromHours(1), Repeat = true, RepeatPeriod = TimeSpan.FromDays(1) };
+                scheduler.Scheduler = new cScheduler { Infinite = false, FiniteDuration = TimeSpan.FromHours(1), Repeat = true, RepeatPeriod = TimeSpan.FromDays(26) };
                 scheduler.Run();
                 typeof(ucScheduler).GetMethod("timerDuration_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scheduler, new object[] { duration, EventArgs.Empty });
+                typeof(ucScheduler).GetMethod("timerRepeat_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scheduler, new object[] { repeat, EventArgs.Empty });
             }));
             Assert.Equal(new[] { "ScheduleDone", "StartJob", "EndJob" }, events.Select(e => e.Split(' ')[0]));
-            Assert.False(UI.Get(scheduler, () => duration.Enabled));
+            Assert.Equal(new object[] { false, true, int.MaxValue }, UI.Get(scheduler, () => new object[] { duration.Enabled, repeat.Enabled, repeat.Interval }));
             UI.Close(form);
         }
 
