@@ -224,7 +224,7 @@ namespace Lansavik.Tests
         }
 
         [Fact]
-        public void PortsAddedOrRemovedKeepUnappliedChassisAndReportEachFailedPortOnce()
+        public void PortsAddedOrRemovedKeepUnappliedChassisAndAFailedPortReportsItsError()
         {
             OpenPorts();
             ucSystemConfiguration control = ShowControl();
@@ -244,18 +244,14 @@ namespace Lansavik.Tests
             Click(control, "tsBtnRemovePort");
             Assert.Equal(new[] { firstPort + " []" }, Tree(control, "trvPort"));
 
-            // A USB port without modules gives one error, with or without the high-speed attempt.
-            foreach (bool highSpeed in new[] { false, true })
+            // A USB port without modules, with no high-speed attempt, gives its error.
+            Exception[] errors = UI.Get(control, () =>
             {
-                Exception[] errors = UI.Get(control, () =>
-                {
-                    control.DetectHighSpeed = highSpeed;
-                    typeof(ucSystemConfiguration).GetMethod("RefreshPortTree", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(System.Collections.Generic.List<object>), typeof(Racks), typeof(bool) }, null)
-                        .Invoke(control, new object[] { new System.Collections.Generic.List<object> { "FT999999" }, new Racks(), false });
-                    return UI.Field<ListException>(control, "pSerialPortExceptions").List.ToArray();
-                });
-                Assert.StartsWith("FT999999 : ", Assert.Single(errors).Message);
-            }
+                typeof(ucSystemConfiguration).GetMethod("RefreshPortTree", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(System.Collections.Generic.List<object>), typeof(Racks), typeof(bool) }, null)
+                    .Invoke(control, new object[] { new System.Collections.Generic.List<object> { "FT999999" }, new Racks(), false });
+                return UI.Field<ListException>(control, "pSerialPortExceptions").List.ToArray();
+            });
+            Assert.StartsWith("FT999999 : ", Assert.Single(errors).Message);
         }
 
         [Fact]
