@@ -123,11 +123,12 @@ namespace Lansavik.Hardware
 		}
 
 		/// <summary>
-		/// Falls back to reference identity, so two equal instances can have different hash codes.
+		/// Combines the context, the baseline's length and the table, so equal instances hash alike.
 		/// </summary>
 		public override Int32 GetHashCode()
 		{
-			return base.GetHashCode();
+			return (this.context == null ? 0 : this.context.GetHashCode()) ^ (this.baseline == null ? 0 : this.baseline.Length) ^
+				(this.calibrationTable == null ? 0 : this.calibrationTable.GetHashCode());
 		}
 
 		/// <summary>

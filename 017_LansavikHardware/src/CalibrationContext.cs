@@ -56,7 +56,8 @@ namespace Lansavik.Hardware
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.channel.GetHashCode() ^ this.date.GetHashCode() ^ (this.version == null ? 0 : this.version.GetHashCode()) ^
+				(this.moduleSerialNumber == null ? 0 : this.moduleSerialNumber.GetHashCode());
 		}
 
 		public object Clone()

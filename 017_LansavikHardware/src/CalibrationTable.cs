@@ -110,7 +110,11 @@ namespace Lansavik.Hardware
 
 		public override Int32 GetHashCode()
 		{
-			return base.GetHashCode();
+			Int32 hash = 0;
+			if (this.calibration != null)
+				foreach (Double value in this.calibration)
+					hash = hash * 31 + value.GetHashCode();
+			return hash;
 		}
 
 		/// <summary>

@@ -56,6 +56,7 @@ namespace Lansavik.Tests
                 () => new Fiber(125, 9, null, IndexProfile.StepIndex, FiberMaterial.Glass),
                 () => new MemoryInformation { Address = 16, Data = new ushort[] { 1, 2 } },
                 () => new MemoryInformation(),
+                () => new Calibration { Context = new CalibrationContext { Channel = 2, ModuleSerialNumber = "M-7" }, Baseline = new[] { 4, 5 }, CalibrationTable = new CalibrationTable { Calibration = new double[] { 1.5 } } },
             };
             foreach (Func<object> make in makes)
                 Assert.Single(new HashSet<object> { make(), make() });
