@@ -162,11 +162,10 @@ namespace Lansavik.Controls.Scheduler
             this.RefreshScheduler();
 
             this.SetRunningMode(true);
-            if (this.pScheduler.Delay && this.pScheduler.StartDate > DateTime.Now)
+            if (this.pScheduler.Delay && this.WaitsUntil(this.timerDelaiStart, this.pScheduler.StartDate))
             {
                 // Waits until the requested start. A StartDate ten minutes ahead gives an Interval
-                // of 600000; a start past the longest Interval (about 24.8 days) waits again on tick.
-                this.timerDelaiStart.Interval = (int)Math.Min((this.pScheduler.StartDate - DateTime.Now).TotalMilliseconds, int.MaxValue);
+                // of 600000.
                 this.timerDelaiStart.Start();
             }
             else
@@ -180,9 +179,8 @@ namespace Lansavik.Controls.Scheduler
                 this.timerDuration.Interval = (int)this.pScheduler.FiniteDuration.TotalMilliseconds;
             if (this.pScheduler.Repeat)
                 this.timerRepeat.Interval = (int)Math.Min(this.pScheduler.RepeatPeriod.TotalMilliseconds, int.MaxValue);
-            if (this.pScheduler.EndDate != null && this.pScheduler.EndDate.Value > DateTime.Now)
+            if (this.pScheduler.EndDate != null && this.WaitsUntil(this.timerFullStop, this.pScheduler.EndDate.Value))
             {
-                this.timerFullStop.Interval = (int)Math.Min((this.pScheduler.EndDate.Value - DateTime.Now).TotalMilliseconds, int.MaxValue);
                 this.timerFullStop.Start();
             }
         }
@@ -225,6 +223,18 @@ namespace Lansavik.Controls.Scheduler
             this.timeSpanEditorEvery.Enabled = (!running && this.rbtnEvery.Checked);
             this.dateTimePickerEndDate.Enabled = (!running && (!this.rbtnTime.Checked || !this.rbtnNone.Checked));
             this.pRunning = running;
+        }
+        /// <summary>
+        /// Sets the timer's Interval to the time left until the date, at most the longest Interval
+        /// (about 24.8 days), so a later date is reached in steps; false once the date has come.
+        /// </summary>
+        private bool WaitsUntil(Timer timer, DateTime date)
+        {
+            double milliseconds = (date - DateTime.Now).TotalMilliseconds;
+            if (milliseconds < 1)
+                return false;
+            timer.Interval = (int)Math.Min(milliseconds, int.MaxValue);
+            return true;
         }
         private void run_CheckedChanged(object sender, EventArgs e)
         {
@@ -296,11 +306,8 @@ namespace Lansavik.Controls.Scheduler
         private void timerFullStop_Tick(object sender, EventArgs e)
         {
             // An end date past the longest Interval waits again for the rest of the time.
-            if ((this.pScheduler.EndDate.Value - DateTime.Now).TotalMilliseconds >= 1)
-            {
-                this.timerFullStop.Interval = (int)Math.Min((this.pScheduler.EndDate.Value - DateTime.Now).TotalMilliseconds, int.MaxValue);
+            if (this.WaitsUntil(this.timerFullStop, this.pScheduler.EndDate.Value))
                 return;
-            }
             // EndJob is raised before Stop, so the host sees the run end before ScheduleDone.
             this.OnEndJob();
             this.Stop();
@@ -308,11 +315,8 @@ namespace Lansavik.Controls.Scheduler
         private void timerDelaiStart_Tick(object sender, EventArgs e)
         {
             // A delayed start past the longest Interval waits again for the rest of the time.
-            if (sender == this.timerDelaiStart && (this.pScheduler.StartDate - DateTime.Now).TotalMilliseconds >= 1)
-            {
-                this.timerDelaiStart.Interval = (int)Math.Min((this.pScheduler.StartDate - DateTime.Now).TotalMilliseconds, int.MaxValue);
+            if (sender == this.timerDelaiStart && this.WaitsUntil(this.timerDelaiStart, this.pScheduler.StartDate))
                 return;
-            }
             this.OnStartJob(new StartEventArgs(this.pScheduler.Infinite, this.pScheduler.FiniteDuration));
             if (this.pScheduler.Infinite == false)
             {
@@ -328,7 +332,7 @@ namespace Lansavik.Controls.Scheduler
                 // A period past the longest Interval waits in steps until this date.
                 this.pRepeatDate = DateTime.Now + this.pScheduler.RepeatPeriod;
                 this.timerRepeat.Stop();
-                this.timerRepeat.Interval = (int)Math.Min(this.pScheduler.RepeatPeriod.TotalMilliseconds, int.MaxValue);
+                this.WaitsUntil(this.timerRepeat, this.pRepeatDate);
                 this.timerRepeat.Start();
             }
             // Makes the delayed-start timer fire once. This method is also reused directly by Run
@@ -337,11 +341,9 @@ namespace Lansavik.Controls.Scheduler
         }
         private void timerRepeat_Tick(object sender, EventArgs e)
         {
-            if ((this.pRepeatDate - DateTime.Now).TotalMilliseconds >= 1)
-            {
-                this.timerRepeat.Interval = (int)Math.Min((this.pRepeatDate - DateTime.Now).TotalMilliseconds, int.MaxValue);
+            // A repeat period past the longest Interval waits again for the rest of the time.
+            if (this.WaitsUntil(this.timerRepeat, this.pRepeatDate))
                 return;
-            }
             if (this.pScheduler.Infinite == false)
             {
                 // Pairs with the check in timerDelaiStart_Tick. timerDuration never runs in this
