@@ -177,7 +177,7 @@ namespace Lansavik.Controls.SensorConfiguration
         /// <summary>
         /// Allows user to edit sensor values
         /// </summary>
-        public bool AllowEdtiting
+        public bool AllowEditing
         {
             get
             {
@@ -202,7 +202,7 @@ namespace Lansavik.Controls.SensorConfiguration
             set
             {
                 lockSerialNumber = value;
-                // This sets Enabled without consulting AllowEdtiting.
+                // This sets Enabled without consulting AllowEditing.
                 txtSerialNumber.Enabled = !value;
             }
         }
@@ -772,7 +772,7 @@ namespace Lansavik.Controls.SensorConfiguration
 
         public void ShowDialog()
         {
-            frmSensorConfiguration dialog = new frmSensorConfiguration(Sensor, ShowAdvancedParameters, LockSerialNumber, AllowEdtiting);
+            frmSensorConfiguration dialog = new frmSensorConfiguration(Sensor, ShowAdvancedParameters, LockSerialNumber, AllowEditing);
             // The dialog's sensor is assigned back whatever the dialog result, and a null one
             // resets the bound item to defaults.
             dialog.ShowDialog();

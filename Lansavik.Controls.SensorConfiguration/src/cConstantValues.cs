@@ -342,15 +342,13 @@ namespace Lansavik.Controls.SensorConfiguration
             index++;
             foreach (double d in MinRangeIn)
             {
-                double in_tempValue = d;
-                value = new cConstantValue(index, in_tempValue);
+                value = new cConstantValue(index, d);
                 resultValues.Add(value);
                 index++;
             }
             foreach (double d in MinRangeOut)
             {
-                double out_tempValue = d;
-                value = new cConstantValue(index, out_tempValue);
+                value = new cConstantValue(index, d);
                 resultValues.Add(value);
                 index++;
             }
@@ -377,12 +375,11 @@ namespace Lansavik.Controls.SensorConfiguration
         public cConstantValues ToConstantValues_Old_Version()
         {
             cConstantValues resultValues = new cConstantValues();
-            int NeuralMax = cNeuralNetworks.OldNeuralMax;
             cConstantValue value;
             int index = 0;
             resultValues.Clear();
             // 0... 9 ; neural 1 to 10 => Ib [1 to 10]
-            for (int i = 0; i < NeuralMax; i++)
+            for (int i = 0; i < OldNeuralMax; i++)
             {
                 // Neurons beyond NeuralCount are padded with float.MinValue, which the reading
                 // constructor treats as empty when trimming the count.
@@ -394,7 +391,7 @@ namespace Lansavik.Controls.SensorConfiguration
                 index++;
             }
             // 10...19 ; Neural 1 to 10 => IW [1 to 10]
-            for (int i = 0; i < NeuralMax; i++)
+            for (int i = 0; i < OldNeuralMax; i++)
             {
                 if (i < NeuralCount)
                     value = new cConstantValue(index, Neurals[i].IW1);
@@ -404,7 +401,7 @@ namespace Lansavik.Controls.SensorConfiguration
                 index++;
             }
             // 20...29 ; Neural 1 to 10 => IW2 [1 to 10]
-            for (int i = 0; i < NeuralMax; i++)
+            for (int i = 0; i < OldNeuralMax; i++)
             {
                 if (i < NeuralCount)
                     value = new cConstantValue(index, Neurals[i].IW2);
@@ -418,7 +415,7 @@ namespace Lansavik.Controls.SensorConfiguration
             resultValues.Add(value);
             index++;
             // 31... 40 ; Neural 1 to 10 => LW [1 to 10]
-            for (int i = 0; i < NeuralMax; i++)
+            for (int i = 0; i < OldNeuralMax; i++)
             {
                 if (i < NeuralCount)
                     value = new cConstantValue(index, Neurals[i].LW);
@@ -429,15 +426,13 @@ namespace Lansavik.Controls.SensorConfiguration
             }
             foreach (double d in MinRangeIn)
             {
-                double in_tempValue = d;
-                value = new cConstantValue(index, in_tempValue);
+                value = new cConstantValue(index, d);
                 resultValues.Add(value);
                 index++;
             }
             foreach (double d in MinRangeOut)
             {
-                double out_tempValue = d;
-                value = new cConstantValue(index, out_tempValue);
+                value = new cConstantValue(index, d);
                 resultValues.Add(value);
                 index++;
             }

@@ -9,8 +9,7 @@ namespace Lansavik.Controls.SensorConfiguration
         {
             // Commas become dots so both "1,5" and "1.5" parse as 1.5 whatever the current
             // culture; a null value throws rather than returning false.
-            bool Ret = double.TryParse(value.Replace(",", "."), NumberStyles.Float, NumberFormatInfo.InvariantInfo, out result);
-            return Ret;
+            return double.TryParse(value.Replace(",", "."), NumberStyles.Float, NumberFormatInfo.InvariantInfo, out result);
         }
     }
 }

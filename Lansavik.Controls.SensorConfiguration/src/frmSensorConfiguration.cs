@@ -21,9 +21,9 @@ namespace Lansavik.Controls.SensorConfiguration
 
             sensorConfiguration.Init();
             sensorConfiguration.ShowAdvancedParameters = showAdvanced;
-            // Set before AllowEdtiting, whose rule also covers the serial number.
+            // Set before AllowEditing, whose rule also covers the serial number.
             sensorConfiguration.LockSerialNumber = lockSerialNumber;
-            sensorConfiguration.AllowEdtiting = allowEditing;
+            sensorConfiguration.AllowEditing = allowEditing;
             // Set last, so a version 2.2 sensor shows its extended values.
             sensorConfiguration.Sensor = sensor;
         }
