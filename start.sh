@@ -5,7 +5,7 @@
 set -eu
 cd "$(dirname "$0")"
 dotnet build Lansavik.sln
-config=003_LansavikApplicationsEvolution/bin/Debug/net48/Lansavik.Applications.Evolution.exe.config
+config=Lansavik.Applications.Evolution/bin/Debug/net48/Lansavik.Applications.Evolution.exe.config
 sed -i 's#<value>255.255.255.255</value>#<value>127.0.0.1</value>#' "$config"
 sed -i '/<setting name="Devices"/{n;s#<value />#<value>FT000001=127.0.0.1:10001</value>#}' "$config"
 mono stubs/FpiModule/bin/Debug/net48/FpiModule.exe --serial FS000001 --model FPI-HS --port 10001 < /dev/null &
