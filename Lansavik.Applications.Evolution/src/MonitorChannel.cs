@@ -539,7 +539,7 @@ namespace Lansavik.Applications.Evolution
                 // per second). For example, index 500 at a rate of 100 gives 5 s, so 50,000,000
                 // ticks are added. The product is formed in ulong before the division by Rate,
                 // which is a double.
-                return this.AcquisitionStartDate.AddTicks((long)(this.AcquisitionIndexOffset * 10000000 / this.Rate));
+                return this.AcquisitionStartDate.AddTicks((long)(this.AcquisitionIndexOffset * TimeSpan.TicksPerSecond / this.Rate));
             }
         }
 
