@@ -20,7 +20,7 @@ namespace Lansavik.Communication
             info.AddValue("schema", Schema);
             // The key spelling must match the deserialization constructor exactly, or old streams
             // will not load.
-            info.AddValue("estimatedBbaudRate", estimatedBbaudRate);
+            info.AddValue("estimatedBbaudRate", estimatedBaudRate);
             info.AddValue("name", name);
             info.AddValue("ConnectTimeout", this.ConnectTimeout);
             info.AddValue("ReadingTimeout", this.ReadingTimeout);
@@ -36,7 +36,7 @@ namespace Lansavik.Communication
         #region "  Variables  "
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        private double estimatedBbaudRate = Double.NaN;
+        private double estimatedBaudRate = Double.NaN;
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         private string name;
@@ -53,7 +53,7 @@ namespace Lansavik.Communication
         public PhysicalPortConfigurationBase(PhysicalPortConfigurationBase obj)
         {
             // Copies the shared fields for derived copy constructors that implement Clone.
-            this.estimatedBbaudRate = obj.estimatedBbaudRate;
+            this.estimatedBaudRate = obj.estimatedBaudRate;
             this.name = obj.name;
             this.ConnectTimeout = obj.ConnectTimeout;
             this.ReadingTimeout = obj.ReadingTimeout;
@@ -65,7 +65,7 @@ namespace Lansavik.Communication
             // setters, so overrides run during construction.
             int schema = info.GetInt32("schema");
 
-            estimatedBbaudRate = info.GetDouble("estimatedBbaudRate");
+            estimatedBaudRate = info.GetDouble("estimatedBbaudRate");
             name = info.GetString("name");
             this.ConnectTimeout = info.GetInt32("ConnectTimeout");
             this.ReadingTimeout = info.GetInt32("ReadingTimeout");
@@ -89,8 +89,8 @@ namespace Lansavik.Communication
         /// </summary>
         public double EstimatedBaudRate
         {
-            get { return estimatedBbaudRate; }
-            set { estimatedBbaudRate = value; }
+            get { return estimatedBaudRate; }
+            set { estimatedBaudRate = value; }
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace Lansavik.Communication
                 PhysicalPortConfigurationBase tmp = (PhysicalPortConfigurationBase)obj;
                 result = true;
                 result &= this.name.Equals(tmp.name);
-                result &= this.estimatedBbaudRate.Equals(tmp.estimatedBbaudRate);
+                result &= this.estimatedBaudRate.Equals(tmp.estimatedBaudRate);
                 result &= this.ConnectTimeout.Equals(tmp.ConnectTimeout);
                 result &= this.ReadingTimeout.Equals(tmp.ReadingTimeout);
             }
@@ -141,7 +141,7 @@ namespace Lansavik.Communication
         public override int GetHashCode()
         {
             // Combines the fields Equals compares, so equal configurations hash alike.
-            return (name ?? String.Empty).GetHashCode() ^ estimatedBbaudRate.GetHashCode() ^ ConnectTimeout.GetHashCode() ^ ReadingTimeout.GetHashCode();
+            return (name ?? String.Empty).GetHashCode() ^ estimatedBaudRate.GetHashCode() ^ ConnectTimeout.GetHashCode() ^ ReadingTimeout.GetHashCode();
         }
 
         public override string ToString()

@@ -17,9 +17,7 @@ namespace Lansavik.Communication
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
-            // Writes the literal 1 rather than the Schema constant, so both must be changed
-            // together.
-            info.AddValue("schema", 1);
+            info.AddValue("schema", Schema);
         }
 
         #endregion
