@@ -39,7 +39,7 @@ namespace Lansavik.Communication.Ports
 
         //Constructors
         public SerialPortConfiguration()
-            :base("COM1")
+            :base(Default.Name)
         {
             SetDefaultValues();
         }
@@ -113,7 +113,7 @@ namespace Lansavik.Communication.Ports
             base.GetObjectData(info, context);
             // The schema is written under its own key next to the base class data, and the
             // deserialization constructor reads the same key names.
-            info.AddValue("schema2", (int)Schema);
+            info.AddValue("schema2", Schema);
             info.AddValue("baudRate", this.baudRate);
             info.AddValue("parity", this.parity);
             info.AddValue("stopBits", this.stopBits);
