@@ -31,13 +31,13 @@ namespace Lansavik.Communication.Ports
             {
                 comm.EnableBroadcast = true;
                 comm.Client.ReceiveTimeout = AutoDiscoveryTimeout;
-                IPEndPoint RemoteEP = new IPEndPoint(IPAddress.Parse(Socket.Properties.Settings.Default.XPortBroadcastAddress), AutoDiscoveryPort);
+                IPEndPoint broadcastEP = new IPEndPoint(IPAddress.Parse(Socket.Properties.Settings.Default.XPortBroadcastAddress), AutoDiscoveryPort);
                 IPEndPoint remoteEP = new IPEndPoint(IPAddress.Any, AutoDiscoveryPort);
                 byte[] DiscoveryTransmitResponse;
                 XPortDevice device;
                 try
                 {
-                    comm.Send(Discovery_Packet, Discovery_Packet.Length, RemoteEP);
+                    comm.Send(Discovery_Packet, Discovery_Packet.Length, broadcastEP);
 
                     // Collects replies until Receive times out after AutoDiscoveryTimeout ms; that
                     // SocketException is the normal way out of the loop.
