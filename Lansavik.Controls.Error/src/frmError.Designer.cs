@@ -136,7 +136,7 @@ namespace Lansavik.Controls.Error
             this.MinimizeBox = false;
             this.Name = "frmError";
             this.ShowInTaskbar = false;
-            this.Load += new System.EventHandler(this.frmModuleError_Load);
+            this.Load += new System.EventHandler(this.frmError_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

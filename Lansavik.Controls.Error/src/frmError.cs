@@ -107,7 +107,7 @@ namespace Lansavik.Controls.Error
         }
 
 
-        private void frmModuleError_Load(object sender, EventArgs e)
+        private void frmError_Load(object sender, EventArgs e)
         {
             // text error
             this.txtError.Text = this.pException.Message;
