@@ -75,8 +75,8 @@ namespace Lansavik.Controls.EvolutionChart
         /// </summary>
         public void AddSerie(SelectedChannel channel)
         {
-            Chart.Chart.cChartSerieInfo chartSerieInfo1 = FindSerie(channel.Module.SerialNumber, channel.ChannelNumber);
-            if (chartSerieInfo1 != null)
+            Chart.Chart.cChartSerieInfo cachedSerie = FindSerie(channel.Module.SerialNumber, channel.ChannelNumber);
+            if (cachedSerie != null)
             {
                 throw new Exception("Error adding graph serie, the serie already exists.");
             }
@@ -107,12 +107,12 @@ namespace Lansavik.Controls.EvolutionChart
         /// </summary>
         public void RemoveSerie(SelectedChannel channel)
         {
-            Chart.Chart.cChartSerieInfo chartSerieInfo1 = FindSerie(channel.Module.SerialNumber, channel.ChannelNumber);
-            if (chartSerieInfo1 == null)
+            Chart.Chart.cChartSerieInfo cachedSerie = FindSerie(channel.Module.SerialNumber, channel.ChannelNumber);
+            if (cachedSerie == null)
             {
                 throw new Exception("Error removing graph serie, the serie does not exists.");
             }
-            int serieIndex = chart1.SerieIndex(chartSerieInfo1);
+            int serieIndex = chart1.SerieIndex(cachedSerie);
             if (!chart1.SerieRemoveAt(serieIndex))
             {
                 throw new Exception("Error removing graph serie.");
@@ -121,12 +121,12 @@ namespace Lansavik.Controls.EvolutionChart
 
         public void ModifySerie(SelectedChannel channel)
         {
-            Chart.Chart.cChartSerieInfo chartSerieInfo1 = FindSerie(channel.Module.SerialNumber, channel.ChannelNumber);
-            if (chartSerieInfo1 == null)
+            Chart.Chart.cChartSerieInfo cachedSerie = FindSerie(channel.Module.SerialNumber, channel.ChannelNumber);
+            if (cachedSerie == null)
             {
                 throw new Exception("Error modifying graph serie, the serie does not exists.");
             }
-            int serieIndex = chart1.SerieIndex(chartSerieInfo1);
+            int serieIndex = chart1.SerieIndex(cachedSerie);
             Chart.Chart.cChartSerieInfo chartSerieInfo;
             if (!channel.IsCalculatedChannel)
             {
