@@ -440,7 +440,7 @@ namespace Lansavik.Controls.Fpi
 				// The divider is a uint, so 1000 * divider is unsigned integer arithmetic before
 				// the division by MaxRate. For example, divider 10 at MaxRate 100 Hz gives 100 ms
 				// and 10 Hz.
-				double delay_ms = ((double)(1000 * softwareAcquisitionRate / channel.MaxRate));
+				double delay_ms = 1000 * softwareAcquisitionRate / channel.MaxRate;
                 double eventRate = channel.MaxRate / softwareAcquisitionRate;
 
                 this.lblAcquisitionRateFrequency.Text = eventRate.ToString("0.######") + " Hz";
