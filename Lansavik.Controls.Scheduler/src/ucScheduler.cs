@@ -66,7 +66,7 @@ namespace Lansavik.Controls.Scheduler
         /// Every job was run, schedule is finished
         /// </summary>
         public event EventHandler ScheduleDone;
-        private delegate void OnScheduleDoneCallbabk();
+        private delegate void OnScheduleDoneCallback();
         private void OnScheduleDone()
         {
             if (ScheduleDone != null)
@@ -74,7 +74,7 @@ namespace Lansavik.Controls.Scheduler
                 if (this.rbtDelay.InvokeRequired)
                 {
                     //it's on a diffrent thread so we need to invoke it back to this thread
-                    OnScheduleDoneCallbabk d = new OnScheduleDoneCallbabk(OnScheduleDone);
+                    OnScheduleDoneCallback d = new OnScheduleDoneCallback(OnScheduleDone);
                     this.BeginInvoke(d, new object[] { });
                 }
                 else
@@ -107,10 +107,10 @@ namespace Lansavik.Controls.Scheduler
             this.pScheduler.Delay = this.rbtDelay.Checked;
             this.pScheduler.StartDate = (DateTime)this.dateTimePickerDelay.Value;
             this.pScheduler.Infinite = this.rbtnInfinite.Checked;
-            this.pScheduler.FiniteDuration = (TimeSpan)this.timeSpanEditorTime.Value;
+            this.pScheduler.FiniteDuration = this.timeSpanEditorTime.Value;
             this.pScheduler.Repeat = this.rbtnEvery.Checked;
-            this.pScheduler.RepeatPeriod = (TimeSpan)this.timeSpanEditorEvery.Value;
-            this.pScheduler.EndDate = (DateTime?)this.dateTimePickerEndDate.Value;
+            this.pScheduler.RepeatPeriod = this.timeSpanEditorEvery.Value;
+            this.pScheduler.EndDate = this.dateTimePickerEndDate.Value;
         }
         private void DisplayScheduler(cScheduler value)
         {
@@ -152,7 +152,7 @@ namespace Lansavik.Controls.Scheduler
                 this.rbtnImmediatly.Checked = true;
             // An end date less than a second away is cleared, so timerFullStop is never given a
             // zero or negative interval.
-            if (this.dateTimePickerEndDate.Value != null && (DateTime?)this.dateTimePickerEndDate.Value < DateTime.Now.AddSeconds(1))
+            if (this.dateTimePickerEndDate.Value != null && this.dateTimePickerEndDate.Value < DateTime.Now.AddSeconds(1))
                 this.dateTimePickerEndDate.Value = null;
             // A finite run with no repeat ends by itself, so no end date applies.
             if (this.rbtnTime.Checked && this.rbtnNone.Checked)
@@ -281,7 +281,7 @@ namespace Lansavik.Controls.Scheduler
         {
             // The repeat period may not be shorter than the duration, so runs do not overlap. A
             // 0:10:00 duration gives a 0:10:00 minimum period.
-            this.timeSpanEditorEvery.MinDuration = (TimeSpan)this.timeSpanEditorTime.Value;
+            this.timeSpanEditorEvery.MinDuration = this.timeSpanEditorTime.Value;
         }
         private void dateTimePickerEndDate_Enter(object sender, EventArgs e)
         {
