@@ -76,8 +76,8 @@ namespace Lansavik.Controls.SensorList
             set { connectorType = value; }
         }
         /// <summary>
-        /// The misspelled name is part of the public surface; renaming it changes any XML element
-        /// name or caller bound to it.
+        /// The default low-pass frequency, stored as the DefautlLowPassFrequency element of the
+        /// sensor list XML.
         /// </summary>
         public Double DefautlLowPassFrequency
         {
