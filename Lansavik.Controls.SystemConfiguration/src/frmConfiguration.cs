@@ -721,7 +721,7 @@ namespace Lansavik.Controls.SystemConfiguration
             {
                 Module module = (Module)node.Tag;
                 // Show error is enabled only for a module node that has an Error.
-                enabled = module.Error != null ? true : false;
+                enabled = module.Error != null;
             }
             btnShowError.Enabled = enabled;
         }

@@ -56,9 +56,8 @@ namespace Lansavik.Controls.SystemConfiguration
 			try
 			{
 				txtRackName.Message = DefaultRackMessage;
-				// If GetServer throws or returns something that is not an IBusManager, server
-				// stays null.
-				server = BusManager.GetServer() as IBusManager;
+				// If GetServer throws, server stays null.
+				server = BusManager.GetServer();
 			}
 			catch { }
 		}
@@ -220,7 +219,7 @@ namespace Lansavik.Controls.SystemConfiguration
 			// before the system tree is rebuilt. This keeps modules already in the racks out of
 			// the port list. pPortConfigurations is then replaced by only the ports used by
 			// modules without error.
-			pPortConfigurations = ((IBusManager)BusManager.GetServer()).Ports.ToList();
+			pPortConfigurations = BusManager.GetServer().Ports.ToList();
 			pRacks = racks;
 			RefreshPortTree(pPortConfigurations, pRacks, false);
 			pPortConfigurations = RefreshSystemDevices(ref pRacks);
@@ -274,7 +273,7 @@ namespace Lansavik.Controls.SystemConfiguration
 			Cursor.Current = Cursors.WaitCursor;
 			trvPort.BeginUpdate();
 			pSerialPortExceptions = null;
-			Module[] ports;
+			Module[] modules;
 			List<Module> detectedModules = new List<Module>();
 			List<Exception> exceptions = new List<Exception>();
 
@@ -286,7 +285,7 @@ namespace Lansavik.Controls.SystemConfiguration
 
 			foreach (object portName in portNames)
 			{
-				bool found = false, isDefaultHsDetection = false, isUSB = false, isTCP = false;
+				bool isRS232Detection = false, isDefaultHsDetection = false, isUSB = false, isTCP = false;
 
 				// Each port name gets up to three attempts, and the loop stops at the first one
 				// that finds modules. For a COM port with DetectRS232 and DetectHighSpeed both
@@ -302,7 +301,7 @@ namespace Lansavik.Controls.SystemConfiguration
 					// TCP, and anything else is taken as a USB serial number.
 					if (portName.ToString().StartsWith("COM"))
 					{
-						if (!found)
+						if (!isRS232Detection)
 							portConfiguration = new PortConfiguration(
 							new SerialPortConfiguration(
 							portName.ToString(),
@@ -365,15 +364,15 @@ namespace Lansavik.Controls.SystemConfiguration
 							}
 						}
 
-						ports = server.GetModules(portConfiguration);
+						modules = server.GetModules(portConfiguration);
 
-						if (ports.Length > 0)
+						if (modules.Length > 0)
 						{
-							detectedModules.AddRange(ports);
+							detectedModules.AddRange(modules);
 							TreeNode portNode = trvPort.Nodes.Add(portConfiguration.PhysicalPort.Name);
 							portNode.Tag = portConfiguration;
 
-							foreach (Module module in ports)
+							foreach (Module module in modules)
 							{
 								// Modules already placed in a chassis are left out of the port
 								// tree, so one module never shows in both trees.
@@ -395,7 +394,7 @@ namespace Lansavik.Controls.SystemConfiguration
 						// Only the final attempt for a port records an error. Earlier attempts at
 						// other settings fail silently, so the user sees one "name : message"
 						// entry per port.
-						if ((!DetectRS232 && (isDefaultHsDetection || !DetectHighSpeed)) || found || (isUSB && (isDefaultHsDetection || !DetectHighSpeed)) || isTCP)
+						if ((!DetectRS232 && (isDefaultHsDetection || !DetectHighSpeed)) || isRS232Detection || (isUSB && (isDefaultHsDetection || !DetectHighSpeed)) || isTCP)
 						{
 							#region Regular detection
 							exceptions.Add(new Exception(portName + " : " + ex.Message));
@@ -413,10 +412,10 @@ namespace Lansavik.Controls.SystemConfiguration
 					}
 					else if (DetectHighSpeed && !isDefaultHsDetection)
 						isDefaultHsDetection = true;
-					else if (found)
+					else if (isRS232Detection)
 						break;
 					else
-						found = true;
+						isRS232Detection = true;
 				}
 			}
 
@@ -473,7 +472,7 @@ namespace Lansavik.Controls.SystemConfiguration
 			Cursor.Current = Cursors.WaitCursor;
 			trvPort.BeginUpdate();
 			pSerialPortExceptions = null;
-			Module[] ports;
+			Module[] modules;
 			List<Module> detectedModules = new List<Module>();
 			List<Exception> exceptions = new List<Exception>();
 
@@ -501,15 +500,15 @@ namespace Lansavik.Controls.SystemConfiguration
 						}
 					}
 
-					ports = server.GetModules(portConfiguration);
+					modules = server.GetModules(portConfiguration);
 
-					if (ports.Length > 0)
+					if (modules.Length > 0)
 					{
-						detectedModules.AddRange(ports);
+						detectedModules.AddRange(modules);
 						TreeNode portNode = trvPort.Nodes.Add(portConfiguration.PhysicalPort.Name);
 						portNode.Tag = portConfiguration;
 
-						foreach (Module module in ports)
+						foreach (Module module in modules)
 						{
 							if (!racks.FindModule(module))
 								AddModuleNode(portNode.Nodes, module);
@@ -572,7 +571,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// </summary>
 		///
 		/// <param name="racks">Racks structure.</param>
-		private List<PortConfiguration> RefreshSystemDevices(ref Racks Racks)
+		private List<PortConfiguration> RefreshSystemDevices(ref Racks racks)
 		{
 			Cursor.Current = Cursors.WaitCursor;
 			trvSystem.BeginUpdate();
@@ -582,7 +581,7 @@ namespace Lansavik.Controls.SystemConfiguration
 			trvSystem.Nodes.Clear();
 
 			// Save racks to system tree view
-			foreach (Rack rack in Racks)
+			foreach (Rack rack in racks)
 			{
 				TreeNode rackNode = new TreeNode(rack.Name);
 				rackNode.Tag = rack;
@@ -642,8 +641,8 @@ namespace Lansavik.Controls.SystemConfiguration
 			// Remove any rack (chassis) that doesn't have modules
 			for (int k = trvSystem.Nodes.Count - 1; k >= 0; k--)
 			{
-				if (trvSystem.Nodes[(int)k].Nodes.Count == 0)
-					trvSystem.Nodes.Remove(trvSystem.Nodes[(int)k]);
+				if (trvSystem.Nodes[k].Nodes.Count == 0)
+					trvSystem.Nodes.Remove(trvSystem.Nodes[k]);
 			}
 
 			RenameRacks();
@@ -1136,7 +1135,7 @@ namespace Lansavik.Controls.SystemConfiguration
 
 				// The port list is read back from the bus manager and redrawn without reset, so
 				// ports still held are not enumerated again.
-				pPortConfigurations = ((IBusManager)BusManager.GetServer()).Ports.ToList();
+				pPortConfigurations = BusManager.GetServer().Ports.ToList();
 				// The racks are read from the tree first, as when a port is added.
 				pRacks = RacksFromSystemTree();
 				RefreshPortTree(pPortConfigurations, pRacks, false);
