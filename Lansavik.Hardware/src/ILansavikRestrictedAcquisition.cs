@@ -1,4 +1,3 @@
-using Lansavik.Common;
 
 namespace Lansavik.Hardware
 {

@@ -1,5 +1,4 @@
 using System;
-using Lansavik.Common;
 
 namespace Lansavik.Hardware
 {
