@@ -63,9 +63,8 @@ namespace Lansavik.Hardware
 		[SecurityPermission(SecurityAction.Demand, SerializationFormatter=true)]
 		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			// The literal 1 is the same number as Schema. The reader discards the value but still
-			// requires the "schema" key.
-			info.AddValue("schema",					1);
+			// The reader discards the value but still requires the "schema" key.
+			info.AddValue("schema",					Schema);
 			info.AddValue("status",					status);
 			info.AddValue("flashFirstFailAddress",	flashFirstFailAddress);
 			info.AddValue("flashExpectedData",		flashExpectedData);

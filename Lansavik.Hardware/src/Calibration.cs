@@ -189,8 +189,7 @@ namespace Lansavik.Hardware
 
 		public Object Clone()
 		{
-			Calibration clone = new Calibration(this);
-			return clone;
+			return new Calibration(this);
 		}
 
 		#endregion

@@ -68,9 +68,8 @@ namespace Lansavik.Hardware
 		[System.Security.Permissions.SecurityPermissionAttribute(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter=true)]
 		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			// Writes the same value as Schema. The entry names must match those read in the
-			// deserialization constructor.
-			info.AddValue("schema",1);
+			// The entry names must match those read in the deserialization constructor.
+			info.AddValue("schema",Schema);
 			info.AddValue("pixel",this.pixel);
 			info.AddValue("position",this.position);						
 		}

@@ -146,7 +146,7 @@ namespace Lansavik.Hardware
 				CalibrationPoint[] reverse = new CalibrationPoint[this.calibration.Length];
 				for (int i = 0; i < this.calibration.Length; i++)
 				{
-					reverse[i] = new CalibrationPoint((Double) this.Offset + (Double)i / this.PointPerPixel, this.calibration[i]);
+					reverse[i] = new CalibrationPoint(this.Offset + i / this.PointPerPixel, this.calibration[i]);
 				}
 				return reverse;
 			}
@@ -211,8 +211,7 @@ namespace Lansavik.Hardware
 
 		public Object Clone()
 		{
-			CalibrationTable clone = new CalibrationTable(this);
-			return clone;
+			return new CalibrationTable(this);
 		}
 
 		#endregion

@@ -137,7 +137,7 @@ namespace Lansavik.Hardware
             analogOutput = (AnalogOutputInformationBase)info.GetValue("analogOutput", typeof(AnalogOutputInformationBase));
             connector = (Connector)info.GetValue("connector", typeof(Connector));
             enabled = info.GetBoolean("enabled");
-            fiber = (Fiber)info.GetValue("fiber", typeof(Fiber)); ;
+            fiber = (Fiber)info.GetValue("fiber", typeof(Fiber));
             lowPass = info.GetDouble("lowPass");
             lowPassList = (double[])info.GetValue("lowPassList", typeof(double[]));
             number = info.GetInt16("number");
@@ -148,7 +148,7 @@ namespace Lansavik.Hardware
             rate = info.GetDouble("rate");
             maxRate = info.GetDouble("maxRate");
             sensor = (Sensor)info.GetValue("sensor", typeof(Sensor));
-            unit = (Unit)info.GetValue("unit", typeof(Unit)); ;
+            unit = (Unit)info.GetValue("unit", typeof(Unit));
             signalDetected = (bool)info.GetValue("signalDetected", typeof(bool));
             technologyType = (TechnologyType)info.GetValue("technologyType", typeof(TechnologyType));
            
@@ -606,7 +606,7 @@ namespace Lansavik.Hardware
                 // that divider is whole and x / 1000 <= 65535 / maxRate. x / 1000 is integer
                 // division, so 7500 counts as 7. With MaxRate 1000, entries 500 to 60000 pass and
                 // 120000 fails.
-                if ((((double)x*maxRate/1000) % 1) == 0 && x/1000 <= ((double)65535/maxRate))
+                if (((x*maxRate/1000) % 1) == 0 && x/1000 <= (65535/maxRate))
                 {
                     maxHw = x;
                     slowRateDividerList.Add((UInt32)(x * maxRate / 1000));
@@ -656,7 +656,7 @@ namespace Lansavik.Hardware
             {
                 // With MaxRate 1000, i = 16 gives 62.5 and i = 400 gives 2.5; both are kept. i = 3
                 // gives 333.33 and is dropped.
-                if (i <= maxRate && (double)(maxRate / i) <= 5000 &&  ((maxRate % i == 0) || ((double)(maxRate/i)-(Int32)(maxRate/i))==0.5))
+                if (i <= maxRate && (maxRate / i) <= 5000 &&  ((maxRate % i == 0) || ((maxRate/i)-(Int32)(maxRate/i))==0.5))
                 {
                     rateDividerList1.Add(i);
                 }

@@ -87,9 +87,8 @@ namespace Lansavik.Hardware
 		public void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			// Key names and the value types written here must match what the serialization
-			// constructor reads, or restoring throws. The written schema number should track the
-			// Schema constant.
-			info.AddValue("schema", 1);
+			// constructor reads, or restoring throws.
+			info.AddValue("schema", Schema);
 
 			info.AddValue("claddingDiameter", claddingDiameter);
 			info.AddValue("coreDiameter", coreDiameter);

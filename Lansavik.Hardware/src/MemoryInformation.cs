@@ -39,10 +39,10 @@ namespace Lansavik.Hardware
 
         protected MemoryInformation(SerializationInfo info, StreamingContext context)
         {
-            int schema = (int)info.GetInt32("schema");
-            address = (UInt32)info.GetUInt32("address");
+            int schema = info.GetInt32("schema");
+            address = info.GetUInt32("address");
             data = (ushort[])info.GetValue("data", typeof(ushort[]));
-            Line = (string)info.GetString("line");
+            Line = info.GetString("line");
         }
         [SecurityPermissionAttribute(SecurityAction.Demand, SerializationFormatter = true)]
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)

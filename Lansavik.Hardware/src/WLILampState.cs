@@ -194,9 +194,7 @@ namespace Lansavik.Hardware
 
         public object Clone()
         {
-            WLILampState obj = new WLILampState(this);
-
-            return obj;
+            return new WLILampState(this);
         }
     }
 }
