@@ -246,7 +246,7 @@ namespace Lansavik.Hardware.BusManager
             
             DisposeController(module);
 
-            Module closeModule = null;
+            Module moduleFound = null;
             Port portFound = null;
 
             lock (pThreadLocking)
@@ -259,7 +259,7 @@ namespace Lansavik.Hardware.BusManager
                     {
                         if (listModule.SerialNumber == module.SerialNumber)
                         {
-                            closeModule = listModule;
+                            moduleFound = listModule;
                             portFound = port;
                             break;
                         }
@@ -267,23 +267,23 @@ namespace Lansavik.Hardware.BusManager
                 }
             }
 
-            if (closeModule != null)
+            if (moduleFound != null)
             {
-                if (closeModule.Controller == null)
+                if (moduleFound.Controller == null)
                 {
                     try
                     {
                         // The bus address comes from the protocol by serial number; a failure is
                         // stored on the module instead of being thrown.
-                        closeModule.Controller = Controller.CreateController(portFound.Protocol, portFound.Protocol.GetAddress(closeModule.SerialNumber));
+                        moduleFound.Controller = Controller.CreateController(portFound.Protocol, portFound.Protocol.GetAddress(moduleFound.SerialNumber));
                     }
                     catch (Exception exc)
                     {
-                        closeModule.Error = exc;
+                        moduleFound.Error = exc;
                     }
                 }
 
-                module.Copy(closeModule);
+                module.Copy(moduleFound);
             }
 
             if (module.Controller == null)
