@@ -101,16 +101,16 @@ namespace Lansavik.Hardware.CodeConverter
     }
 
     /// <summary>Explicit conversion to Connector.</summary>
-    /// <param name="connectorMode">Connector Model.</param>
-    public static explicit operator Connector(ConnectorModelId connectorMode)
+    /// <param name="connectorModel">Connector Model.</param>
+    public static explicit operator Connector(ConnectorModelId connectorModel)
     {
       // Name is not passed on and the type is always Jumper, whatever the original connector was.
       // A round trip Connector to id to Connector can therefore change the connector type.
       return new Connector(
-        connectorMode.description,
-        connectorMode.material,
-        connectorMode.model,
-        connectorMode.polishing,
+        connectorModel.description,
+        connectorModel.material,
+        connectorModel.model,
+        connectorModel.polishing,
         ConnectorType.Jumper
         );
     }

@@ -186,7 +186,7 @@ namespace Lansavik.Hardware.CodeConverter
     public object Clone()
     {
       // Returns a separate ConvertedData built by the copy constructor.
-      return new ConvertedData(this); ;
+      return new ConvertedData(this);
     }
   }
 }

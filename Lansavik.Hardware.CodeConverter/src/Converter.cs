@@ -67,10 +67,10 @@ namespace Lansavik.Hardware.CodeConverter
         {
           using (TextReader tr = new StreamReader(filename))
           {
-            XmlSerializer reader1 = new XmlSerializer(typeof(ConvertedData));
+            XmlSerializer serializer = new XmlSerializer(typeof(ConvertedData));
             // This replaces the whole table set. Callers that still hold the old Data object keep
             // the old tables.
-            this.data = (ConvertedData)reader1.Deserialize(tr);
+            this.data = (ConvertedData)serializer.Deserialize(tr);
           }
         }
         catch (Exception exc)
@@ -98,8 +98,8 @@ namespace Lansavik.Hardware.CodeConverter
         // be left truncated.
         using (TextWriter tw = new StreamWriter(filename))
         {
-          XmlSerializer writer1 = new XmlSerializer(typeof(ConvertedData));
-          writer1.Serialize(tw, this.data);
+          XmlSerializer serializer = new XmlSerializer(typeof(ConvertedData));
+          serializer.Serialize(tw, this.data);
         }
       }
       catch (Exception exc)
