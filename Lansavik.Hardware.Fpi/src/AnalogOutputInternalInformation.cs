@@ -24,7 +24,7 @@ namespace Lansavik.Hardware.Fpi
 		public AnalogOutputInternalInformation()
 		{
 			// Four coefficients by default, each created up front so that no element is null.
-			coefficients = new Coefficient[4];
+			coefficients = new Coefficient[ChannelInternalConfiguration.AnaOutCoeffCount];
 			for(int i = 0; i < coefficients.Length; i++)
 			{
 				coefficients[i] = new Coefficient();

@@ -17,12 +17,12 @@ namespace Lansavik.Hardware.Fpi
 		/// <summary>
 		/// Number of analog output coefficients a module holds per channel.
 		/// </summary>
-		public const int AnaOutCoeffCount4 = 4;
+		public const int AnaOutCoeffCount = 4;
 
 		/// <summary>
 		/// Most coefficients of the operating temperature compensation a module holds per channel.
 		/// </summary>
-		public const int OptCompCoeffCount5 = 5;
+		public const int OptCompCoeffCount = 5;
         #region Members
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

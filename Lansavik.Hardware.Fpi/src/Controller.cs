@@ -602,7 +602,7 @@ namespace Lansavik.Hardware.Fpi
                             MessageCommandStatusException message = error.InnerException as MessageCommandStatusException;
                             if (message != null)
                             {
-                                if (message.Status != 14)
+                                if (message.Status != MessageStatus.CommandPending)
                                 {
                                     // Any other device status is treated as a retryable failure by
                                     // the outer handler, as are errors without a
@@ -679,7 +679,7 @@ namespace Lansavik.Hardware.Fpi
                             MessageCommandStatusException message = error.InnerException as MessageCommandStatusException;
                             if (message != null)
                             {
-                                if (message.Status != 14)
+                                if (message.Status != MessageStatus.CommandPending)
                                 {
                                     throw message;
                                 }
@@ -747,7 +747,7 @@ namespace Lansavik.Hardware.Fpi
                             MessageCommandStatusException message = error.InnerException as MessageCommandStatusException;
                             if (message != null)
                             {
-                                if (message.Status != 14)
+                                if (message.Status != MessageStatus.CommandPending)
                                 {
                                     throw message;
                                 }
@@ -1884,7 +1884,7 @@ namespace Lansavik.Hardware.Fpi
                                     //Pm
                                     channel.Unit = Unit.Picometer;
                                     break;
-                                // Unknown unit types fall through to Calibrated and leave the
+                                // Unknown unit types fall through to PhysicalUnitUser and leave the
                                 // channel unchanged.
                                 default:
                                 case UnitType.PhysicalUnitUser:
@@ -1908,7 +1908,7 @@ namespace Lansavik.Hardware.Fpi
                             // Restauration des informations.
                             switch (unitType)
                             {
-                                // For non-Calibrated unit types, the saved copy is put back, so
+                                // For unit types other than PhysicalUnitUser, the saved copy is put back, so
                                 // information keeps the user's unit after the temporary change.
                                 case UnitType.Default:
                                     // AD count

@@ -247,8 +247,8 @@ namespace Lansavik.Hardware.Fpi
                             throw new MessageLengthException(LengthState.Different);
                         }
 
-                        result.Coefficients = new Coefficient[4];
-                        for (int i = 0; i < 4; i++)
+                        result.Coefficients = new Coefficient[ChannelInternalConfiguration.AnaOutCoeffCount];
+                        for (int i = 0; i < ChannelInternalConfiguration.AnaOutCoeffCount; i++)
                         {
                             result.Coefficients[i] = new Coefficient();
                         }
@@ -269,8 +269,8 @@ namespace Lansavik.Hardware.Fpi
                             throw new MessageLengthException(LengthState.Different);
                         }
 
-                        result.Coefficients = new Coefficient[4];
-                        for (int i = 0; i < 4; i++)
+                        result.Coefficients = new Coefficient[ChannelInternalConfiguration.AnaOutCoeffCount];
+                        for (int i = 0; i < ChannelInternalConfiguration.AnaOutCoeffCount; i++)
                         {
                             result.Coefficients[i] = new Coefficient();
                         }
@@ -455,9 +455,9 @@ namespace Lansavik.Hardware.Fpi
                 value.AddValue((float)channel.OperatingTemperatureCompensation.CalibrationTemperature);
                 // The count goes out as one byte and the module accepts at most 5 coefficients.
                 // The check runs before anything is sent.
-                if (channel.OperatingTemperatureCompensation.Coefficients.Length > 5)
+                if (channel.OperatingTemperatureCompensation.Coefficients.Length > ChannelInternalConfiguration.OptCompCoeffCount)
                 {
-                    throw new ArgumentException("The maximum number of coefficients for operating temperature compensation is " + 5 + ".", "portConfiguration");
+                    throw new ArgumentException("The maximum number of coefficients for operating temperature compensation is " + ChannelInternalConfiguration.OptCompCoeffCount + ".", "portConfiguration");
                 }
                 value.AddValue((byte)channel.OperatingTemperatureCompensation.Coefficients.Length);
                 foreach (Coefficient operatingCompensationCoefficient in channel.OperatingTemperatureCompensation.Coefficients)

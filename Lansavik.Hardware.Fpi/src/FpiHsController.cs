@@ -127,7 +127,7 @@ namespace Lansavik.Hardware.Fpi
         }
 
         /// <summary>
-        /// SwIr baseline. Per-pixel sums are scaled so the largest sum maps to 4000, then inverted
+        /// GaAs baseline. Per-pixel sums are scaled so the largest sum maps to 4000, then inverted
         /// against 2^23. Pixels past the end of a shorter measurement add nothing to the sum. A
         /// zero baseLineLength leaves lMax null, and lMax.Value throws.
         /// </summary>
@@ -672,7 +672,7 @@ namespace Lansavik.Hardware.Fpi
                                 }
                                 else
                                 {
-                                    if (sw.ElapsedMilliseconds > 1000)
+                                    if (sw.ElapsedMilliseconds > AcqRequestPendingTimeout)
                                     {
                                         // The TimeoutException is rethrown by the outer catch so
                                         // it is not counted as a retry.

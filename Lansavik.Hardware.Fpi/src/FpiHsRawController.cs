@@ -184,10 +184,10 @@ namespace Lansavik.Hardware.Fpi
 				command.AddValue((byte)channel.Number);
 				command.AddValue((ushort)channel.FPGASignalCenter);
 				command.AddValue((float)channel.OperatingTemperatureCompensation.CalibrationTemperature);
-				// No more than OptCompCoeffCount5 coefficients are sent, because the count goes
+				// No more than OptCompCoeffCount coefficients are sent, because the count goes
 				// out as one byte and the module accepts only that many.
-				if (channel.OperatingTemperatureCompensation.Coefficients.Length > ChannelInternalConfiguration.OptCompCoeffCount5)
-					throw new ArgumentException("The maximum number of coefficients for operating temperature compensation is " + ChannelInternalConfiguration.OptCompCoeffCount5 + ".", "portConfiguration");
+				if (channel.OperatingTemperatureCompensation.Coefficients.Length > ChannelInternalConfiguration.OptCompCoeffCount)
+					throw new ArgumentException("The maximum number of coefficients for operating temperature compensation is " + ChannelInternalConfiguration.OptCompCoeffCount + ".", "portConfiguration");
 				command.AddValue((byte)channel.OperatingTemperatureCompensation.Coefficients.Length);
 				foreach (Coefficient coefficient in channel.OperatingTemperatureCompensation.Coefficients)
 					command.AddValue((float)coefficient.Value);
@@ -228,13 +228,13 @@ namespace Lansavik.Hardware.Fpi
 				if (answerChannelNumber != channelNumber) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
 				info.Type = inputBuffer.GetAnalogOutputType();
 				if (!typeof(AnalogOutputType).IsEnumDefined(info.Type)) throw new Exception("Analog output type was corrupted.");
-				// The reply size is fixed: 3 header bytes, AnaOutCoeffCount4 coefficients of 4
+				// The reply size is fixed: 3 header bytes, AnaOutCoeffCount coefficients of 4
 				// bytes, then three more floats for the minimum, maximum and special value.
-				if (response.Length != 3 + 4 * ChannelInternalConfiguration.AnaOutCoeffCount4 + 4 + 4 + 4) throw new MessageLengthException(LengthState.TooLong);
-				info.Coefficients = new Coefficient[ChannelInternalConfiguration.AnaOutCoeffCount4];
-				for (Int32 i = 0; i < ChannelInternalConfiguration.AnaOutCoeffCount4; ++i)
+				if (response.Length != 3 + 4 * ChannelInternalConfiguration.AnaOutCoeffCount + 4 + 4 + 4) throw new MessageLengthException(LengthState.TooLong);
+				info.Coefficients = new Coefficient[ChannelInternalConfiguration.AnaOutCoeffCount];
+				for (Int32 i = 0; i < ChannelInternalConfiguration.AnaOutCoeffCount; ++i)
 					info.Coefficients[i] = new Coefficient();
-				// Exactly four coefficients are read, matching AnaOutCoeffCount4.
+				// Exactly four coefficients are read, matching AnaOutCoeffCount.
 				info.Coefficients[0].Value = inputBuffer.GetFloat();
 				info.Coefficients[1].Value = inputBuffer.GetFloat();
 				info.Coefficients[2].Value = inputBuffer.GetFloat();
@@ -1304,7 +1304,7 @@ namespace Lansavik.Hardware.Fpi
 						errorMessage += " - " + ((eErrorTypeFunction)errorId).ToString();
 						// If module is busy then a cancel operation is sent
 						if (errorId == (byte)eErrorTypeFunction.Busy)
-							status = 14;
+							status = MessageStatus.CommandPending;
 						break;
 					case eErrorType.Protocol:
 						errorMessage += " - " + ((eErrorTypeProtocol)errorId).ToString();

@@ -290,7 +290,7 @@ namespace Lansavik.Hardware.Fpi
 				}
 				// Only the elapsed time ends the loop; each failed poll is retried at once, with
 				// no sleep in between.
-				if ((tryAgain) && (StopTimerReset.ElapsedMilliseconds > 5000))
+				if ((tryAgain) && (StopTimerReset.ElapsedMilliseconds > ResetTimeout))
 				{
 					throw new TimeoutException("Timeout. Request always pending.");
 				}
