@@ -1,5 +1,4 @@
 using System;
-using Lansavik.Hardware.UnitsConversion;
 
 namespace Lansavik.Hardware.Fpi
 {

@@ -6,11 +6,9 @@ using System.Linq;
 using System.Text;
 
 using Lansavik.Communication;
-using Lansavik.Communication.IPv4;
 using Lansavik.Compression.Jpeg;
 using Lansavik.Hardware.Fpi;
 using Lansavik.Hardware.CodeConverter;
-using Lansavik.Hardware.CodeConverter.Data;
 using System.Reflection;
 using System.IO;
 

@@ -1,3 +1,0 @@
-namespace Lansavik.Communication.IPv4
-{
-}

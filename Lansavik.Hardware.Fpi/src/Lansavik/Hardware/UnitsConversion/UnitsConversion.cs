@@ -1,3 +1,0 @@
-namespace Lansavik.Hardware.UnitsConversion
-{
-}
