@@ -2314,15 +2314,13 @@ namespace Lansavik.Hardware.Fpi
             Byte[] temp = BitConverter.GetBytes(value);
             // Only the two low bytes are kept, in GetBytes order. For an Int32 the upper 16 bits
             // are dropped, so 0x00012345 gives 45 23 on a little-endian host.
-            Byte[] lansavik8BitBigEndian = new Byte[] { temp[0], temp[1] };
-            return lansavik8BitBigEndian;
+            return new Byte[] { temp[0], temp[1] };
         }
 
         protected Byte[] ConvertTo8BitBigEndianArray(Int32 value)
         {
             Byte[] temp = BitConverter.GetBytes(value);
-            Byte[] lansavik8BitBigEndian = new Byte[] { temp[0], temp[1] };
-            return lansavik8BitBigEndian;
+            return new Byte[] { temp[0], temp[1] };
         }
 
         protected Byte[] ConvertTo8BitBigEndianArray(Single value)
@@ -2350,7 +2348,7 @@ namespace Lansavik.Hardware.Fpi
             UInt16 i = 0;
             while (length > 0)
             {
-                crc = Crc16Byte(crc, (ushort)data[i]);
+                crc = Crc16Byte(crc, data[i]);
                 i++;
                 length--;
             }
@@ -2371,12 +2369,12 @@ namespace Lansavik.Hardware.Fpi
             UInt16 i = 0;
             while (length > 0)
             {
-                crc ^= (byte)(data[i] & 0xFF);
+                crc ^= data[i];
                 for (UInt16 bits = 8; bits > 0; bits--)
                 {
                     if ((crc & 1) == 1)
                     {
-                        crc = (ushort)((ushort)(crc >> 1) ^ 0xA001);
+                        crc = (ushort)((crc >> 1) ^ 0xA001);
                     }
                     else
                     {
@@ -2401,7 +2399,7 @@ namespace Lansavik.Hardware.Fpi
             {
                 if ((crc & 1) == 1)
                 {
-                    crc = (ushort)((ushort)(crc >> 1) ^ 0xA001);
+                    crc = (ushort)((crc >> 1) ^ 0xA001);
                 }
                 else
                 {
@@ -2898,8 +2896,7 @@ namespace Lansavik.Hardware.Fpi
                 {
                     throw new ArgumentOutOfRangeException("channelNumber");
                 }
-                AnalogOutputInternalControl temp = (AnalogOutputInternalControl)value;
-                module.SetClientCtrlAnaOut(channelNumber, temp);
+                module.SetClientCtrlAnaOut(channelNumber, (AnalogOutputInternalControl)value);
             }
         }
         #endregion IControllerConfiguration Membres

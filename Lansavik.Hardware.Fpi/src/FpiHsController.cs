@@ -203,7 +203,7 @@ namespace Lansavik.Hardware.Fpi
                         lSum += measurements[j][i];
                     }
                 }
-                double lAverage = (double)((double)lSum / (double)lNumberOfMeasurements);
+                double lAverage = (double)lSum / lNumberOfMeasurements;
                 if (lAverage != 0)
                 {
                     // 2^gain / av
@@ -542,7 +542,7 @@ namespace Lansavik.Hardware.Fpi
                             }
                         }
 
-                        InputBuffer lInputBuffer = (InputBuffer)(new InputBuffer(lBuffer.GetBuffer()));
+                        InputBuffer lInputBuffer = new InputBuffer(lBuffer.GetBuffer());
 
                         UInt16 lCrc;
                         // Firmware 221 and above takes the CRC over the raw bytes; older firmware
@@ -574,7 +574,7 @@ namespace Lansavik.Hardware.Fpi
 
                         // The buffer is reread after the CRC and padding are added, so the written
                         // words include them.
-                        lInputBuffer = (InputBuffer)(new InputBuffer(lBuffer.GetBuffer()));
+                        lInputBuffer = new InputBuffer(lBuffer.GetBuffer());
                         info.Address = (uint)lCalibrationInfos[i].Address;
                         info.Data = lInputBuffer.GetUShortArray(lBuffer.GetSize() / 2);
                         c.Write(info);
@@ -656,7 +656,7 @@ namespace Lansavik.Hardware.Fpi
                             {
                                 diag.IsQFactor = true;
                             }
-                            diag.QFactor = (double)internalInformation.Channels[channelNumber - 1].QFactor;
+                            diag.QFactor = internalInformation.Channels[channelNumber - 1].QFactor;
                         }
                         catch (Exception e)
                         {
@@ -782,8 +782,7 @@ namespace Lansavik.Hardware.Fpi
         {
             lock (syncController)
             {
-                BiosInformation lReturnValue = pFpiHsModule.BiosInfo();
-                return lReturnValue;
+                return pFpiHsModule.BiosInfo();
             }
         }
         /// <summary>
@@ -854,8 +853,7 @@ namespace Lansavik.Hardware.Fpi
         {
             lock (syncController)
             {
-                MemoryInformation lReturnValue = pFpiHsModule.BiosRead(address, size);
-                return lReturnValue;
+                return pFpiHsModule.BiosRead(address, size);
             }
         }
 
@@ -934,8 +932,7 @@ namespace Lansavik.Hardware.Fpi
         {
             lock (syncController)
             {
-                MemoryInformation lReturnValue = pFpiHsModule.FPGARead(address, size);
-                return lReturnValue;
+                return pFpiHsModule.FPGARead(address, size);
             }
         }
 
@@ -1168,8 +1165,7 @@ namespace Lansavik.Hardware.Fpi
         {
             lock (syncController)
             {
-                FpiHsModuleInternalInformation lReturnValue = pFpiHsModule.FpiHsGetSystem();
-                return lReturnValue;
+                return pFpiHsModule.FpiHsGetSystem();
             }
         }
 
@@ -1193,8 +1189,7 @@ namespace Lansavik.Hardware.Fpi
         {
             lock (syncController)
             {
-                DateTime date = pFpiHsModule.GetDateTime();
-                return date;
+                return pFpiHsModule.GetDateTime();
             }
         }
 
@@ -1223,8 +1218,7 @@ namespace Lansavik.Hardware.Fpi
             }
             lock (syncController)
             {
-                AnalogOutputInternalInformation lReturnValue = pFpiHsModule.FpiHsGetProdConfigAnaOut(channelNumber);
-                return lReturnValue;
+                return pFpiHsModule.FpiHsGetProdConfigAnaOut(channelNumber);
             }
         }
 
@@ -1420,7 +1414,7 @@ namespace Lansavik.Hardware.Fpi
             // With JPG compression the raw block must be decoded before its pixels can be read.
             if (this.CCDInfos[CCD_Id - 1].JPG_Compression)
             {
-                this.CCDInfos[CCD_Id - 1].ComputeJPGData((int)Row_Index);
+                this.CCDInfos[CCD_Id - 1].ComputeJPGData(Row_Index);
             }
 
             return this.CCDInfos[CCD_Id - 1].GetRowPixels(Row_Index);
@@ -1576,7 +1570,7 @@ namespace Lansavik.Hardware.Fpi
                 foreach (int lRow in lRows_Computed)
                 {
                     short lJPG_Row = (short)lRow;
-                    CCDInfos[CCD_Id - 1].ComputeJPGData((int)lJPG_Row);            
+                    CCDInfos[CCD_Id - 1].ComputeJPGData(lJPG_Row);            
                 }
             }
 
