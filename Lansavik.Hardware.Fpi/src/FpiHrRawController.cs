@@ -178,7 +178,7 @@ namespace Lansavik.Hardware.Fpi
                 opticCalibration.Context.Version = this.inputBuffer.GetVersion();
                 opticCalibration.Context.Date = this.inputBuffer.GetDateTime();
                 opticCalibration.CalibrationTable = new CalibrationTable();
-                opticCalibration.CalibrationTable.Offset = (int)inputBuffer.GetShort();
+                opticCalibration.CalibrationTable.Offset = inputBuffer.GetShort();
                 opticCalibration.CalibrationTable.PointPerPixel = inputBuffer.GetFloat();
                 int tableLength = inputBuffer.GetUShort();
                 // Checks the full reply against the table size. For example, tableLength 100 needs

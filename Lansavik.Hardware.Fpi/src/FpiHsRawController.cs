@@ -81,9 +81,9 @@ namespace Lansavik.Hardware.Fpi
 				command.AddValue((float)info.FanProportional);
 				command.AddValue((float)info.FanIntegral);
 				command.AddValue((float)info.FanDerivative);
-				command.AddValue((ushort)info.ExternalADCCountA);
+				command.AddValue(info.ExternalADCCountA);
 				command.AddValue((float)info.ExternalADCVoltageA);
-				command.AddValue((ushort)info.ExternalADCCountB);
+				command.AddValue(info.ExternalADCCountB);
 				command.AddValue((float)info.ExternalADCVoltageB);
 
 				Byte[] response = SendAndReceive(Command.FpiHsSetSystem, command);
@@ -381,8 +381,7 @@ namespace Lansavik.Hardware.Fpi
 				//Try to read new attribute "Gain"
 				if(inputBuffer.Length >= 28)
 				{
-					UInt16 gainValue = inputBuffer.GetUShort();
-					diag.Gain = gainValue;
+					diag.Gain = inputBuffer.GetUShort();
 				}
 				return diag;
 			}
@@ -631,8 +630,7 @@ namespace Lansavik.Hardware.Fpi
 				{
 					UInt16 rows = inputBuffer.GetUShort();			// Rows
 					UInt16 columns = inputBuffer.GetUShort();		// Columns
-					CCD_Info info = new CCD_Info((Byte)(a + 1), rows, columns);
-					infos[a] = info;
+					infos[a] = new CCD_Info((Byte)(a + 1), rows, columns);
 				}
 
 				// Verify JPG_Ccompression
@@ -849,7 +847,7 @@ namespace Lansavik.Hardware.Fpi
 					startRowDiv = (UInt16)(startRow / 8);
 				OutputBuffer command = new OutputBuffer();
 				command.Reset();
-				command.AddValue((UInt16)startRowDiv);
+				command.AddValue(startRowDiv);
 				command.AddValue((UInt16)numberOfRows);
 				Byte[] response = SendAndReceive(Command.GetCis, command);
 				inputBuffer.SetBuffer(response);

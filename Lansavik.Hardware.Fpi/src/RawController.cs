@@ -79,8 +79,7 @@ namespace Lansavik.Hardware.Fpi
 							throw new MessageLengthException(LengthState.TooShort);
 						// The whole reply after any bytes already consumed is returned as is; no
 						// count, command or status check is made on this path.
-						byte[] data = inputBuffer.GetRemainingBytes();
-						return data;
+						return inputBuffer.GetRemainingBytes();
 					}
 				}
 			}
@@ -1090,8 +1089,7 @@ namespace Lansavik.Hardware.Fpi
 							sensor.Coefficients = new Coefficient[numCoefficient];
 							for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 							{
-								Coefficient coef = new Coefficient(this.inputBuffer.GetFloat());
-								sensor.Coefficients[ctr] = coef;
+								sensor.Coefficients[ctr] = new Coefficient(this.inputBuffer.GetFloat());
 							}
 							sensor.Center = this.inputBuffer.GetUShort();
 							if (this.inputBuffer.GetBool())
@@ -1110,8 +1108,7 @@ namespace Lansavik.Hardware.Fpi
 							sensor.Coefficients = new Coefficient[numCoefficient];
 							for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 							{
-								Coefficient coef = new Coefficient(this.inputBuffer.GetFloat());
-								sensor.Coefficients[ctr] = coef;
+								sensor.Coefficients[ctr] = new Coefficient(this.inputBuffer.GetFloat());
 							}
 							sensor.Center = this.inputBuffer.GetUShort();
 							if (this.inputBuffer.GetBool())
@@ -1135,8 +1132,7 @@ namespace Lansavik.Hardware.Fpi
 								sensor.Coefficients = new Coefficient[numCoefficient];
                                 for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 								{
-									Coefficient coef = new Coefficient(this.inputBuffer.GetFloat());
-									sensor.Coefficients[ctr] = coef;
+									sensor.Coefficients[ctr] = new Coefficient(this.inputBuffer.GetFloat());
 								}
 								sensor.Center = this.inputBuffer.GetUShort();
 								if (this.inputBuffer.GetBool())
@@ -1199,8 +1195,7 @@ namespace Lansavik.Hardware.Fpi
 						sensor.Coefficients = new Coefficient[numCoefficient];
 						for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 						{
-							Coefficient coef = new Coefficient(this.inputBuffer.GetFloat());
-							sensor.Coefficients[ctr] = coef;
+							sensor.Coefficients[ctr] = new Coefficient(this.inputBuffer.GetFloat());
 						}
 						sensor.Center = this.inputBuffer.GetUShort();
 						if (this.inputBuffer.GetBool())
@@ -1383,8 +1378,7 @@ namespace Lansavik.Hardware.Fpi
 							sensor.Coefficients = new Coefficient[numCoefficient];
 							for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 							{
-								Coefficient coef = new Coefficient(this.inputBuffer.GetFloat());
-								sensor.Coefficients[ctr] = coef;
+								sensor.Coefficients[ctr] = new Coefficient(this.inputBuffer.GetFloat());
 							}
 						}
 						sensor.Center = this.inputBuffer.GetUShort();
@@ -1403,8 +1397,7 @@ namespace Lansavik.Hardware.Fpi
 						sensor.Coefficients = new Coefficient[numCoefficient];
 						for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 						{
-							Coefficient coef = new Coefficient(this.inputBuffer.GetFloat());
-							sensor.Coefficients[ctr] = coef;
+							sensor.Coefficients[ctr] = new Coefficient(this.inputBuffer.GetFloat());
 						}
 						sensor.Center = this.inputBuffer.GetUShort();
 						if (this.inputBuffer.GetBool())
@@ -1427,8 +1420,7 @@ namespace Lansavik.Hardware.Fpi
 								sensor.Coefficients = new Coefficient[numCoefficient];
 								for (int ctr = 0; ctr < sensor.Coefficients.Length; ctr++)
 								{
-									Coefficient coef = new Coefficient(this.inputBuffer.GetFloat());
-									sensor.Coefficients[ctr] = coef;
+									sensor.Coefficients[ctr] = new Coefficient(this.inputBuffer.GetFloat());
 								}
 							}
 							sensor.Center = this.inputBuffer.GetUShort();
@@ -1543,7 +1535,7 @@ namespace Lansavik.Hardware.Fpi
 								parameters.AddValue(true);
 								break;
 						}
-						parameters.AddValue((ushort)sensor.WindowOrigin);
+						parameters.AddValue(sensor.WindowOrigin);
 						break;
 					case AlgorithmType.WSQ:
 						parameters.AddValue((byte)sensor.Coefficients.Length);
@@ -1564,7 +1556,7 @@ namespace Lansavik.Hardware.Fpi
 								parameters.AddValue(true);
 								break;
 						}
-						parameters.AddValue((ushort)sensor.WindowOrigin);
+						parameters.AddValue(sensor.WindowOrigin);
 						break;
 					case AlgorithmType.Temperature:
 						// Temperature sensors carry a single integer word, not float coefficients;
@@ -1590,7 +1582,7 @@ namespace Lansavik.Hardware.Fpi
 								parameters.AddValue(true);
 								break;
 						}
-						parameters.AddValue((ushort)sensor.WindowOrigin);
+						parameters.AddValue(sensor.WindowOrigin);
 
 						// This must use the same bit positions that ReadSensor and
 						// GetClientConfigGageFactor decode.
@@ -2078,7 +2070,7 @@ namespace Lansavik.Hardware.Fpi
 				if (messageIn.Length != 4 + (2 * numberOfValues))
 					throw new MessageLengthException(LengthState.Different);
 
-				short[] arrayShortValue = inputBuffer.GetShortArray((int)numberOfValues);
+				short[] arrayShortValue = inputBuffer.GetShortArray(numberOfValues);
 				int[] arrayInt = new int[arrayShortValue.Length];
 
 				for (int i = 0; i < arrayShortValue.Length; i++)
@@ -2399,7 +2391,7 @@ namespace Lansavik.Hardware.Fpi
 			ModuleStatus status = (ModuleStatus)inputBuffer.GetByte();
 			// Any status other than None comes with a string describing the error, which is raised
 			// as the exception message.
-			if ((int)status != (int)ModuleStatus.Ok)
+			if (status != ModuleStatus.Ok)
 			{
 				if(inputBuffer.Length < 2)
 					throw new MessageLengthException(LengthState.TooShort);
@@ -2652,7 +2644,7 @@ namespace Lansavik.Hardware.Fpi
 					throw new MessageLengthException(LengthState.Different);
 
 				BiosStatusInformation result = new BiosStatusInformation();
-				result.Status = (short)inputBuffer.GetShort();
+				result.Status = inputBuffer.GetShort();
 				result.FlashFirstFailAddress = inputBuffer.GetInt32();
 				result.FlashExpectedData = inputBuffer.GetShort();
 				result.FlashActualData = inputBuffer.GetShort();
@@ -2674,7 +2666,7 @@ namespace Lansavik.Hardware.Fpi
 			{
 				OutputBuffer parameters = new OutputBuffer();
 				parameters.Reset();
-				parameters.AddValue((int)0);
+				parameters.AddValue(0);
 
 				// The date is requested with the DirectSendAndReceiveData command code and a zero
 				// int parameter, and the reply must hold status plus an 8-byte date.
@@ -2740,18 +2732,18 @@ namespace Lansavik.Hardware.Fpi
 					bitfield += 4;
 
 				parameters.AddValue(bitfield);
-				parameters.AddValue((ushort)calibration.SignalPeriod);
-				parameters.AddValue((ushort)calibration.ChannelWidth);
-				parameters.AddValue((ushort)calibration.LightSetPoint);
-				parameters.AddValue((ushort)calibration.CISScanRate);
-				parameters.AddValue((ushort)calibration.CISGain);
-				parameters.AddValue((ushort)calibration.CISRowDelay);
-				parameters.AddValue((ushort)calibration.CISFrameDelay);
-				parameters.AddValue((ushort)calibration.CISEndFrameDelay);
+				parameters.AddValue(calibration.SignalPeriod);
+				parameters.AddValue(calibration.ChannelWidth);
+				parameters.AddValue(calibration.LightSetPoint);
+				parameters.AddValue(calibration.CISScanRate);
+				parameters.AddValue(calibration.CISGain);
+				parameters.AddValue(calibration.CISRowDelay);
+				parameters.AddValue(calibration.CISFrameDelay);
+				parameters.AddValue(calibration.CISEndFrameDelay);
 				parameters.AddValue(calibration.LampPwmConfig.Maximum);
 				parameters.AddValue(calibration.LampPwmConfig.Minimum);
 				parameters.AddValue(calibration.LampPwmConfig.No_Signal);
-				parameters.AddValue((ushort)calibration.CISFineIntegrationTime);
+				parameters.AddValue(calibration.CISFineIntegrationTime);
 
 				byte[] messageIn = this.SendAndReceive(Command.SetFPGACalibration, parameters);
 				inputBuffer.SetBuffer(messageIn);
