@@ -389,7 +389,7 @@ namespace Lansavik.Hardware.Fpi
             }
         }
 
-        private void GetChannelChannelConfiguration(ChannelInternalConfiguration channel)
+        private void FpiHrGetChannelConfiguration(ChannelInternalConfiguration channel)
         {
             try
             {
@@ -505,10 +505,10 @@ namespace Lansavik.Hardware.Fpi
                 {
                     throw new MessageLengthException(LengthState.Different);
                 }
-                byte ChannelReceive = inputBuffer.GetByte();
-                if (ChannelReceive != channel )
+                byte channelReceive = inputBuffer.GetByte();
+                if (channelReceive != channel )
                 {
-                    throw new Exception("Channel number received - " + ChannelReceive + " - was corrupted.");
+                    throw new Exception("Channel number received - " + channelReceive + " - was corrupted.");
                 }
             }
             catch (Exception ex)
@@ -640,7 +640,7 @@ namespace Lansavik.Hardware.Fpi
             {
                 ChannelInternalConfiguration internalChannel = new ChannelInternalConfiguration(i + 1);
                 internalChannel.AnalogOutputInformation = this.FpiHrGetProdConfigAnaOut(i + 1);
-                GetChannelChannelConfiguration(internalChannel);
+                FpiHrGetChannelConfiguration(internalChannel);
                 // FPGASignalCenter is always reported as 0 by this controller.
                 internalChannel.FPGASignalCenter = 0;
                 result.Channels[i] = internalChannel;
@@ -989,15 +989,15 @@ namespace Lansavik.Hardware.Fpi
         }
         public bool WaitForMessage(String searchMessage, int timeout, ref String answer)
         {
-            Stopwatch luctick = new Stopwatch();
-            luctick.Start();
+            Stopwatch timer = new Stopwatch();
+            timer.Start();
             // answer is cleared first, so an earlier result never counts as a match.
             answer = "";
             OutputBuffer receive = new OutputBuffer();
             // All bytes received so far are kept and decoded again on every pass. A search string
             // split across two reads still matches. On timeout, answer holds everything that
             // arrived.
-            while (luctick.ElapsedMilliseconds < timeout)
+            while (timer.ElapsedMilliseconds < timeout)
             {
                 byte[] data = this.protocol.Receive();
                 if (data.Length > 0)

@@ -681,8 +681,8 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 
-				Byte answerChannelNumber = inputBuffer.GetByte();
-				if (info.CCD_Id != answerChannelNumber) throw new Exception("CCD Id received - " + answerChannelNumber + " - was corrupted.");
+				Byte answerCcdId = inputBuffer.GetByte();
+				if (info.CCD_Id != answerCcdId) throw new Exception("CCD Id received - " + answerCcdId + " - was corrupted.");
 
 				info.ResetData();
 				info.Started = true;
@@ -707,8 +707,8 @@ namespace Lansavik.Hardware.Fpi
 				CheckStatus();
 				if (inputBuffer.Length != 2) throw new MessageLengthException(LengthState.TooLong);
 
-				Byte answerChannelNumber = inputBuffer.GetByte();
-				if (info.CCD_Id != answerChannelNumber) throw new Exception("CCD Id received - " + answerChannelNumber + " - was corrupted.");
+				Byte answerCcdId = inputBuffer.GetByte();
+				if (info.CCD_Id != answerCcdId) throw new Exception("CCD Id received - " + answerCcdId + " - was corrupted.");
 
 				info.Started = false;
 			}
@@ -722,25 +722,25 @@ namespace Lansavik.Hardware.Fpi
 		{
 			try
 			{
-				UInt16 row_write_indix;
+				UInt16 row_write_index;
 				OutputBuffer command = new OutputBuffer();
 				command.Reset();
 
-	            row_write_indix = row_Index;
+	            row_write_index = row_Index;
 				// With JPEG compression, one data row stands for a block of 8 image rows, so the
 				// row index sent is divided by 8. For example, row 17 is sent as block 2.
 				if (info.JPG_Compression)
-					row_write_indix = (UInt16)(row_Index / 8);
+					row_write_index = (UInt16)(row_Index / 8);
 
 				command.AddValue(info.CCD_Id);
-				command.AddValue(row_write_indix);
+				command.AddValue(row_write_index);
 				Byte[] response = SendAndReceive(Command.CCDGet, command);
 				inputBuffer.SetBuffer(response);
 				CheckStatus();
 				if (inputBuffer.Length < 2 + 2 + 1) throw new MessageLengthException(LengthState.TooShort);
 
-				Byte answerChannelNumber = inputBuffer.GetByte();
-				if (info.CCD_Id != answerChannelNumber) throw new Exception("CCD Id received - " + answerChannelNumber + " - was corrupted.");
+				Byte answerCcdId = inputBuffer.GetByte();
+				if (info.CCD_Id != answerCcdId) throw new Exception("CCD Id received - " + answerCcdId + " - was corrupted.");
 				Boolean answerScaled = inputBuffer.GetBool();
 				if (info.Scaled != answerScaled) throw new Exception("Scale received - " + answerScaled + " - was corrupted.");
 				UInt16 answerColumnCount = inputBuffer.GetUShort();
@@ -770,10 +770,10 @@ namespace Lansavik.Hardware.Fpi
 						if (answerColumnCount != info.Column_Count_JPG * 6) throw new MessageLengthException(LengthState.TooLong);
 
 						for (UInt16 a = 0; a < info.Column_Count_JPG; a++)
-							info.JPG_DC[row_write_indix, a] = inputBuffer.GetByte();
+							info.JPG_DC[row_write_index, a] = inputBuffer.GetByte();
 
 						for (UInt16 a = 0; a < info.Column_Count_JPG * 5; a++)
-							info.JPG_AC[row_write_indix, a] = (SByte)inputBuffer.GetByte();
+							info.JPG_AC[row_write_index, a] = (SByte)inputBuffer.GetByte();
 					}
 				}
 				else
@@ -1091,10 +1091,10 @@ namespace Lansavik.Hardware.Fpi
 			assemblyPath = new System.Uri(assemblyPath).LocalPath;
 			Version assemblyVersion = new Version(FileVersionInfo.GetVersionInfo(assemblyPath).FileVersion);
 			newInformation.Versions.Add("Controller", assemblyVersion);
-			Version booVersion;
-			if (information != null && information.Versions.TryGetValue("Bios", out booVersion))
+			Version biosVersion;
+			if (information != null && information.Versions.TryGetValue("Bios", out biosVersion))
 			{
-				newInformation.Versions.Add("Bios", booVersion);
+				newInformation.Versions.Add("Bios", biosVersion);
 				newInformation.BiosNumber = information.BiosNumber; // No command available to read bios number.
 			}
 

@@ -688,9 +688,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length < 3)
 					throw new MessageLengthException(LengthState.TooShort);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channel.Number)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channel.Number)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 
 				int nbValue = inputBuffer.GetByte();
 				// 1 status, 1 channel and 1 count byte, then one 4-byte divisor per low-pass
@@ -723,9 +723,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 6)
 					throw new MessageLengthException(LengthState.TooShort);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channel.Number)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channel.Number)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 
 				channel.AnalogOutput.RefreshRate = inputBuffer.GetFloat();
 			}
@@ -749,9 +749,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 8)
 					throw new MessageLengthException(LengthState.Different);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channelNumber)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channelNumber)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 
 				return new AnalogOutputInternalControl()
 				{
@@ -784,9 +784,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 2)
 					throw new MessageLengthException(LengthState.Different);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channelNumber)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channelNumber)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 			}
 			catch (Exception ex)
 			{
@@ -808,9 +808,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length < 7)
 					throw new MessageLengthException(LengthState.TooShort);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channel.Number)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channel.Number)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 
 				AnalogOutputInformation analogOutput = channel.AnalogOutput;
 
@@ -903,9 +903,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 2)
 					throw new MessageLengthException(LengthState.Different);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channel.Number)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channel.Number)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 			}
 			catch (Exception ex)
 			{
@@ -927,9 +927,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 5)
 					throw new MessageLengthException(LengthState.Different);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channel)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channel)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 
 				SmartSensorFamilyCode familyCode = SmartSensorFamilyCode.Unknown;
 
@@ -985,9 +985,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 2)
 					throw new MessageLengthException(LengthState.Different);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channel)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channel)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 			}
 			catch (Exception ex)
 			{
@@ -1210,9 +1210,9 @@ namespace Lansavik.Hardware.Fpi
 						uint algorithmWord = this.inputBuffer.GetUInt32();
 						// The millions digit of the algorithm word picks the phenomenon. For
 						// example, 2345678 / 1000000 = 2 gives Pressure in psia.
-						uint extramWordType = algorithmWord / 1000000;
+						uint algorithmWordType = algorithmWord / 1000000;
 
-						switch (extramWordType)
+						switch (algorithmWordType)
 						{
 							case 0:
 								// In group 0 an hundred-thousands digit of 8 (for example, 812345)
@@ -1612,9 +1612,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 2)
 					throw new MessageLengthException(LengthState.Different);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channelNumber)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channelNumber)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 			}
 			catch (Exception ex)
 			{
@@ -2217,9 +2217,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 8)
 					throw new MessageLengthException(LengthState.Different);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channel.Number)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channel.Number)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 
 				channel.Phenomenon = inputBuffer.GetPhenomenon();
 				channel.Unit = inputBuffer.GetUnit();
@@ -2284,9 +2284,9 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length != 2)
 					throw new MessageLengthException(LengthState.Different);
 
-				byte moduleNumber = inputBuffer.GetByte();
-				if (moduleNumber != channel.Number)
-					throw new Exception("Channel number received - " + moduleNumber.ToString() + " - was corrupted.");
+				byte number = inputBuffer.GetByte();
+				if (number != channel.Number)
+					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
 			}
 			catch (Exception ex)
 			{
@@ -2324,9 +2324,9 @@ namespace Lansavik.Hardware.Fpi
 
 				// After the status, channel and 32-bit timestamp, the rest must be whole 4-byte
 				// floats; a leftover fraction means the reply is damaged.
-				int nbValue = (inputBuffer.Length - inputBuffer.Index) % 4;
+				int remainder = (inputBuffer.Length - inputBuffer.Index) % 4;
 
-				if ((nbValue != 0))
+				if (remainder != 0)
 					throw new MessageLengthException(LengthState.Different);
 
 				acquisitionRetreivedData.Data = new List<double>((inputBuffer.Length - inputBuffer.Index) / 4);
