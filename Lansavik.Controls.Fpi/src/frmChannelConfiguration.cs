@@ -142,19 +142,19 @@ namespace Lansavik.Controls.Fpi
 			cboUnit.DataSource = bsUnit;
 			cboUnit.DataBindings.Add("SelectedValue", bsChannel, "Unit");
 
-			Binding unitNameBinding1 = new Binding("Text", bsChannel, "Unit", true);
-			unitNameBinding1.Format += delegate(object sender, ConvertEventArgs cevent)
+			Binding maxUnitNameBinding = new Binding("Text", bsChannel, "Unit", true);
+			maxUnitNameBinding.Format += delegate(object sender, ConvertEventArgs cevent)
 			{
 				cevent.Value = converter.Data.Unit[(Unit)cevent.Value].Name;
 			};
-			lblMaxNumericalUnit.DataBindings.Add(unitNameBinding1);
+			lblMaxNumericalUnit.DataBindings.Add(maxUnitNameBinding);
 
-			Binding unitNameBinding2 = new Binding("Text", bsChannel, "Unit", true);
-			unitNameBinding2.Format += delegate(object sender, ConvertEventArgs cevent)
+			Binding minUnitNameBinding = new Binding("Text", bsChannel, "Unit", true);
+			minUnitNameBinding.Format += delegate(object sender, ConvertEventArgs cevent)
 			{
 				cevent.Value = converter.Data.Unit[(Unit)cevent.Value].Name;
 			};
-			lblMinNumericalUnit.DataBindings.Add(unitNameBinding2);
+			lblMinNumericalUnit.DataBindings.Add(minUnitNameBinding);
 
 			// Analog output
             switch (channel.AnalogOutput.Type)
