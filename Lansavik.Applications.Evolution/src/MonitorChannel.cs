@@ -131,7 +131,7 @@ namespace Lansavik.Applications.Evolution
         }
 
         /// <summary>
-        /// Gets or sets the RackModuleChannel.
+        /// Gets or sets the channel number.
         /// </summary>
         /// <value>The channel number.</value>
         public int ChannelNumber
