@@ -64,7 +64,7 @@ namespace Lansavik.Applications.Evolution
         private bool selected;
 
         /// <summary>
-        /// Serial number of the channel.
+        /// Serial number of the channel's module.
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string serialNumber;

@@ -81,7 +81,7 @@ namespace Lansavik.Applications.Evolution
             // Ticks per sample, 10^7 / Rate: 1000 Hz gives 10000 ticks (1 ms). Rate must be
             // nonzero. The long cast truncates, so 3 Hz steps 3333333 ticks, a third of a tick
             // short each point.
-            tickMultiplier = 1 / data.Rate / 0.0000001; // 1 * rate * 10^-7
+            tickMultiplier = 1 / data.Rate / 0.0000001; // 10^7 / rate
             // The first point is offset by Index + 1 periods: Index 4 at 1000 Hz adds 5 ms.
             Date_Time = Date_Time.AddTicks((long)((data.Index + 1) * tickMultiplier));
 

@@ -19,7 +19,7 @@ namespace Lansavik.Controls.SystemConfiguration
         private Racks racks;
         private Size lastSize;
         private Size savedOriginalSize;
-        private Point p;
+        private Point mouseDownLocation;
         private bool dragMode;
         private static String DefaultRackName = "Chassis";
         private static String DefaultRackMessage = "Enter name";
@@ -231,7 +231,7 @@ namespace Lansavik.Controls.SystemConfiguration
 
         private void frmConfiguration_MouseDown(System.Object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            this.p = e.Location;
+            this.mouseDownLocation = e.Location;
             this.dragMode = true;
         }
 
@@ -246,14 +246,14 @@ namespace Lansavik.Controls.SystemConfiguration
         /// </summary>
         private void frmConfiguration_MouseMove(System.Object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            Point target;
+            Point offset;
             if (this.dragMode)
             {
-                target = new Point();
-                target.X = e.Location.X - this.p.X;
-                target.Y = e.Location.Y - this.p.Y;
-                this.Left += target.X;
-                this.Top += target.Y;
+                offset = new Point();
+                offset.X = e.Location.X - this.mouseDownLocation.X;
+                offset.Y = e.Location.Y - this.mouseDownLocation.Y;
+                this.Left += offset.X;
+                this.Top += offset.Y;
             }
         }
 
@@ -567,10 +567,10 @@ namespace Lansavik.Controls.SystemConfiguration
                 Cursor.Current = Cursors.WaitCursor;
 
                 //Verif de la non-existence du port dans la liste
-                foreach (TreeNode node1 in this.trvPort.Nodes)
+                foreach (TreeNode existingPortNode in this.trvPort.Nodes)
                 {
                     // If the port is already listed, nothing is added.
-                    if (node1.Text == (String)this.cboSerialPort.SelectedItem)
+                    if (existingPortNode.Text == (String)this.cboSerialPort.SelectedItem)
                     {
                         return;
                     }

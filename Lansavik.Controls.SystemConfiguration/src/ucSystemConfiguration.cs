@@ -73,7 +73,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Gets or sets detection of a serial port.
 		/// </summary>
 		/// <remarks>
-		/// Should be set before the DetectPort method.
+		/// Should be set before the ports are detected.
 		/// </remarks>
 		public bool DetectRS232
 		{
@@ -84,7 +84,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Gets or sets detection of a USB port.
 		/// </summary>
 		/// <remarks>
-		/// Should be set before the DetectPort method.
+		/// Should be set before the ports are detected.
 		/// </remarks>
 		public bool DetectUSB
 		{
@@ -115,7 +115,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Gets or sets detection of a TCP/IP connection port.
 		/// </summary>
 		/// <remarks>
-		/// Should be set before the DetectPort method.
+		/// Should be set before the ports are detected.
 		/// </remarks>
 		public bool DetectTCP
 		{
@@ -147,7 +147,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Gets or sets high speed detection.
 		/// </summary>
 		/// <remarks>
-		/// Should be set before the DetectPort method.
+		/// Should be set before the ports are detected.
 		/// </remarks>
 		public bool DetectHighSpeed
 		{
@@ -158,7 +158,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Gets or sets detection of serial port devices at start-up.
 		/// </summary>
 		/// <remarks>
-		/// Should be set before the DetectPort method.
+		/// Should be set before the ports are detected.
 		/// </remarks>
 		public bool AutoDetectSerial
 		{
@@ -176,7 +176,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Gets or sets detection of USB port devices at start-up.
 		/// </summary>
 		/// <remarks>
-		/// Should be set before the DetectPort method.
+		/// Should be set before the ports are detected.
 		/// </remarks>
 		public bool AutoDetectUSB
 		{
@@ -194,7 +194,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Gets or sets detection of TCP/IP port devices at start-up.
 		/// </summary>
 		/// <remarks>
-		/// Should be set before the DetectPort method.
+		/// Should be set before the ports are detected.
 		/// </remarks>
 		public bool AutoDetectTCP
 		{
@@ -263,10 +263,10 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Refreshes the port node tree.
 		/// </summary>
 		/// <remarks>
-		/// The <paramref name="portNames">port names list</paramref> is either a list of <see cref="string">serial port com names</see>, or a list of <see cref="IPAddress">IP address</see>.
+		/// The <paramref name="portNames">port names list</paramref> holds COM names ("COM3"), USB serial numbers, <see cref="XPortDevice">XPort devices</see> or "address:port" strings.
 		/// </remarks>
 		///
-		/// <param name="portNames">The list of either serial com names (string between the 'COM' and ':') or the list of IP address (IPAddress).</param>
+		/// <param name="portNames">The port names: COM names, USB serial numbers, XPort devices or "address:port" strings.</param>
 		/// <param name="racks">The racks structure.</param>
 		private void RefreshPortTree(List<object> portNames, Racks racks, bool reset)
 		{
@@ -575,7 +575,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		{
 			Cursor.Current = Cursors.WaitCursor;
 			trvSystem.BeginUpdate();
-			List<PortConfiguration> configuration = new List<PortConfiguration>();
+			List<PortConfiguration> portConfigurations = new List<PortConfiguration>();
 
 			// Clear modules from racks
 			trvSystem.Nodes.Clear();
@@ -602,8 +602,8 @@ namespace Lansavik.Controls.SystemConfiguration
 							// listed once even when several modules share it.
 							PortConfiguration port = server.FindPort(module);
 
-							if (!configuration.Contains(port))
-								configuration.Add(port);
+							if (!portConfigurations.Contains(port))
+								portConfigurations.Add(port);
 						}
 					}
 					catch (Exception ex)
@@ -623,7 +623,7 @@ namespace Lansavik.Controls.SystemConfiguration
 
 			trvSystem.EndUpdate();
 			Cursor.Current = Cursors.Default;
-			return configuration;
+			return portConfigurations;
 		}
 
 		/// <summary>
@@ -791,7 +791,7 @@ namespace Lansavik.Controls.SystemConfiguration
 		/// Transfert a module node from a rack node to a port node.
 		/// </summary>
 		///
-		/// <param name="module">Module tree node.</param>
+		/// <param name="moduleNode">Module tree node.</param>
 		private void TransfertModuleToPort(TreeNode moduleNode)
 		{
 			Module module = (Module)moduleNode.Tag;
@@ -878,7 +878,6 @@ namespace Lansavik.Controls.SystemConfiguration
 		#region Control Handlers
 		private void btnDetect_Click(object sender, EventArgs e)
 		{
-			Racks racks;
 			// When the serial choice is hidden, serial ports are always listed.
 			List<object> ports = new List<object>();
 
@@ -903,8 +902,7 @@ namespace Lansavik.Controls.SystemConfiguration
 					if (!ports.Contains(port))
 						ports.Add(port);
 
-			racks = RacksFromSystemTree();
-			RefreshPortTree(ports, racks, true);
+			RefreshPortTree(ports, RacksFromSystemTree(), true);
 		}
 
 		private void btnComError_Click(object sender, EventArgs e)
