@@ -1181,7 +1181,7 @@ namespace Lansavik.Hardware.Fpi
             // the pixel at 0.
             for (int i = 0; i < baseLineLength; i++)
             {
-                int summary = 0;
+                int sum = 0;
                 int bslValue = 0;
                 // get a morphoSignal
                 for (int j = 0; j < nbMeasurements; j++)
@@ -1192,15 +1192,15 @@ namespace Lansavik.Hardware.Fpi
                     // is 1024.
                     if (i < measurements[j].Length)
                     {
-                        summary += measurements[j][i];
+                        sum += measurements[j][i];
                     }
                 }
                 // calculate the average and max valeu of bsl 
-                double raw = (double)summary / nbMeasurements;
+                double average = (double)sum / nbMeasurements;
                 // A zero mean would divide by zero, so the pixel keeps bslValue 0.
-                if (raw != 0)
+                if (average != 0)
                 {
-                    bslValue = (int)(Math.Pow(2, 25) / raw);
+                    bslValue = (int)(Math.Pow(2, 25) / average);
                 }
 
                 if (bslValue > 65535)
@@ -1335,8 +1335,8 @@ namespace Lansavik.Hardware.Fpi
 
         void IAcquisitionController.Start(int channelNumber, bool logStatus, ref ModuleInformationBase moduleInformation)
         {
-            IAcquisitionController restrictedAcquisition = this;
-            restrictedAcquisition.Start(channelNumber, logStatus);
+            IAcquisitionController acquisitionController = this;
+            acquisitionController.Start(channelNumber, logStatus);
             // The information is cloned after the start, so the caller sees the rate and unit that
             // were applied.
             moduleInformation = (ModuleInformationBase)information.Clone();
@@ -1344,8 +1344,8 @@ namespace Lansavik.Hardware.Fpi
 
         void IAcquisitionController.Start(int channelNumber, bool logStatus, ref ModuleInformationBase moduleInformation, int nbOfData)
         {
-            IAcquisitionController restrictedAcquisition = this;
-            restrictedAcquisition.Start(channelNumber, logStatus, nbOfData);
+            IAcquisitionController acquisitionController = this;
+            acquisitionController.Start(channelNumber, logStatus, nbOfData);
             moduleInformation = (ModuleInformationBase)information.Clone();
         }
 
@@ -1430,7 +1430,7 @@ namespace Lansavik.Hardware.Fpi
 
         AcquisitionData IAcquisitionController.Data(int channelNumber, int numberOfPoints)
         {
-            // Temporaly measurement, in linked list prevent to crash when remove value.
+            // The block handed out: the first numberOfPoints buffered measurements, taken out of the channel's buffer.
             AcquisitionData data = null;
             AcquisitionManagement acquisitionManagementContext = null;
 
@@ -2610,7 +2610,7 @@ namespace Lansavik.Hardware.Fpi
             {
                 switch (lowLevelOffsetUnitType)
                 {
-                    // For calibrated and unitless low-level types, only the high offset is sent,
+                    // For the PhysicalUnitUser and None low-level types, only the high offset is sent,
                     // and the stored low-level offset is left as it was.
                     case UnitType.PhysicalUnitUser:
                     case UnitType.None:
@@ -2680,9 +2680,9 @@ namespace Lansavik.Hardware.Fpi
 
         string IDiagnostic.Diagnostic(int channelNumber)
         {
-            IDiagnostic restrictedDiagnostic = this;
+            IDiagnostic diagnostic = this;
             // Always computes the diagnostic without the quality factor.
-            return restrictedDiagnostic.Diagnostic(channelNumber, false).ToString();
+            return diagnostic.Diagnostic(channelNumber, false).ToString();
         }
 
         string IDiagnostic.Diagnostic(int channelNumber, bool QFactor)
@@ -2695,8 +2695,8 @@ namespace Lansavik.Hardware.Fpi
             string value;
             lock (syncController)
             {
-                IWLIDiagnostic restrictedDiagnostic = this;
-                value = restrictedDiagnostic.Diagnostic(channelNumber, QFactor).ToString();
+                IWLIDiagnostic wliDiagnostic = this;
+                value = wliDiagnostic.Diagnostic(channelNumber, QFactor).ToString();
             }
             return value;
         }

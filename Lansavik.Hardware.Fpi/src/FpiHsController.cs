@@ -134,7 +134,7 @@ namespace Lansavik.Hardware.Fpi
         private int[] CalculateBaseLineGAAS(int[][] measurements, int baseLineLength)
         {
             int lNumberOfMeasurements = measurements.Length;
-            int[] lAverages = new int[baseLineLength];
+            int[] lSums = new int[baseLineLength];
             int[] lBaseLine = new int[baseLineLength];
 
             int? lMax = null;
@@ -156,7 +156,7 @@ namespace Lansavik.Hardware.Fpi
                     lMax = lSum;
                 }
 
-                lAverages[i] = lSum;
+                lSums[i] = lSum;
             }
             // compute gaas base line
             double lAlpha = (4000d / lMax.Value);
@@ -165,9 +165,9 @@ namespace Lansavik.Hardware.Fpi
                 int lValue = 0;
 
                 // A pixel with a zero sum gets a baseline of 0 instead of dividing by zero.
-                if (lAverages[i] != 0)
+                if (lSums[i] != 0)
                 {
-                    lValue = (int)(Math.Pow(2, 23) / (lAverages[i] * lAlpha));
+                    lValue = (int)(Math.Pow(2, 23) / (lSums[i] * lAlpha));
                 }
                 if (lValue > 65535)
                 {
@@ -195,7 +195,7 @@ namespace Lansavik.Hardware.Fpi
             for (int i = 0; i < baseLineLength; i++)
             {
                 int lSum = 0;
-                int lTemp = 0;
+                int lValue = 0;
                 for (int j = 0; j < lNumberOfMeasurements; j++)
                 {
                     if (i < measurements[j].Length)
@@ -207,17 +207,17 @@ namespace Lansavik.Hardware.Fpi
                 if (lAverage != 0)
                 {
                     // 2^gain / av
-                    lTemp = (int)(Math.Pow(2, gain) / lAverage);
+                    lValue = (int)(Math.Pow(2, gain) / lAverage);
                 }
-                if (lTemp > 65535)
+                if (lValue > 65535)
                 {
-                    lTemp = 65535;
+                    lValue = 65535;
                 }
-                if (lTemp < 0)
+                if (lValue < 0)
                 {
-                    lTemp = 0;
+                    lValue = 0;
                 }
-                lBaseLine[i] = lTemp;
+                lBaseLine[i] = lValue;
             }
             return lBaseLine;
         }
@@ -239,11 +239,11 @@ namespace Lansavik.Hardware.Fpi
 
             lock (syncController)
             {
-                ILansavikRestrictedCalibration c = this;
-                Calibration[] calibrations = c.GetUnitCompleteCalibration();
+                ILansavikRestrictedCalibration restrictedCalibration = this;
+                Calibration[] calibrations = restrictedCalibration.GetUnitCompleteCalibration();
                 calibrations[calibration.Context.Channel - 1].Context = calibration.Context;
                 calibrations[calibration.Context.Channel - 1].Baseline = calibration.Baseline;
-                c.SetUnitCompleteCalibration(calibrations);
+                restrictedCalibration.SetUnitCompleteCalibration(calibrations);
             }
         }
         /// <summary>
@@ -297,12 +297,12 @@ namespace Lansavik.Hardware.Fpi
             }
             lock (syncController)
             {
-                ILansavikRestrictedCalibration c = this;
-                Calibration[] calibrations = c.GetUnitCompleteCalibration();
+                ILansavikRestrictedCalibration restrictedCalibration = this;
+                Calibration[] calibrations = restrictedCalibration.GetUnitCompleteCalibration();
                 calibrations[calibration.Context.Channel - 1].Context = calibration.Context;
                 calibrations[calibration.Context.Channel - 1].CalibrationTable = calibration.CalibrationTable;
 
-                c.SetUnitCompleteCalibration(calibrations);
+                restrictedCalibration.SetUnitCompleteCalibration(calibrations);
             }
         }
 
@@ -367,13 +367,13 @@ namespace Lansavik.Hardware.Fpi
 
             lock (syncController)
             {
-                ILansavikRestrictedCalibration c = this;
-                Calibration[] calibrations = c.GetUnitCompleteCalibration();
+                ILansavikRestrictedCalibration restrictedCalibration = this;
+                Calibration[] calibrations = restrictedCalibration.GetUnitCompleteCalibration();
                 calibrations[calibration.Context.Channel - 1].Context = calibration.Context;
                 calibrations[calibration.Context.Channel - 1].CalibrationTable = calibration.CalibrationTable;
                 calibrations[calibration.Context.Channel - 1].Baseline = calibration.Baseline;
 
-                c.SetUnitCompleteCalibration(calibrations);
+                restrictedCalibration.SetUnitCompleteCalibration(calibrations);
             }
         }
 
@@ -432,9 +432,9 @@ namespace Lansavik.Hardware.Fpi
                 // first read the complete calibration and write all of it back.
                 lock (syncController)
                 {
-                    ILansavikRestrictedBios c = this;
-                    c.GotoBios();
-                    c.Erase(Lansavik.Hardware.BiosSection.Calibration);
+                    ILansavikRestrictedBios restrictedBios = this;
+                    restrictedBios.GotoBios();
+                    restrictedBios.Erase(Lansavik.Hardware.BiosSection.Calibration);
                     for (int i = 0; i < information.NumberOfChannels; i++)
                     {
                         MemoryInformation info = new MemoryInformation();
@@ -577,7 +577,7 @@ namespace Lansavik.Hardware.Fpi
                         lInputBuffer = new InputBuffer(lBuffer.GetBuffer());
                         info.Address = (uint)lCalibrationInfos[i].Address;
                         info.Data = lInputBuffer.GetUShortArray(lBuffer.GetSize() / 2);
-                        c.Write(info);
+                        restrictedBios.Write(info);
                     }
                     // The reboot leaves BIOS mode. Any failure inside the try falls through to the
                     // reboot attempt in the catch.
@@ -1002,7 +1002,7 @@ namespace Lansavik.Hardware.Fpi
         /// </summary>
         /// <param name="row">The row.</param>
         /// <param name="numberOfRows">The number of rows.</param>
-        /// <returns>The CMOS image sensor information.</returns>
+        /// <returns>The pixel values of the requested rows.</returns>
         public override int[,] GetCmosImageSensor(int row, int numberOfRows)
         {
             // Row must lie in 0..NumberOfRows-1 and row + numberOfRows must not pass the end.
@@ -1091,7 +1091,7 @@ namespace Lansavik.Hardware.Fpi
         /// <summary>
         /// Gets the complete CMOS image sensor.
         /// </summary>
-        /// <returns>The CMOS image sensor information.</returns>
+        /// <returns>The pixel values of all rows.</returns>
         public override int[,] GetCompleteCmosImageSensor()
         {
             int[,] lTotalData = new int[pCISInfo.NumberOfRows, pCISInfo.NumberOfColumns];
@@ -1569,8 +1569,7 @@ namespace Lansavik.Hardware.Fpi
                 // JPG decompression on blocks only
                 foreach (int lRow in lRows_Computed)
                 {
-                    short lJPG_Row = (short)lRow;
-                    CCDInfos[CCD_Id - 1].ComputeJPGData(lJPG_Row);            
+                    CCDInfos[CCD_Id - 1].ComputeJPGData((short)lRow);            
                 }
             }
 
