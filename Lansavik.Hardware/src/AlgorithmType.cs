@@ -1,8 +1,8 @@
 namespace Lansavik.Hardware
 {
     /// <summary>
-    /// Visible to COM with implicit values, so reordering the members changes the numbers that COM
-    /// clients see.
+    /// Visible to COM with implicit values up to SignalDetect = 4, after which the values are set
+    /// explicitly, so reordering the first members changes the numbers that COM clients see.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public enum AlgorithmType

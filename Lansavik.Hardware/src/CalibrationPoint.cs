@@ -31,7 +31,7 @@ namespace Lansavik.Hardware
 
         /// <summary>
         /// Construct a calibration point with the position in nm and the pixel
-        /// measured by the FGPA.
+        /// measured by the FPGA.
         /// </summary>
 		public CalibrationPoint(double position, double pixel)
 		{

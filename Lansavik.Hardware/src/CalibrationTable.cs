@@ -143,12 +143,12 @@ namespace Lansavik.Hardware
 				{
 					return new CalibrationPoint[0];
 				}
-				CalibrationPoint[] reverse = new CalibrationPoint[this.calibration.Length];
+				CalibrationPoint[] points = new CalibrationPoint[this.calibration.Length];
 				for (int i = 0; i < this.calibration.Length; i++)
 				{
-					reverse[i] = new CalibrationPoint(this.Offset + i / this.PointPerPixel, this.calibration[i]);
+					points[i] = new CalibrationPoint(this.Offset + i / this.PointPerPixel, this.calibration[i]);
 				}
-				return reverse;
+				return points;
 			}
 
 			// Null clears the table back to its constructed state. Otherwise at least two points

@@ -470,7 +470,7 @@ namespace Lansavik.Hardware
                 {
                     maxRate = value;
                     SetRateDividerList();
-                    SetAquisitionRateList();
+                    SetAcquisitionRateList();
                     NotifyPropertyChange("MaxRate");
                 }
             }
@@ -571,7 +571,7 @@ namespace Lansavik.Hardware
         /// </summary>
         void SetRateDividerList()
         {
-            List<uint> rates = new List<uint>
+            List<uint> periodsInMilliseconds = new List<uint>
             {
 	            500,
 	            1000,
@@ -600,7 +600,7 @@ namespace Lansavik.Hardware
             List<UInt32> slowRateDividerList = new List<uint>();
             UInt32 maxHw = 0;
  
-            foreach (UInt32 x in rates)
+            foreach (UInt32 x in periodsInMilliseconds)
             {
                 // A table entry x gives the divider x * maxRate / 1000. The entry is kept only if
                 // that divider is whole and x / 1000 <= 65535 / maxRate. x / 1000 is integer
@@ -679,7 +679,7 @@ namespace Lansavik.Hardware
         /// lists have the same length and order. With MaxRate 1000 and dividers 1, 2, 4 the list
         /// begins 1000, 500, 250.
         /// </summary>
-        void SetAquisitionRateList()
+        void SetAcquisitionRateList()
         {
             List <double> acquisitionRateList1 = new List<double> ();
 

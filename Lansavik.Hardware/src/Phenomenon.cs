@@ -1,8 +1,8 @@
 namespace Lansavik.Hardware
 {
     /// <summary>
-    /// Visible to COM with implicit values, so adding members anywhere but before Custom, or
-    /// reordering them, shifts the numbers.
+    /// Visible to COM with implicit values up to Custom = 14, after which the values are set
+    /// explicitly, so adding or reordering members before Custom shifts the numbers.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public enum Phenomenon

@@ -2,7 +2,7 @@ namespace Lansavik.Hardware
 {
     /// <summary>
     /// Visible to COM with implicit values from Unknown = 0 up to CavityNanometer = 46, after which
-    /// two values are set explicitly.
+    /// the values are set explicitly.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     public enum Unit
