@@ -465,7 +465,7 @@ namespace Lansavik.Hardware.Fpi
                     value.AddValue((float)operatingCompensationCoefficient.Value);
                 }
                 // The Q factor is always sent, even when HasQFactor is false.
-                value.AddValue((float)channel.QFactor);
+                value.AddValue(channel.QFactor);
                 byte[] data = SendAndReceive(Command.CalibChannelSet, value);
                 inputBuffer.SetBuffer(data);
                 CheckStatus();

@@ -144,11 +144,11 @@ namespace Lansavik.Hardware.Fpi
 				if (answerChannelNumber != channel.Number) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
 				channel.FPGASignalCenter = inputBuffer.GetUShort();
 				channel.OperatingTemperatureCompensation.CalibrationTemperature = inputBuffer.GetFloat();
-				Byte num = inputBuffer.GetByte();
+				Byte coefficientCount = inputBuffer.GetByte();
 				// The reply must hold the fixed 9-byte header plus 4 bytes for each coefficient.
 				// For example, 3 coefficients need at least 9 + 12 = 21 bytes.
-				if (response.Length < 9 + num * 4) throw new MessageLengthException(LengthState.TooLong);
-				channel.OperatingTemperatureCompensation.Coefficients = new Coefficient[num];
+				if (response.Length < 9 + coefficientCount * 4) throw new MessageLengthException(LengthState.TooLong);
+				channel.OperatingTemperatureCompensation.Coefficients = new Coefficient[coefficientCount];
 				for (Int32 i = 0; i < channel.OperatingTemperatureCompensation.Coefficients.Length; ++i)
 				{
 					channel.OperatingTemperatureCompensation.Coefficients[i] = new Coefficient();
@@ -156,7 +156,7 @@ namespace Lansavik.Hardware.Fpi
 				}
 
 				// Backward compatibility in case QFactor is not present.
-				if (response.Length >= 9 + num * 4 + 4)
+				if (response.Length >= 9 + coefficientCount * 4 + 4)
 				{
 					channel.QFactor = inputBuffer.GetFloat();
 					channel.HasQFactor = true;
@@ -191,7 +191,7 @@ namespace Lansavik.Hardware.Fpi
 					command.AddValue((float)coefficient.Value);
 				// The Q factor is always sent, even when the channel was read from a module that
 				// did not report one.
-				command.AddValue((float)channel.QFactor);
+				command.AddValue(channel.QFactor);
 
 				Byte[] response = SendAndReceive(Command.CalibChannelSet, command);
 				inputBuffer.SetBuffer(response);
@@ -332,11 +332,11 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length < 4) throw new MessageLengthException(LengthState.TooShort);
 				Byte answerChannelNumber = inputBuffer.GetByte();
 				if (answerChannelNumber != channelNumber) throw new Exception("Channel number received - " + answerChannelNumber + " - was corrupted.");
-				Int32 num = inputBuffer.GetUShort();
+				Int32 coefficientCount = inputBuffer.GetUShort();
 				// The count is 16 bits and the reply holds 4 header bytes plus 4 bytes per float.
 				// For example, a count of 5 needs 24 bytes.
-				if (response.Length != 4 + num * 4) throw new MessageLengthException(LengthState.TooLong);
-				Single[] buffer = inputBuffer.GetFloatArray(num);
+				if (response.Length != 4 + coefficientCount * 4) throw new MessageLengthException(LengthState.TooLong);
+				Single[] buffer = inputBuffer.GetFloatArray(coefficientCount);
 				Double[] coeffs = new Double[buffer.GetUpperBound(0) + 1];
 				for (int i = 0; i <= buffer.GetUpperBound(0); i++)
 					coeffs[i] = buffer[i];
@@ -978,10 +978,10 @@ namespace Lansavik.Hardware.Fpi
 				if (address != answerAddress) throw new Exception("Address received - " + answerAddress + " - was corrupted.");
 				MemoryInformation memory = new MemoryInformation();
 				memory.Address = answerAddress;
-				Int32 num = inputBuffer.GetUShort();
+				Int32 numberOfValues = inputBuffer.GetUShort();
 				// The reply must hold 7 header bytes plus two bytes for each 16-bit word read.
-				if (response.Length < 4 + 2 + 1 + (num * 2)) throw new MessageLengthException(LengthState.TooShort);
-				memory.Data = inputBuffer.GetUShortArray(num);
+				if (response.Length < 4 + 2 + 1 + (numberOfValues * 2)) throw new MessageLengthException(LengthState.TooShort);
+				memory.Data = inputBuffer.GetUShortArray(numberOfValues);
 				return memory;
 			}
 			catch (Exception e)
@@ -1014,7 +1014,7 @@ namespace Lansavik.Hardware.Fpi
 		}
 
 		/// <summary>Gets the FPGA and flash firmware memory information.</summary>
-		/// <returns>Memory information.</returns>
+		/// <returns>FPGA information.</returns>
 		/// <exception cref="CommandException">Thrown when an error occurs during the communication.</exception>
 		public FPGAInfo FPGAGetInfo()
 		{
@@ -1298,7 +1298,7 @@ namespace Lansavik.Hardware.Fpi
 				{
 					case eErrorType.Function:
 						errorMessage += " - " + ((eErrorTypeFunction)errorId).ToString();
-						// If module is busy then a cancel operation is sent
+						// If the module is busy, the status is CommandPending so that the caller asks again
 						if (errorId == (byte)eErrorTypeFunction.Busy)
 							status = MessageStatus.CommandPending;
 						break;

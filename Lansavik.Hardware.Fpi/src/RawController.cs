@@ -538,7 +538,7 @@ namespace Lansavik.Hardware.Fpi
 				if (inputBuffer.Length < 5)
 					throw new MessageLengthException(LengthState.Different);
 
-				// Checks if the module number received is the good.
+				// Checks if the channel number received is the good.
 				byte number = inputBuffer.GetByte();
 				if (number != channel.Number)
 					throw new Exception("Channel number received - " + number.ToString() + " - was corrupted.");
@@ -568,7 +568,7 @@ namespace Lansavik.Hardware.Fpi
 
 
 				// Older firmware stops after the fibre model; a missing technology byte is read as
-				// Other.
+				// Unknown.
 				if (inputBuffer.Length > 5)
 					channel.TechnologyType = (TechnologyType)inputBuffer.GetByte();
 				else
@@ -600,14 +600,14 @@ namespace Lansavik.Hardware.Fpi
 				// command succeeds it stays NaN, and every rate computed from it is NaN too.
 				maxRate = inputBuffer.GetFloat();
 
-				byte number = inputBuffer.GetByte();
+				byte nbValue = inputBuffer.GetByte();
 				// 1 status, 4 bytes of maximum rate and 1 count byte, then 4 bytes per divisor;
 				// each divisor becomes a frequency as maxRate / divisor.
-				if (messageIn.Length != 6 + (number * 4))
+				if (messageIn.Length != 6 + (nbValue * 4))
 					throw new MessageLengthException(LengthState.Different);
 
-				double[] list = new double[number];
-				for (int ctr = 0; ctr < number; ctr++)
+				double[] list = new double[nbValue];
+				for (int ctr = 0; ctr < nbValue; ctr++)
 					list[ctr] = maxRate / inputBuffer.GetFloat();
 				newInformation.AcquisitionFrequenciesList = list;
 			}
@@ -1775,7 +1775,7 @@ namespace Lansavik.Hardware.Fpi
 		}
 
 		/// <summary>
-		/// Consists in performing a diagnostic of single channelety.
+		/// Consists in performing a diagnostic of a single channel.
 		/// 
 		/// Clears alert bits corresponding to this channel status from the diagnostic word.
 		/// Executes signal analysis.
@@ -2191,7 +2191,7 @@ namespace Lansavik.Hardware.Fpi
 		/// <summary>
 		/// Starts the acquisition on the physical module at specified unit.
 		/// </summary>
-		/// <param name="channel">Channel number.</param>
+		/// <param name="channel">Channel information.</param>
 		/// <param name="unitType">Unit type of the acquisition.</param>
 		/// <exception cref="CommandException"></exception>
 		/// <remarks>
@@ -2235,7 +2235,7 @@ namespace Lansavik.Hardware.Fpi
 		/// <summary>
 		/// Starts the acquisition on the physical module on the photonic primary unit.
 		/// </summary>
-		/// <param name="channel">Channel number.</param>
+		/// <param name="channel">Channel information.</param>
 		/// <exception cref="CommandException"></exception>
 		/// <remarks>
 		/// Note that this command is only available in 'normal' mode. The command must be sent
@@ -2389,7 +2389,7 @@ namespace Lansavik.Hardware.Fpi
 
 			// Checks if there is no warning.
 			ModuleStatus status = (ModuleStatus)inputBuffer.GetByte();
-			// Any status other than None comes with a string describing the error, which is raised
+			// Any status other than Ok comes with a string describing the error, which is raised
 			// as the exception message.
 			if (status != ModuleStatus.Ok)
 			{
@@ -2669,7 +2669,7 @@ namespace Lansavik.Hardware.Fpi
 				parameters.AddValue(0);
 
 				// The date is requested with the DirectSendAndReceiveData command code and a zero
-				// int parameter, and the reply must hold status plus an 8-byte date.
+				// int parameter, and the reply must hold status plus a 7-byte date.
 				byte[] messageIn = this.SendAndReceive(Command.DirectSendAndReceiveData, parameters);
 				inputBuffer.SetBuffer(messageIn);
 				CheckStatus();
