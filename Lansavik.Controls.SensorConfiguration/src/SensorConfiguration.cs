@@ -318,18 +318,18 @@ namespace Lansavik.Controls.SensorConfiguration
                 Binding fiberTypeBinding = new Binding("Text", bsList, "Fiber", true);
 
                 //Converts the fiber to its model name
-                fiberTypeBinding.Format += (object sender1, ConvertEventArgs cevent) =>
+                fiberTypeBinding.Format += (object sender, ConvertEventArgs cevent) =>
                 {
                     Fiber conv = (Fiber)cevent.Value;
 
                     FiberModelId fiberModelId = new FiberModelId(conv);
-                    int fiber = converter.Data.FiberModel.FindFirstKey(fiberModelId);
-                    cevent.Value = converter.Data.FiberModel[fiber].Name;
+                    int fiberKey = converter.Data.FiberModel.FindFirstKey(fiberModelId);
+                    cevent.Value = converter.Data.FiberModel[fiberKey].Name;
 
                 };
 
 
-                fiberTypeBinding.Parse += (object sender1, ConvertEventArgs cevent) =>
+                fiberTypeBinding.Parse += (object sender, ConvertEventArgs cevent) =>
                 {
                     string conv = (string)cevent.Value;
 
@@ -367,16 +367,16 @@ namespace Lansavik.Controls.SensorConfiguration
                 Binding connectorTypeBinding = new Binding("Text", bsList, "Connector", true);
 
                 //Converts the connector to its model name
-                connectorTypeBinding.Format += (object sender1, ConvertEventArgs cevent) =>
+                connectorTypeBinding.Format += (object sender, ConvertEventArgs cevent) =>
                 {
                     Connector conv = (Connector)cevent.Value;
                     ConnectorModelId connectorModelId = new ConnectorModelId(conv);
 
-                    int connector = converter.Data.ConnectorModel.FindFirstKey(connectorModelId);
-                    cevent.Value = converter.Data.ConnectorModel[connector].Name;
+                    int connectorKey = converter.Data.ConnectorModel.FindFirstKey(connectorModelId);
+                    cevent.Value = converter.Data.ConnectorModel[connectorKey].Name;
                 };
 
-                connectorTypeBinding.Parse += (object sender1, ConvertEventArgs cevent) =>
+                connectorTypeBinding.Parse += (object sender, ConvertEventArgs cevent) =>
                 {
                     string conv = (string)cevent.Value;
 
@@ -458,7 +458,7 @@ namespace Lansavik.Controls.SensorConfiguration
                 // between these names and the enum value, so the items must match the names
                 // exactly.
                 foreach (string name in Enum.GetNames(typeof(SignalPolarity)))
-                    cboSignalPolarity.Items.Add(name.ToString());
+                    cboSignalPolarity.Items.Add(name);
 
                 cboSignalPolarity.DataBindings.Add(new Binding("Text", bsList, "SignalPolarity", true));
 
@@ -467,7 +467,7 @@ namespace Lansavik.Controls.SensorConfiguration
                 #region BiasTowardCavity
 
                 foreach (string name in Enum.GetNames(typeof(BiasTowardCavity)))
-                    cboBiasTowardCavity.Items.Add(name.ToString());
+                    cboBiasTowardCavity.Items.Add(name);
 
                 cboBiasTowardCavity.DataBindings.Add(new Binding("Text", bsList, "BiasTowardCavity", true));
 
@@ -476,7 +476,7 @@ namespace Lansavik.Controls.SensorConfiguration
                 #region BiasIntensity
 
                 foreach (string name in Enum.GetNames(typeof(BiasIntensity)))
-                    cboBiasIntensity.Items.Add(name.ToString());
+                    cboBiasIntensity.Items.Add(name);
 
                 cboBiasIntensity.DataBindings.Add(new Binding("Text", bsList, "BiasIntensity", true));
 
@@ -485,7 +485,7 @@ namespace Lansavik.Controls.SensorConfiguration
                 #region PolarityPeakTowardCavity
 
                 foreach (string name in Enum.GetNames(typeof(PolarityPeakTowardCavity)))
-                    cboPolarityPeakTowardCavity.Items.Add(name.ToString());
+                    cboPolarityPeakTowardCavity.Items.Add(name);
 
                 cboPolarityPeakTowardCavity.DataBindings.Add(new Binding("Text", bsList, "PolarityPeakTowardCavity", true));
 
@@ -494,7 +494,7 @@ namespace Lansavik.Controls.SensorConfiguration
                 #region LoadingType
 
                 foreach (string name in Enum.GetNames(typeof(LoadingType)))
-                    cboLoadType.Items.Add(name.ToString());
+                    cboLoadType.Items.Add(name);
 
                 cboLoadType.DataBindings.Add(new Binding("Text", bsList, "LoadingType", true));
 

@@ -259,7 +259,7 @@ namespace Lansavik.Controls.SensorConfiguration
                     }
                     for (int i = 2 * OldNeuralMax; i < 3 * OldNeuralMax; i++)
                     {
-                        Neurals[i - 20].IW2 = constantValues[i].Value;
+                        Neurals[i - 2 * OldNeuralMax].IW2 = constantValues[i].Value;
                     }
                     LB = constantValues[30].Value;
                     for (int i = 31; i < 31 + OldNeuralMax; i++)
@@ -745,12 +745,12 @@ namespace Lansavik.Controls.SensorConfiguration
         /// </summary>
         public void LoadNeuralNetworkFiles(string CSVFolder, bool old_Version)
         {
-            cNeuralNetworks Neurals = new cNeuralNetworks(CSVFolder);
+            cNeuralNetworks networks = new cNeuralNetworks(CSVFolder);
             this.Clear();
             if (old_Version)
-                this.AddRange(Neurals.ToConstantValues_Old_Version());
+                this.AddRange(networks.ToConstantValues_Old_Version());
             else
-                this.AddRange(Neurals.ToConstantValues());
+                this.AddRange(networks.ToConstantValues());
         }
         public cNeuralNetworks GetNeuralNetworks()
         {
