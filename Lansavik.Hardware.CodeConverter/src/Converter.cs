@@ -59,13 +59,13 @@ namespace Lansavik.Hardware.CodeConverter
     {
       // EscapedCodeBase is a file URI. LocalPath turns it back into a plain path, so escaped
       // characters such as spaces are restored, and the file name is joined to its directory.
-      string filename = Path.Combine(Path.GetDirectoryName(
+      string path = Path.Combine(Path.GetDirectoryName(
           new Uri(Assembly.GetExecutingAssembly().EscapedCodeBase).LocalPath), Converter.filename);
-      if (File.Exists(filename))
+      if (File.Exists(path))
       {
         try
         {
-          using (TextReader tr = new StreamReader(filename))
+          using (TextReader tr = new StreamReader(path))
           {
             XmlSerializer serializer = new XmlSerializer(typeof(ConvertedData));
             // This replaces the whole table set. Callers that still hold the old Data object keep
@@ -81,7 +81,7 @@ namespace Lansavik.Hardware.CodeConverter
       else
       {
         // A missing file throws here rather than producing empty tables.
-        throw new Exception("Conversion file not found in path ." + filename);
+        throw new Exception("Conversion file not found in path ." + path);
       }
     }
 
@@ -90,13 +90,13 @@ namespace Lansavik.Hardware.CodeConverter
     /// </summary>
     public void WriteConfiguration()
     {
-      string filename = Path.Combine(Path.GetDirectoryName(
+      string path = Path.Combine(Path.GetDirectoryName(
           new Uri(Assembly.GetExecutingAssembly().EscapedCodeBase).LocalPath), Converter.filename);
       try
       {
         // StreamWriter overwrites the existing file. If serialization fails partway, the file may
         // be left truncated.
-        using (TextWriter tw = new StreamWriter(filename))
+        using (TextWriter tw = new StreamWriter(path))
         {
           XmlSerializer serializer = new XmlSerializer(typeof(ConvertedData));
           serializer.Serialize(tw, this.data);

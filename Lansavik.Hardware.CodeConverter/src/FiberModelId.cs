@@ -53,7 +53,7 @@ namespace Lansavik.Hardware.CodeConverter
     /// <summary>Parameterized constructor.</summary>
     /// <param name="claddingDiameter">Value of the cladding diameter.</param>
     /// <param name="coreDiameter">Value of the core diameter.</param>
-    /// <param name="description">Description of the connector.</param>
+    /// <param name="description">Description of the fiber.</param>
     /// <param name="indexProfile">Profile of refraction index.</param>
     /// <param name="material">Material of the fiber.</param>
     public FiberModelId(double claddingDiameter, double coreDiameter, string description,
@@ -70,7 +70,7 @@ namespace Lansavik.Hardware.CodeConverter
     /// <summary>Parameterized constructor.</summary>
     /// <param name="claddingDiameter">Value of the cladding diameter.</param>
     /// <param name="coreDiameter">Value of the core diameter.</param>
-    /// <param name="description">Description of the connector.</param>
+    /// <param name="description">Description of the fiber.</param>
     /// <param name="indexProfile">Profile of refraction index.</param>
     /// <param name="material">Material of the fiber.</param>
     /// <param name="name">Name of the fiber.</param>
