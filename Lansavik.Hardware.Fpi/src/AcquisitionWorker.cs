@@ -336,16 +336,16 @@ namespace Lansavik.Hardware.Fpi
                         {
                             if (pChannelsQueue.Count > 0)
                             {
-                                var _item = pChannelsQueue.Peek();
+                                var head = pChannelsQueue.Peek();
 
                                 // Only a channel whose due time has passed is dequeued. Otherwise
                                 // the code below just waits.
-                                if (_item.Priority <= DateTime.Now.Ticks)
+                                if (head.Priority <= DateTime.Now.Ticks)
                                 {
                                     lock (pThreadLocking)
                                     {
-                                        _item = pChannelsQueue.Dequeue();
-                                        item = _item.Value;
+                                        head = pChannelsQueue.Dequeue();
+                                        item = head.Value;
                                     }
                                     controller = item.Controller;
                                     channel = item.ChannelNumber;
@@ -381,7 +381,7 @@ namespace Lansavik.Hardware.Fpi
                                         // The next run is measured from the last read, not from the
                                         // due time. One tick is 100 ns, so 10000 ticks make 1 ms; a
                                         // WaitTime of 300 gives 3000000 ticks.
-                                        nextRun = (now.Ticks + 10000 * (long)waitTime);
+                                        nextRun = now.Ticks + TimeSpan.TicksPerMillisecond * waitTime;
 
                                         lock (pThreadLocking)
                                         {
@@ -402,7 +402,7 @@ namespace Lansavik.Hardware.Fpi
                                 // The wait is converted from ticks to milliseconds and made 1 ms
                                 // shorter, so the thread wakes slightly early. Add and Remove cut
                                 // the wait short through pWakeUpEvent.
-                                waitInterval = (int)((nextRun - DateTime.Now.Ticks) / 10000 - 1);
+                                waitInterval = (int)((nextRun - DateTime.Now.Ticks) / TimeSpan.TicksPerMillisecond - 1);
 
                                 if(waitInterval >= 0)
                                 {
