@@ -157,7 +157,7 @@ namespace Lansavik.Communication.Ports
 
         #region Specifics of Serial port
         /// <summary>
-        /// Operation Mode: Auto or Manual.
+        /// Operation Mode: Normal or Bios.
         /// </summary>
         public override eCommunicationMode CommunicationMode
         {
@@ -175,7 +175,7 @@ namespace Lansavik.Communication.Ports
                 // handshake.
                 SerialPortConfiguration config = (SerialPortConfiguration)(base.Configuration);
                 // Secret Hack !
-                if (value == eCommunicationMode.Bios)// change to manual
+                if (value == eCommunicationMode.Bios)// change to Bios
                 {
                     //Make a copy of the configuration
                     base.Configuration = new SerialPortConfiguration(

@@ -32,7 +32,7 @@ namespace Lansavik.Communication.Ports
             public const string Name = "COM1";
             public const System.IO.Ports.Parity Parity = System.IO.Ports.Parity.None;
             public const System.IO.Ports.StopBits StopBits = System.IO.Ports.StopBits.One;
-            public const System.IO.Ports.Handshake handshake = System.IO.Ports.Handshake.None;
+            public const System.IO.Ports.Handshake Handshake = System.IO.Ports.Handshake.None;
         }
 
         public const int Schema = 1;
@@ -128,9 +128,9 @@ namespace Lansavik.Communication.Ports
             // calling this method.
             base.Name = Default.Name;
             baudRate = Default.BaudRate;
-            parity = System.IO.Ports.Parity.None;
-            stopBits = System.IO.Ports.StopBits.One;
-            handshake = System.IO.Ports.Handshake.None;
+            parity = Default.Parity;
+            stopBits = Default.StopBits;
+            handshake = Default.Handshake;
         }
 
         public override void SetDefaultTimeout()

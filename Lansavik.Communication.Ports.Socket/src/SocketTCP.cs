@@ -132,7 +132,7 @@ namespace Lansavik.Communication.Ports
         /// </summary>
         private bool SetCommunicationMode(eCommunicationMode commMode)
         {
-            bool opened = false;
+            bool modeSet = false;
             bool hasChanges = false;
             UdpClient udpClient = new UdpClient();
             udpClient.EnableBroadcast = true;
@@ -180,17 +180,17 @@ namespace Lansavik.Communication.Ports
                         if (Configuration_Packet_Response.Length > 3 && Configuration_Packet_Response[3] == 0xFB)
                         {
                             Thread.Sleep(5000);
-                            opened = true;
+                            modeSet = true;
                         }
                     }
                     else
-                        opened = true;
+                        modeSet = true;
                 }
             }
             catch { }
             udpClient.Close();
 
-            return opened;
+            return modeSet;
         }
 
         #endregion

@@ -331,11 +331,11 @@ namespace Lansavik.Communication.Ports
         {
             get
             {
-                uint bytesA = 0;
+                uint bytesAvailable = 0;
 
-                ftStatus = Driver.GetRxBytesAvailable(ref bytesA);
+                ftStatus = Driver.GetRxBytesAvailable(ref bytesAvailable);
 
-                return (int)bytesA;
+                return (int)bytesAvailable;
             }
         }
 
