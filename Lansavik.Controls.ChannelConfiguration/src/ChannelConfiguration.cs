@@ -77,14 +77,14 @@ namespace Lansavik.Controls.ChannelConfiguration
                     rackNode.SelectedImageIndex = (int)ImagesIndex.Rack;
                     rackNode.ImageIndex = (int)ImagesIndex.Rack;
 
-                    string marketingModelIfModuleNotDetected;
+                    string modelName;
                     foreach (Lansavik.Communication.Module module in rack.Modules)
                     {
                         // Label source: MarketingModel if set, else the controller's model. With
                         // neither, the label ends in " - ", e.g. "1234 - ".
                         if (!string.IsNullOrEmpty(module.MarketingModel))
                         {
-                            marketingModelIfModuleNotDetected = module.MarketingModel;
+                            modelName = module.MarketingModel;
                         }
                         else
                         {
@@ -93,21 +93,21 @@ namespace Lansavik.Controls.ChannelConfiguration
                                 // A failed read is kept on the module, which is then shown in red.
                                 try
                                 {
-                                    marketingModelIfModuleNotDetected = ((IController)module.Controller).Information.Model;
+                                    modelName = ((IController)module.Controller).Information.Model;
                                 }
                                 catch (Exception ex)
                                 {
                                     module.Error = ex;
-                                    marketingModelIfModuleNotDetected = module.MarketingModel;
+                                    modelName = module.MarketingModel;
                                 }
                             }
                             else
                             {
-                                marketingModelIfModuleNotDetected = module.MarketingModel;
+                                modelName = module.MarketingModel;
                             }
                         }
 
-                        TreeNode moduleNode = rackNode.Nodes.Add(module.SerialNumber + " - " + marketingModelIfModuleNotDetected);
+                        TreeNode moduleNode = rackNode.Nodes.Add(module.SerialNumber + " - " + modelName);
                         moduleNode.Tag = module;
                         moduleNode.SelectedImageIndex = (int)ImagesIndex.Module;
                         moduleNode.ImageIndex = (int)ImagesIndex.Module;
@@ -168,8 +168,7 @@ namespace Lansavik.Controls.ChannelConfiguration
                             {
                                 selectedChannel = new SelectedChannel();
                                 selectedChannel.Rack = (Rack)nodeRack.Tag;
-                                // The channel Tag holds a boxed 1-based int, so this cast must
-                                // stay (int).
+                                // The channel Tag holds the boxed 1-based channel number.
                                 selectedChannel.ChannelNumber = (int)nodeChannel.Tag;
                                 selectedChannel.Module = (Lansavik.Communication.Module)nodeModule.Tag;
                                 selectedChannels.Add(selectedChannel);

@@ -131,9 +131,9 @@ namespace Lansavik.Controls.Error
             this.RefreshDetails();
         }
 
-        private void AddError(Exception error, TreeNodeCollection node)
+        private void AddError(Exception error, TreeNodeCollection nodes)
         {
-            int i = node.Add(new TreeNode(error.Message));
+            int i = nodes.Add(new TreeNode(error.Message));
             // Only an exact ListException has its list expanded. A subclass of it shows just its
             // own message and its inner-exception chain.
             if (error.GetType() == typeof(ListException))
@@ -143,13 +143,13 @@ namespace Lansavik.Controls.Error
                 // list entries appear first under the parent.
                 foreach (Exception errorSecundary in MainError.List)
                 {
-                    this.AddError(errorSecundary, node[i].Nodes);
+                    this.AddError(errorSecundary, nodes[i].Nodes);
                 }
             }
 
             if (error.InnerException != null)
             {
-                this.AddError(error.InnerException, node[i].Nodes);
+                this.AddError(error.InnerException, nodes[i].Nodes);
             }
         }
 

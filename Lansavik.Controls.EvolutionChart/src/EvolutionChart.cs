@@ -297,7 +297,7 @@ namespace Lansavik.Controls.EvolutionChart
         /// <summary>
         /// True only in the stopped state. A paused chart reports false.
         /// </summary>
-        public bool IsStop { get { return (chart1.GetState == Chart.Chart.eChartState.STATE_STOPPED ? true : false); } }
+        public bool IsStop { get { return chart1.GetState == Chart.Chart.eChartState.STATE_STOPPED; } }
         public TimeSpan Duration { get { return chart1.Duration; } set { chart1.Duration = value; } }
         public Chart.Chart.eDisplayMode DisplayMode { get { return chart1.DisplayMode; } set { chart1.DisplayMode = value; } }
         #endregion

@@ -107,8 +107,6 @@ namespace Lansavik.Controls.Fpi
 			// list to an instance while bsSensor and bsAnalogOutput hang on bsChannel).
 			bsChannel.DataSource = channel;
 
-			Lansavik.Hardware.CodeConverter.Converter converter = Lansavik.Hardware.CodeConverter.Converter.GetServer();
-
 			// Acquisition rate
 			tbAcquisitionRate.DataBindings.Add("Value", bsChannel, "RateDividerIndex", true);
 			tbAcquisitionRate.Minimum = 0;
@@ -436,12 +434,12 @@ namespace Lansavik.Controls.Fpi
 			// both labels empty.
 			if (!maxRate.Equals(double.NaN))
 			{
-				uint softwareAcquisitionRate = channel.RateDividerList[tbAcquisitionRate.Value];
+				uint rateDivider = channel.RateDividerList[tbAcquisitionRate.Value];
 				// The divider is a uint, so 1000 * divider is unsigned integer arithmetic before
 				// the division by MaxRate. For example, divider 10 at MaxRate 100 Hz gives 100 ms
 				// and 10 Hz.
-				double delay_ms = 1000 * softwareAcquisitionRate / channel.MaxRate;
-                double eventRate = channel.MaxRate / softwareAcquisitionRate;
+				double delay_ms = 1000 * rateDivider / channel.MaxRate;
+                double eventRate = channel.MaxRate / rateDivider;
 
                 this.lblAcquisitionRateFrequency.Text = eventRate.ToString("0.######") + " Hz";
 				

@@ -75,14 +75,12 @@ namespace Lansavik.Hardware.BusManager
         /// </summary>
         public void Enumerate()
         {
-            List<Module> list = protocol.Enumerate();
-            modules = list.OrderBy(m => m.SerialNumber).ToList();
+            modules = protocol.Enumerate().OrderBy(m => m.SerialNumber).ToList();
         }
 
         public void SetModulesAddress(string[] serialNumberList)
         {
-            List<Module> list = protocol.SetModulesAddresses(serialNumberList);
-            modules = list.OrderBy(m => m.SerialNumber).ToList();
+            modules = protocol.SetModulesAddresses(serialNumberList).OrderBy(m => m.SerialNumber).ToList();
         }
 
         /// <summary>
